@@ -1,0 +1,607 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.UIElements;
+using WalkingSkeleton.Mail;
+using WalkingSkeleton.Net;
+
+namespace WalkingSkeleton.UiToolkit
+{
+    public sealed class MessagesScreen
+    {
+        private readonly WalkingSkeletonController _controller;
+        private readonly GameApiClient _api;
+        private readonly DialogHost _dialogs;
+        private readonly VisualElement _root;
+        private readonly Label _status;
+        private readonly ScrollView _list;
+
+        public bool IsVisible => _root.style.display != DisplayStyle.None;
+        private bool _dirty = true;
+
+        public MessagesScreen(
+            VisualElement layer,
+            WalkingSkeletonController controller,
+            GameApiClient api,
+            DialogHost dialogs)
+        {
+            _controller = controller;
+            _api = api;
+            _dialogs = dialogs;
+            _root = new VisualElement { name = "messages-screen" };
+            _root.AddToClassList("messages-screen");
+
+            var header = new VisualElement();
+            header.AddToClassList("messages-header");
+            var back = new Button(Hide) { text = "< Back" };
+            back.AddToClassList("messages-header-btn");
+            back.AddToClassList("cf-font-body-bold");
+            header.Add(back);
+            var title = new Label("Messages") { pickingMode = PickingMode.Ignore };
+            title.AddToClassList("messages-title");
+            title.AddToClassList("cf-font-display");
+            header.Add(title);
+            var compose = new Button(() => ShowCompose()) { text = "Compose" };
+            compose.AddToClassList("messages-header-btn");
+            compose.AddToClassList("cf-font-body-bold");
+            header.Add(compose);
+            _root.Add(header);
+
+            _status = new Label("") { pickingMode = PickingMode.Ignore };
+            _status.enableRichText = false;
+            _status.AddToClassList("messages-status");
+            _root.Add(_status);
+
+            _list = new ScrollView(ScrollViewMode.Vertical);
+            _list.horizontalScrollerVisibility = ScrollerVisibility.Hidden;
+            _list.verticalScrollerVisibility = ScrollerVisibility.Hidden;
+            _list.AddToClassList("messages-list");
+            _root.Add(_list);
+
+            // The handler is attached for the screen's lifetime and never removed, so MailState
+            // keeps this screen reachable.
+            _controller.MailState.Changed += () => _dirty = true;
+            _root.style.display = DisplayStyle.None;
+            layer.Add(_root);
+        }
+
+        public void Show()
+        {
+            _status.text = "";
+            _dirty = true;
+            _root.style.display = DisplayStyle.Flex;
+            _root.BringToFront();
+        }
+
+        public void Hide() => _root.style.display = DisplayStyle.None;
+
+        public void Tick()
+        {
+            // Rebuilds at most once per tick and only while visible. Mail changes made while
+            // hidden just set the flag, and Show sets it again, so opening the screen always
+            // rebuilds from current state.
+            if (!IsVisible || !_dirty)
+                return;
+            // The flag is cleared before rebuilding, so a Changed event raised during Rebuild
+            // marks the list dirty again for the next tick instead of being lost.
+            _dirty = false;
+            Rebuild();
+        }
+
+        private void Rebuild()
+        {
+            _list.Clear();
+            var messages = _controller.MailState.Messages;
+            if (messages.Count == 0)
+            {
+                var empty = new Label("No messages. The realm is quiet.") { pickingMode = PickingMode.Ignore };
+                empty.enableRichText = false;
+                empty.AddToClassList("mail-empty");
+                _list.Add(empty);
+                return;
+            }
+
+            // Newest first.
+            for (var i = messages.Count - 1; i >= 0; i--)
+                _list.Add(Row(messages[i]));
+        }
+
+        private VisualElement Row(MailEntry entry)
+        {
+            var row = new Button(() => OpenDetail(entry)) { text = "" };
+            row.AddToClassList("mail-row");
+            row.EnableInClassList("mail-row--read", entry.Read);
+
+            var text = new VisualElement { pickingMode = PickingMode.Ignore };
+            text.AddToClassList("mail-row-text");
+            var sender = new Label(entry.SenderUsername) { pickingMode = PickingMode.Ignore };
+            sender.enableRichText = false;
+            sender.AddToClassList("mail-row-sender");
+            sender.AddToClassList("cf-font-body-bold");
+            text.Add(sender);
+            var snippet = new Label(Snippet(entry.Body)) { pickingMode = PickingMode.Ignore };
+            snippet.enableRichText = false;
+            snippet.AddToClassList("mail-row-snippet");
+            text.Add(snippet);
+            row.Add(text);
+
+            var time = new Label(Ago(entry.SentAtUnixMs)) { pickingMode = PickingMode.Ignore };
+            time.AddToClassList("mail-row-time");
+            row.Add(time);
+
+            // The delete result is discarded here; a failure shows on the status label, and a
+            // success is reflected once MailState changes.
+            var delete = new Button(() => _ = DeleteAsync(entry.Id)) { text = "Delete" };
+            delete.AddToClassList("chat-close");
+            row.Add(delete);
+            return row;
+        }
+
+        private void OpenDetail(MailEntry entry)
+        {
+            // Marking read is fire-and-forget; the row's read styling updates only when MailState
+            // raises Changed and the list is rebuilt.
+            if (!entry.Read)
+                _ = _controller.MarkMailReadAsync(new[] { entry.Id });
+
+            var card = new VisualElement();
+            card.AddToClassList("cf-dialog-card");
+            var sender = new Label(entry.SenderUsername) { pickingMode = PickingMode.Ignore };
+            sender.enableRichText = false;
+            sender.AddToClassList("cf-dialog-title");
+            card.Add(sender);
+            var body = new Label(entry.Body) { pickingMode = PickingMode.Ignore };
+            body.enableRichText = false;
+            body.AddToClassList("mail-detail-body");
+            card.Add(body);
+            var time = new Label(Ago(entry.SentAtUnixMs)) { pickingMode = PickingMode.Ignore };
+            time.AddToClassList("mail-detail-time");
+            card.Add(time);
+
+            // Every action button closes the dialog before running its callback, so an action that
+            // opens another dialog or hides the screen starts from a closed card.
+            void Action(string text, bool gold, System.Action onPick)
+            {
+                card.Add(PanelUi.RowButton(text, gold, () =>
+                {
+                    _dialogs.Close();
+                    onPick();
+                }));
+            }
+
+            // Flag alerts offer a one-tap teleport back to the flag.
+            if ((entry.Kind == "flag_attacked" || entry.Kind == "flag_burning")
+                && !string.IsNullOrEmpty(entry.FlagId))
+            {
+                // Copied into a local so the callback keeps this flag id, not whatever the entry
+                // holds later.
+                var flagId = entry.FlagId;
+                Action("Teleport to Flag", true, () =>
+                {
+                    // The screen hides before travel starts, so the map is visible while the
+                    // teleport request is in flight.
+                    Hide();
+                    _ = _controller.TravelToOwnFlagAsync(flagId);
+                });
+            }
+
+            // Passage requests can be answered right from the message.
+            if (entry.Kind == "passage_request")
+            {
+                var requester = entry.SenderUsername;
+                Action("Grant Passage", true, () => _ = RespondPassageAsync(requester, true));
+                Action("Deny", false, () => _ = RespondPassageAsync(requester, false));
+            }
+
+            var id = entry.Id;
+            Action("Delete", false, () => _ = DeleteAsync(id));
+            card.Add(PanelUi.RowButton("Close", false, _dialogs.Close));
+            _dialogs.Show(card);
+        }
+
+        private async Task RespondPassageAsync(string username, bool grant)
+        {
+            try
+            {
+                var response = await _api.RespondPassageAsync(username, grant);
+                // Any state other than "granted" is reported as a denial, including for a grant
+                // request the server did not confirm.
+                _status.text = response.state == "granted"
+                    ? $"{username} may now travel your flags."
+                    : $"Passage denied to {username}.";
+            }
+            catch (GameApiException ex)
+            {
+                // Falls back to the generic text when the server supplied no player-facing
+                // message.
+                _status.text = ex.PlayerMessage ?? "That didn't work — try again.";
+            }
+            catch (System.Exception)
+            {
+                _status.text = "That didn't work — try again.";
+            }
+        }
+
+        private async Task DeleteAsync(long id)
+        {
+            if (!await _controller.DeleteMailAsync(id))
+                _status.text = "Couldn't delete that message — try again.";
+        }
+
+        private void ShowCompose()
+        {
+            var card = new VisualElement();
+            card.AddToClassList("cf-dialog-card");
+            var title = new Label("Send Message") { pickingMode = PickingMode.Ignore };
+            title.AddToClassList("cf-dialog-title");
+            card.Add(title);
+            var recipientLabel = new Label("To (player name)") { pickingMode = PickingMode.Ignore };
+            recipientLabel.AddToClassList("cf-dialog-body");
+            card.Add(recipientLabel);
+            var recipient = PanelUi.Input();
+            recipient.style.marginRight = 0;
+            card.Add(recipient);
+            // The 500-character limit is enforced only in the input field.
+            var body = new TextField { multiline = true, maxLength = 500 };
+            body.AddToClassList("cf-input");
+            body.style.height = 160;
+            body.style.marginRight = 0;
+            body.style.marginTop = 8;
+            card.Add(body);
+            var error = new Label("") { pickingMode = PickingMode.Ignore };
+            error.enableRichText = false;
+            error.AddToClassList("cf-dialog-qty-error");
+            card.Add(error);
+            var actions = new VisualElement { pickingMode = PickingMode.Ignore };
+            actions.AddToClassList("cf-dialog-actions");
+            actions.Add(PanelUi.RowButton("Cancel", false, _dialogs.Close));
+            actions.Add(PanelUi.RowButton("Send", true, () => _ = SendAsync()));
+            card.Add(actions);
+            _dialogs.Show(card);
+            recipient.Focus();
+
+            async Task SendAsync()
+            {
+                // The recipient is trimmed and checked for emptiness. The body is only checked for
+                // being non-blank and is sent untrimmed.
+                var to = (recipient.value ?? "").Trim();
+                if (to.Length == 0 || string.IsNullOrWhiteSpace(body.value))
+                {
+                    error.text = "A recipient and a message are required.";
+                    return;
+                }
+                error.text = "Sending…";
+                // SendMailAsync returns null on success and a message to show on failure. The
+                // dialog stays open on failure so the text the player typed is not lost.
+                var failure = await _controller.SendMailAsync(to, body.value);
+                if (failure == null)
+                {
+                    _dialogs.Close();
+                    _status.text = $"Message sent to {to}.";
+                }
+                else
+                    error.text = failure;
+            }
+        }
+
+        private static string Snippet(string body)
+        {
+            if (string.IsNullOrEmpty(body))
+                return "";
+            // Newlines are flattened so a multi-line body stays on one row. Only '\n' is replaced,
+            // so a '\r' from CRLF text is left in place.
+            var flattened = body.Replace('\n', ' ');
+            // Bodies longer than 70 characters are cut to 67 plus an ellipsis, e.g. a
+            // 100-character body shows 67 characters and "…". Bodies of 70 or fewer pass through
+            // whole.
+            return flattened.Length > 70 ? flattened.Substring(0, 67) + "…" : flattened;
+        }
+
+        /// <summary>
+        /// Formats elapsed time since unixMs against ServerClock, in whole units truncated down:
+        /// 59s gives "now", 90 minutes gives "1h", 47 hours gives "1d". Timestamps ahead of the
+        /// server clock are clamped to zero, so they read "now" rather than a negative span.
+        /// </summary>
+        internal static string Ago(long unixMs)
+        {
+            var span = System.TimeSpan.FromMilliseconds(
+                System.Math.Max(0, ServerClock.NowUnixMs - unixMs));
+            if (span.TotalMinutes < 1)
+                return "now";
+            if (span.TotalHours < 1)
+                return $"{(int)span.TotalMinutes}m";
+            if (span.TotalDays < 1)
+                return $"{(int)span.TotalHours}h";
+            return $"{(int)span.TotalDays}d";
+        }
+    }
+
+    public static class NotificationPrefs
+    {
+        private const string PrefMail = "cf_toast_mail";
+        private const string PrefFlagAlerts = "cf_toast_flag_alerts";
+        private const string PrefFriends = "cf_toast_friends";
+
+        public static bool MailToasts
+        {
+            // Every toast category defaults to on (1) until the player turns it off. Any nonzero
+            // stored value counts as on.
+            get => PlayerPrefs.GetInt(PrefMail, 1) != 0;
+            set => Set(PrefMail, value);
+        }
+
+        public static bool FlagAlerts
+        {
+            get => PlayerPrefs.GetInt(PrefFlagAlerts, 1) != 0;
+            set => Set(PrefFlagAlerts, value);
+        }
+
+        public static bool FriendPresence
+        {
+            get => PlayerPrefs.GetInt(PrefFriends, 1) != 0;
+            set => Set(PrefFriends, value);
+        }
+
+        /// <summary>
+        /// The three flag kinds follow the flag-alert setting. Every other kind, including unknown
+        /// kinds, follows the mail setting.
+        /// </summary>
+        public static bool ShouldToastMail(string kind)
+        {
+            return kind == "flag_attacked" || kind == "flag_burning" || kind == "flag_destroyed"
+                ? FlagAlerts
+                : MailToasts;
+        }
+
+        private static void Set(string key, bool value)
+        {
+            PlayerPrefs.SetInt(key, value ? 1 : 0);
+            // Saved on each change so the setting persists even if the app is closed without a
+            // clean shutdown.
+            PlayerPrefs.Save();
+        }
+    }
+
+    /// <summary>UI Toolkit Character panel.</summary>
+    internal sealed class CharacterPanel
+    {
+        private readonly WalkingSkeletonController _controller;
+        private readonly GameApiClient _api;
+
+        public CharacterPanel(WalkingSkeletonController controller, GameApiClient api)
+        {
+            _controller = controller;
+            _api = api;
+        }
+
+        public async Task BuildAsync(VisualElement content)
+        {
+            // With no HUD snapshot yet, an empty HudState is used so the panel still builds, and
+            // the realm is then fetched from the anchor.
+            var snap = _controller.CurrentHud ?? new WalkingSkeletonController.HudState();
+            var me = await _api.GetPlatformMeAsync();
+            var identityMe = await _api.GetIdentityMeAsync();
+            var realm = snap.RealmName ?? "";
+            if (realm.Length == 0)
+            {
+                // A failed anchor lookup leaves the realm blank rather than failing the whole
+                // panel.
+                try { realm = (await _api.GetAnchorAsync()).displayName ?? ""; }
+                catch { realm = ""; }
+            }
+
+            // The avatar catalog id is shown only when the player has a custom avatar and a
+            // storage key is set.
+            content.Add(PanelUi.Row(identityMe.hasCustomAvatar && !string.IsNullOrEmpty(identityMe.avatarObjectStorageKey)
+                ? PanelUi.Title($"{me.displayName} ({identityMe.avatarCatalogId})")
+                : PanelUi.Title(me.displayName)));
+            content.Add(PanelUi.Sub($"Realm: {realm}"));
+            content.Add(PanelUi.Sub($"Level {me.activeHero.level}"));
+
+            var passRow = PanelUi.Row();
+            passRow.Add(PanelUi.Title("Movement Pass", true));
+            passRow.Add(PanelUi.Sub("Time remaining: —"));
+            content.Add(passRow);
+
+            var picker = new VisualElement();
+            picker.AddToClassList("cf-panel-section");
+            content.Add(PanelUi.Row(PanelUi.Title("Flag Color")));
+            picker.Add(PanelUi.Sub("Loading your colors…"));
+            content.Add(picker);
+        }
+    }
+
+    /// <summary>UI Toolkit Crafting panel.</summary>
+    internal sealed class CraftingPanel
+    {
+        private readonly WalkingSkeletonController _controller;
+        private readonly GameApiClient _api;
+        private readonly MenuScreen _menu;
+        private bool _craftInFlight;
+
+        /// <summary>Owned stack counts keyed by catalog definition id, refreshed when the panel opens.</summary>
+        private readonly Dictionary<string, long> _stacks = new Dictionary<string, long>(System.StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Baked icon hashes keyed by catalog definition id (empty hash means fallback art).</summary>
+        private readonly Dictionary<string, string> _artHashes = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+
+        public CraftingPanel(WalkingSkeletonController controller, GameApiClient api, MenuScreen menu)
+        {
+            _controller = controller;
+            _api = api;
+            _menu = menu;
+        }
+
+        public async Task BuildAsync(VisualElement content)
+        {
+            content.Clear();
+            // Both requests start before either is awaited, so they run concurrently.
+            var recipesTask = _api.GetRecipesAsync();
+            var itemsTask = _api.GetPlatformItemsAsync();
+            var recipes = (await recipesTask).recipes ?? System.Array.Empty<RecipeDto>();
+            RefreshStacks(await itemsTask);
+            await EnsureArtHashesAsync();
+
+            if (recipes.Length == 0)
+            {
+                var emptyRow = PanelUi.Row();
+                emptyRow.Add(PanelUi.Sub("No recipes are available yet."));
+                content.Add(emptyRow);
+                return;
+            }
+
+            foreach (var recipe in recipes)
+            {
+                var row = PanelUi.Row();
+                row.AddToClassList("cf-row--split");
+
+                var icon = new VisualElement { pickingMode = PickingMode.Ignore };
+                icon.AddToClassList("cf-inv-icon");
+                ApplyIcon(icon, recipe.outputDefinitionId);
+                row.Add(icon);
+
+                var main = new VisualElement { pickingMode = PickingMode.Ignore };
+                main.AddToClassList("cf-row-split-main");
+                main.Add(PanelUi.Title(recipe.outputQuantity > 1 ? $"{recipe.displayName} ×{recipe.outputQuantity}" : recipe.displayName, true));
+                main.Add(PanelUi.Sub($"Requires {CostsText(recipe)}"));
+                row.Add(main);
+
+                var captured = recipe;
+                row.Add(PanelUi.RowButton("Craft", true, () => PromptCraft(captured)));
+                content.Add(row);
+            }
+        }
+
+        private void PromptCraft(RecipeDto recipe)
+        {
+            // Ignores further craft taps while a craft is pending, so a double tap can't submit
+            // the same recipe twice.
+            if (_craftInFlight)
+                return;
+
+            // Shortfalls are computed from the stack counts cached at open or after the last
+            // craft, so they may lag the server. Example: a cost of 5 with 2 owned reads "3 more
+            // <name>". The server still makes the final decision when CraftAsync runs.
+            var missing = (recipe.costs ?? System.Array.Empty<RecipeCostDto>())
+                .Where(cost => Owned(cost.code) < cost.quantity)
+                .Select(cost => $"{cost.quantity - Owned(cost.code)} more {CostName(cost)}")
+                .ToList();
+            if (missing.Count > 0)
+            {
+                InfoDialog.Show(_menu.Dialogs, "Insufficient materials",
+                    $"You need {string.Join(", ", missing)}.");
+                return;
+            }
+
+            ConfirmDialog.Show(
+                _menu.Dialogs,
+                $"Craft {recipe.displayName}?",
+                $"This will use {CostsText(recipe)}.",
+                "Craft",
+                false,
+                () => _ = CraftAsync(recipe));
+        }
+
+        private async Task CraftAsync(RecipeDto recipe)
+        {
+            _craftInFlight = true;
+            _menu.SetStatus("Crafting…");
+            try
+            {
+                var result = await _api.CraftAsync(recipe.code);
+                _menu.SetStatus(result.quantityGranted > 1
+                    ? $"Crafted {result.displayName} ×{result.quantityGranted}."
+                    : $"Crafted {result.displayName}.");
+                // Counts are refreshed only after a successful craft, so the next shortfall check
+                // sees the materials that were consumed.
+                RefreshStacks(await _api.GetPlatformItemsAsync());
+            }
+            catch (GameApiException ex)
+            {
+                _menu.SetStatus("");
+                InfoDialog.Show(_menu.Dialogs, "Can't craft that", ex.PlayerMessage);
+            }
+            catch (System.Exception)
+            {
+                _menu.SetStatus("");
+                InfoDialog.Show(_menu.Dialogs, "Can't craft that", "Something went wrong. Please try again.");
+            }
+            finally
+            {
+                // Cleared in finally so a failed craft doesn't block crafting for the rest of the
+                // session.
+                _craftInFlight = false;
+            }
+        }
+
+        private void RefreshStacks(PlatformItemsResponse items)
+        {
+            _stacks.Clear();
+            // Duplicate definition ids keep the last quantity seen. Lookups ignore letter case.
+            foreach (var stack in items.stacks ?? System.Array.Empty<PlatformStackDto>())
+                _stacks[stack.definitionId] = stack.quantity;
+        }
+
+        private async Task EnsureArtHashesAsync()
+        {
+            // Hashes are fetched once per panel instance. If that fetch fails and leaves the map
+            // empty, the next build tries again.
+            if (_artHashes.Count > 0)
+                return;
+            try
+            {
+                foreach (var definition in await _api.GetContentItemsAsync())
+                {
+                    // Entries without an id are skipped. A null hash is stored as empty, which
+                    // selects the fallback art.
+                    if (!string.IsNullOrEmpty(definition.definitionId))
+                        _artHashes[definition.definitionId] = definition.artHash ?? "";
+                }
+            }
+            catch (System.Exception)
+            {
+                // Icons fall back to generic art; crafting still works.
+            }
+        }
+
+        private void ApplyIcon(VisualElement icon, string definitionId)
+        {
+            // A missing or null id maps to an empty hash, so the controller gets the fallback-art
+            // key.
+            var artHash = _artHashes.TryGetValue(definitionId ?? "", out var hash) ? hash : "";
+            var sprite = _controller.ItemSpriteFor(definitionId, artHash);
+            if (sprite != null)
+            {
+                icon.style.backgroundImage = new StyleBackground(sprite);
+                return;
+            }
+
+            // Art may still be loading; poll until it arrives.
+            icon.schedule.Execute(() =>
+            {
+                var resolved = _controller.ItemSpriteFor(definitionId, artHash);
+                if (resolved != null)
+                    icon.style.backgroundImage = new StyleBackground(resolved);
+            }).Every(250).Until(() => _controller.ItemSpriteFor(definitionId, artHash) != null);
+        }
+
+        private long Owned(string definitionId)
+        {
+            // Definitions the player doesn't hold count as zero owned.
+            return _stacks.TryGetValue(definitionId ?? "", out var qty) ? qty : 0;
+        }
+
+        private static string CostsText(RecipeDto recipe)
+        {
+            return string.Join(", ", (recipe.costs ?? System.Array.Empty<RecipeCostDto>())
+                .Select(cost => $"{cost.quantity} {CostName(cost)}"));
+        }
+
+        private static string CostName(RecipeCostDto cost)
+        {
+            // Falls back to the cost's code when it has no display name.
+            return string.IsNullOrEmpty(cost.displayName) ? cost.code : cost.displayName;
+        }
+    }
+}

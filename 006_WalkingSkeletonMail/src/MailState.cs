@@ -1,0 +1,9 @@
+namespace WalkingSkeleton.Mail
+{
+    /// <summary>
+    /// Declares no members, so instances carry no state of their own.
+    /// </summary>
+    public class MailState
+    {
+    }
+}
