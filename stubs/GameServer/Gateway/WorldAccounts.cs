@@ -1,0 +1,243 @@
+// Stand-in for the game's backend (not the real server): where the world meets the shared account state —
+// tickets, anchors, wallet, stacks, items, listings, flags, mail, chat and friends — and the content it uses.
+using Rallavik.Contracts.Protobuf.World.V1;
+
+namespace GameServer;
+
+public sealed record ItemFacts(string Category, string ConsumableEffect, int EffectMagnitude, string EquipSlot, int BasePower, string BehaviorType);
+
+public sealed partial class ServerState
+{
+    public const string WoodCode = "wood";
+
+    // The gateway's REST-side hooks: chat and mail posted through REST reach connected players with the same seq;
+    // a moderation flag delete or a staff "go to" changes the world; REST inventory changes are announced.
+    public void HookGateway()
+    {
+        ChatPosted += row =>
+        {
+            var frame = new ChatMessageFrame { MessageId = row.MessageId, Channel = row.Channel, AccountId = row.AccountId, Username = row.Username, Body = row.Body, SentAtUnixMs = row.SentAtUnixMs, Seq = row.Seq };
+            foreach (var s in WorldSessions) s.Send(new ServerFrame { Chat = frame });
+        };
+        MailPosted += row =>
+        {
+            var frame = new MailMessageFrame { MessageId = row.MessageId, Kind = row.Kind, SenderUsername = row.SenderUsername, Body = row.Body, FlagId = row.FlagId ?? "", SentAtUnixMs = row.SentAtUnixMs, Seq = row.Id };
+            foreach (var s in WorldSessions) if (s.AccountId == row.ToAccountId) s.Send(new ServerFrame { Mail = frame });
+        };
+        FlagRemoved += row =>
+        {
+            if (Things.TryGetValue(row.Id, out var t) && t.Kind == ObjectKind.Flag) DestroyFlag(t, null);
+        };
+        Teleported += (account, lat, lon) =>
+        {
+            if (Avatars.TryGetValue(account.Id, out var a)) TeleportAvatar(a, lat, lon);
+        };
+        InventoryChanged += account => InvChanged(account.Id, "rest");
+    }
+
+    bool TakeTicket(string ticket, string nonce, out string accountId)
+    {
+        var a = ConsumeTicket(ticket, string.IsNullOrEmpty(nonce) ? null : nonce);
+        accountId = a?.Id;
+        return a != null && a.Provisioned && !a.IsBanned(DateTimeOffset.UtcNow);
+    }
+
+    string UsernameOf(string accountId) => FindAccount(accountId)?.Username ?? "";
+
+    bool AnchorOf(string accountId, out double lat, out double lon)
+    {
+        var a = FindAccount(accountId);
+        lat = a?.AnchorLat ?? 0; lon = a?.AnchorLon ?? 0;
+        return a != null && a.HasAnchor;
+    }
+
+    IEnumerable<string> FriendsOf(string accountId) => FindAccount(accountId)?.Friends ?? Enumerable.Empty<string>();
+
+    bool HasPassage(string ownerId, string visitorId) => FindAccount(ownerId)?.PassageGranted.Contains(visitorId) == true;
+
+    void SetOnline(Avatar a, bool online)
+    {
+        var account = FindAccount(a.AccountId);
+        if (account == null) return;
+        account.Online = online;
+        account.Lat = a.Lat; account.Lon = a.Lon;
+        if (online) account.LastActiveAt = DateTimeOffset.UtcNow;
+    }
+
+    void MailWorld(string toAccountId, string kind, string senderUsername, string body, string flagId)
+    {
+        var to = FindAccount(toAccountId);
+        if (to != null) PostMail(to, kind, senderUsername, body, flagId);
+    }
+
+    // ---------------------------------------------------------------- wallet, stacks, items
+
+    void GiveCurrency(string accountId, string currency, long amount) { var a = FindAccount(accountId); if (a != null) AddCurrency(a, currency, amount); }
+    bool TrySpendCurrency(string accountId, string currency, long amount) { var a = FindAccount(accountId); return a != null && TryTakeCurrency(a, currency, amount); }
+    static bool CurrencyDroppable(string currency) => currency != "sigils";
+    long StackOf(string accountId, string def) { var a = FindAccount(accountId); return a == null ? 0 : StackCount(a, def); }
+    bool TryTakeStack(string accountId, string def, long qty) { var a = FindAccount(accountId); return a != null && TryTakeStack(a, def, qty); }
+    void GiveStack(string accountId, string def, long qty) { var a = FindAccount(accountId); if (a != null) AddStack(a, def, qty); }
+
+    sealed class HeldItem { public string Id, DefinitionId, State, EquippedSlot; public int Step; }
+
+    HeldItem FindItem(string accountId, string itemId)
+    {
+        var a = FindAccount(accountId);
+        var i = a == null ? null : FindItem(a, itemId);
+        return i == null ? null : new HeldItem { Id = i.Id, DefinitionId = i.DefinitionId, State = i.State, EquippedSlot = i.EquippedSlot ?? "", Step = i.EnhancementStep };
+    }
+
+    void SetItemState(string accountId, string itemId, string state)
+    {
+        var a = FindAccount(accountId);
+        var i = a == null ? null : FindItem(a, itemId);
+        if (i != null) i.State = state;
+    }
+
+    void Unwield(string accountId, string itemId)
+    {
+        var a = FindAccount(accountId);
+        var i = a == null ? null : FindItem(a, itemId);
+        if (i != null) i.EquippedSlot = "";
+    }
+
+    void TakeItem(string accountId, string itemId) { var a = FindAccount(accountId); if (a != null) RemoveItem(a, itemId); }
+
+    // A picked-up item keeps its instance id and step.
+    void GiveItemBack(string accountId, string itemId, string def, int step)
+    {
+        var a = FindAccount(accountId);
+        if (a != null) a.Items.Add(new ItemInstance { Id = itemId, DefinitionId = def, EnhancementStep = step });
+    }
+
+    void TransferItem(string fromId, string toId, string itemId)
+    {
+        var from = FindAccount(fromId); var to = FindAccount(toId);
+        var item = from == null ? null : RemoveItem(from, itemId);
+        if (item == null || to == null) return;
+        item.State = "owned"; item.EquippedSlot = "";
+        to.Items.Add(item);
+    }
+
+    // Bought goods: gear comes as an item instance (its id returned), everything else as a stack.
+    string GiveGoods(string accountId, string def, int qty)
+    {
+        var a = FindAccount(accountId);
+        if (a == null) return null;
+        if (IsGear(def)) { string id = null; for (int i = 0; i < qty; i++) id = AddItem(a, def).Id; return id; }
+        AddStack(a, def, qty);
+        return null;
+    }
+
+    bool TakeGoods(string accountId, string def, int qty)
+    {
+        var a = FindAccount(accountId);
+        if (a == null) return false;
+        if (StackCount(a, def) >= qty) return TryTakeStack(a, def, qty);
+        var spare = a.Items.Where(i => i.DefinitionId == def && i.State == "owned" && string.IsNullOrEmpty(i.EquippedSlot)).Take(qty).ToList();
+        if (spare.Count < qty) return false;
+        foreach (var i in spare) RemoveItem(a, i.Id);
+        return true;
+    }
+
+    bool IsGear(string def) => ItemInfo(def)?.Category is "weapon" or "armor" or "deployable";
+
+    // A deployed being's item goes back to its owner's inventory (with the guard's weapon).
+    void ReturnDeployedItem(Being b)
+    {
+        SetItemState(b.Owner, b.ItemInstanceId, "owned");
+        if (b.Weapon != "") SetItemState(b.Owner, b.Weapon, "owned");
+        Listings.RemoveAll(l => l.ShopRef == b.Id && RestoreListed(l));
+        InvChanged(b.Owner, "returned");
+    }
+
+    bool RestoreListed(ShopListing l) { SetItemState(l.SellerAccountId, l.ItemInstanceId, "owned"); return true; }
+
+    void AddListing(string seller, string shopRef, string itemId, string def, long price) =>
+        Listings.Add(new ShopListing { ListingId = NewId(), ShopRef = shopRef, SellerAccountId = seller, ItemInstanceId = itemId, DefinitionId = def, Price = price });
+
+    ShopListing FindListing(string listingId) => Listings.FirstOrDefault(l => l.ListingId == listingId);
+
+    bool RemoveListingOfItem(string shopRef, string itemId) => Listings.RemoveAll(l => l.ShopRef == shopRef && l.ItemInstanceId == itemId) > 0;
+
+    int PlayerPower(string accountId)
+    {
+        var a = FindAccount(accountId);
+        var weapon = a?.Items.FirstOrDefault(i => i.EquippedSlot == "weapon");
+        return 5 + (weapon == null ? 0 : (ItemInfo(weapon.DefinitionId)?.BasePower ?? 0) / 2 + weapon.EnhancementStep);
+    }
+
+    int WeaponPower(string accountId, string itemId)
+    {
+        if (string.IsNullOrEmpty(itemId)) return 0;
+        var item = FindItem(accountId, itemId);
+        return item == null ? 0 : (ItemInfo(item.DefinitionId)?.BasePower ?? 0) / 2 + item.Step;
+    }
+
+    // Skill XP: level n needs 50·(n−1)² XP. Returns the skill's total and the new level when one was reached (else 0).
+    (long, int) AddSkillXp(string accountId, string skill, long xp)
+    {
+        var a = FindAccount(accountId);
+        if (a == null) return (0, 0);
+        long before = a.SkillXp.TryGetValue(skill, out var v) ? v : 0, after = before + xp;
+        a.SkillXp[skill] = after;
+        a.TotalXp += xp;
+        int oldLevel = 1 + (int)Math.Sqrt(before / 50.0), newLevel = 1 + (int)Math.Sqrt(after / 50.0);
+        return (after, newLevel > oldLevel ? newLevel : 0);
+    }
+
+    void CountKill(string accountId) { var a = FindAccount(accountId); if (a != null) a.Kills++; }
+    void CountDeath(string accountId) { var a = FindAccount(accountId); if (a != null) a.Deaths++; }
+
+    // ---------------------------------------------------------------- flags mirrored into the shared flag rows
+
+    void FlagAdded(Thing t) => Flags[t.Id] = new FlagRow { Id = t.Id, OwnerAccountId = t.Owner, OwnerName = t.OwnerName, Lat = t.Lat, Lon = t.Lon, ClaimRadiusMeters = t.ClaimRadius };
+
+    void FlagChanged(Thing t)
+    {
+        if (!Flags.TryGetValue(t.Id, out var f)) return;
+        f.Tier = t.Tier; f.AccessPolicy = t.Policy; f.FeeCrowns = t.Fee; f.Name = t.Name; f.Health = t.Health; f.MaxHealth = t.MaxHealth;
+        f.BurnStartedAtUnixMs = t.BurnStart; f.BurnEndsAtUnixMs = t.BurnEnd; f.HpAtBurnStart = t.HpAtBurnStart;
+    }
+
+    void FlagGone(Thing t) => Flags.Remove(t.Id);
+
+    // ---------------------------------------------------------------- content the world uses
+
+    ItemFacts ItemInfo(string def) => def switch
+    {
+        "iron_sword" => new("weapon", "", 0, "weapon", 12, "melee_weapon"),
+        "hunting_bow" => new("weapon", "", 0, "weapon", 9, "projectile_weapon"),
+        "healing_potion" => new("consumable", "heal", 30, "", 0, ""),
+        "guard_contract" => new("deployable", "", 0, "", 0, "guard"),
+        "worker_contract" => new("deployable", "", 0, "", 0, "worker"),
+        "shopkeeper_contract" => new("deployable", "", 0, "", 0, "shopkeeper"),
+        "wood" or "arrows" => new("material", "", 0, "", 0, ""),
+        _ => null,
+    };
+
+    static string DeployKind(string def, string behaviorType) =>
+        behaviorType is "guard" or "worker" or "shopkeeper" ? behaviorType : def.Contains("worker") ? "worker" : def.Contains("shop") ? "shopkeeper" : "guard";
+
+    (long Buy, long Sell)? ShopLine(string characterCode, string itemCode) => itemCode switch
+    {
+        "healing_potion" => (25, 10),
+        "arrows" => (2, 1),
+        "wood" => (3, 1),
+        "iron_sword" => (120, 40),
+        _ => null,
+    };
+
+    static string WildCode() => "wolf";
+    static (string Code, string ShopCode)? ShopkeeperCode() => ("shopkeeper", "general_store");
+    static (string Code, string ItemCode, int Capacity, string RespawnMode) NodeCode() => ("oak_tree", WoodCode, 6, "cooldown");
+    static List<(string, long)> FlagCost() => new() { (WoodCode, 100) };
+    static double NodeReach(string code) => Reach;
+
+    bool LocationOf(string locationId, out string name, out double lat, out double lon)
+    {
+        name = locationId; lat = lon = 0;
+        return false;
+    }
+}
