@@ -359,15 +359,15 @@ public sealed partial class ServerState
         a.Hp = a.MaxHp;
         a.ToLat = a.ToLon = null;
         a.BusyEnd = 0;
+        // Respawn at the travel point (the roam centre); the next snapshot shows it.
         a.Lat = a.RoamLat; a.Lon = a.RoamLon;
-        EventTo(a.AccountId, new WorldEventFrame { EntityTeleported = new EntityTeleportedEvent { EntityId = a.AccountId, Position = new WorldPosition { Latitude = a.Lat, Longitude = a.Lon } } });
     }
 
     void EndFight(Avatar a, Being b, string reason)
     {
         a.Target = null;
         if (b.Target == a.AccountId) b.Target = null;
-        if (b.Owner == "" && reason != "death") { b.Lat = b.HomeLat; b.Lon = b.HomeLon; b.Hp = b.MaxHp; }
+        if (b.Owner == "" && !b.Dead) { b.Lat = b.HomeLat; b.Lon = b.HomeLon; b.Hp = b.MaxHp; }
         EventTo(a.AccountId, new WorldEventFrame { EngagementEnded = new EngagementEndedEvent { EntityId = a.AccountId, OtherEntityId = b.Id, Reason = reason } });
     }
 
