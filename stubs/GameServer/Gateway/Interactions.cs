@@ -138,7 +138,7 @@ public sealed partial class ServerState
 
     Refusal TravelToLocation(Avatar a, string locationId)
     {
-        if (!LocationOf(locationId ?? "", out string name, out double lat, out double lon)) return Missing("place");
+        if (!LocationOf(a.AccountId, locationId ?? "", out string name, out double lat, out double lon)) return Missing("place");
         if (InCombat(a)) return new("in_combat", "you are in combat — no traveling until the fight cools down", a.CombatUntil);
         long fare = TravelMath.Cost(Meters(a.Lat, a.Lon, lat, lon), TravelFreeRadius, TravelMinCost, TravelMaxCost, TravelMaxCostDistance);
         if (fare > 0)
@@ -243,14 +243,15 @@ public sealed partial class ServerState
         var info = ItemInfo(item.DefinitionId);
         if (info?.Category != "deployable") return new("not_deployable", "that item can't be deployed");
         string kind = DeployKind(item.DefinitionId, info.BehaviorType);
-        var (lat, lon) = Offset(a.Lat, a.Lon, 3, 3);
+        var def = BeingDef(kind);
+        var (lat, lon) = Offset(a.Lat, a.Lon, 3 + 2 * Beings.Values.Count(x => x.Owner == a.AccountId), 3);
         var b = new Being
         {
-            Id = NewId("being"), Code = item.DefinitionId, Owner = a.AccountId, ItemInstanceId = item.Id, Behavior = kind, Level = 1 + item.Step,
+            Id = NewId("being"), Code = def?.Code ?? kind, Owner = a.AccountId, ItemInstanceId = item.Id, Behavior = kind, Level = (def?.Level ?? 1) + item.Step,
             Lat = lat, Lon = lon, HomeLat = lat, HomeLon = lon, Kind = kind == "worker" ? EntityKind.Worker : EntityKind.Enemy,
         };
-        b.MaxHp = b.Hp = kind == "guard" ? 60 + 10 * item.Step : 40;
-        b.Power = kind == "guard" ? 4 + item.Step : 0;
+        b.MaxHp = b.Hp = (def?.Hp ?? 40) + 10 * item.Step;
+        b.Power = kind == "guard" ? (def?.Damage ?? 6) - 2 + item.Step : 0;
         if (kind == "worker") { b.Capacity = 6; b.Activity = "idle"; b.NextWorkAt = NowMs() + 5000; }
         if (kind == "shopkeeper") b.ShopCode = "player_shop";
         SetItemState(a.AccountId, item.Id, "deployed");
@@ -272,7 +273,6 @@ public sealed partial class ServerState
         if (b.Kind == EntityKind.Worker && b.Carrying > 0) Collect(a, b);
         Beings.Remove(b.Id);
         ReturnDeployedItem(b);
-        InvChanged(a.AccountId, "recalled");
         return null;
     }
 

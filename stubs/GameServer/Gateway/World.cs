@@ -112,29 +112,31 @@ public sealed partial class ServerState
     {
         foreach (var s in _seeded) if (Meters(s.Lat, s.Lon, lat, lon) < SeedSpacing) return;
         _seeded.Add((lat, lon));
-        var wild = WildCode();
-        SpawnBeing(wild, lat, lon, 45, 20, level: 2);
-        SpawnBeing(wild, lat, lon, -35, -50, level: 3);
-        var shop = ShopkeeperCode();
-        if (shop != null) SpawnBeing(shop.Value.Code, lat, lon, 25, -20, level: 1, behavior: "shopkeeper", shopCode: shop.Value.ShopCode);
-        var node = NodeCode();
+        var wild = WildDef();
+        SpawnBeing(wild, lat, lon, 45, 20, 0);
+        SpawnBeing(wild, lat, lon, -35, -50, 1);
+        var shop = ShopkeeperDef();
+        if (shop != null) SpawnBeing(shop, lat, lon, 25, -20, 0);
+        var node = SeedNode();
         double[][] spots = { new[] { 30.0, 35 }, new[] { -40.0, 15 }, new[] { 10.0, -60 }, new[] { 60.0, -30 } };
         foreach (var s in spots)
         {
             var (nlat, nlon) = Offset(lat, lon, s[0], s[1]);
-            var t = new Thing { Id = NewId("node"), Kind = ObjectKind.ResourceNode, Lat = nlat, Lon = nlon, Code = node.Code, ItemCode = node.ItemCode, Capacity = node.Capacity, Remaining = node.Capacity, RespawnMode = node.RespawnMode };
-            AddThing(t);
+            AddThing(new Thing { Id = NewId("node"), Kind = ObjectKind.ResourceNode, Lat = nlat, Lon = nlon, Code = node.Code, ItemCode = node.ItemCode, Capacity = node.Capacity, Remaining = node.Capacity, RespawnMode = node.RespawnMode });
         }
     }
 
-    Being SpawnBeing(string code, double lat, double lon, double north, double east, int level, string behavior = "wild", string shopCode = "")
+    // A being from the content catalog (wild or an NPC), `extra` levels above its definition.
+    void SpawnBeing(CharacterDef def, double lat, double lon, double north, double east, int extra)
     {
         var (blat, blon) = Offset(lat, lon, north, east);
-        var b = new Being { Id = NewId("being"), Code = code, Level = level, Behavior = behavior, ShopCode = shopCode, Lat = blat, Lon = blon, HomeLat = blat, HomeLon = blon };
-        b.MaxHp = b.Hp = behavior == "shopkeeper" ? 50 : 20 + 10 * level;
-        b.Power = 1 + 2 * level;
+        var b = new Being
+        {
+            Id = NewId("being"), Code = def.Code, Level = def.Level + extra, Behavior = def.Behavior == "shopkeeper" ? "shopkeeper" : "wild", ShopCode = def.ShopCode,
+            Lat = blat, Lon = blon, HomeLat = blat, HomeLon = blon, MaxHp = def.Hp + 10 * extra, Power = Math.Max(1, def.Damage - 2 + extra),
+        };
+        b.Hp = b.MaxHp;
         Beings[b.Id] = b;
-        return b;
     }
 
     public void AddThing(Thing t)
@@ -343,6 +345,12 @@ public sealed partial class ServerState
         long crowns = 5 + 3L * b.Level;
         GiveCurrency(accountId, "crowns", crowns);
         EventTo(accountId, new WorldEventFrame { RewardGranted = new RewardGrantedEvent { ReceiptId = NewId("rcpt"), Kind = "currency", Currency = "crowns", Amount = crowns } });
+        // A wolf leaves its pelt (a crafting material).
+        if (b.Code.Contains("wolf") && Catalog.Item("wolf_pelt") != null)
+        {
+            GiveStack(accountId, "wolf_pelt", 1);
+            EventTo(accountId, new WorldEventFrame { RewardGranted = new RewardGrantedEvent { ReceiptId = NewId("rcpt"), Kind = "stack", DefinitionId = "wolf_pelt", Amount = 1 } });
+        }
         SendXp(accountId, "combat", 10L * b.Level);
     }
 
@@ -451,7 +459,7 @@ public sealed partial class ServerState
             return;
         }
         node.Remaining--;
-        if (node.Remaining <= 0) node.GatherableAt = now + 60000;
+        if (node.Remaining <= 0) node.GatherableAt = now + 1000L * (Catalog.Node(node.Code)?.RespawnSeconds ?? 60);
         const int Per = 5;
         GiveStack(a.AccountId, node.ItemCode, Per);
         EventNear(node.Lat, node.Lon, new WorldEventFrame { ResourceGathered = new ResourceGatheredEvent { NodeId = node.Id, ByEntityId = a.AccountId, ItemCode = node.ItemCode, Quantity = Per, RemainingYield = node.Remaining } });

@@ -74,7 +74,6 @@ public sealed partial class ServerState
 
     void GiveCurrency(string accountId, string currency, long amount) { var a = FindAccount(accountId); if (a != null) AddCurrency(a, currency, amount); }
     bool TrySpendCurrency(string accountId, string currency, long amount) { var a = FindAccount(accountId); return a != null && TryTakeCurrency(a, currency, amount); }
-    static bool CurrencyDroppable(string currency) => currency != "sigils";
     long StackOf(string accountId, string def) { var a = FindAccount(accountId); return a == null ? 0 : StackCount(a, def); }
     bool TryTakeStack(string accountId, string def, long qty) { var a = FindAccount(accountId); return a != null && TryTakeStack(a, def, qty); }
     void GiveStack(string accountId, string def, long qty) { var a = FindAccount(accountId); if (a != null) AddStack(a, def, qty); }
@@ -141,7 +140,7 @@ public sealed partial class ServerState
         return true;
     }
 
-    bool IsGear(string def) => ItemInfo(def)?.Category is "weapon" or "armor" or "deployable";
+    static bool IsGear(string def) => Catalog.Item(def) is { Stackable: false };
 
     // A deployed being's item goes back to its owner's inventory (with the guard's weapon).
     void ReturnDeployedItem(Being b)
@@ -205,39 +204,42 @@ public sealed partial class ServerState
 
     // ---------------------------------------------------------------- content the world uses
 
-    ItemFacts ItemInfo(string def) => def switch
+    static ItemFacts ItemInfo(string def)
     {
-        "iron_sword" => new("weapon", "", 0, "weapon", 12, "melee_weapon"),
-        "hunting_bow" => new("weapon", "", 0, "weapon", 9, "projectile_weapon"),
-        "healing_potion" => new("consumable", "heal", 30, "", 0, ""),
-        "guard_contract" => new("deployable", "", 0, "", 0, "guard"),
-        "worker_contract" => new("deployable", "", 0, "", 0, "worker"),
-        "shopkeeper_contract" => new("deployable", "", 0, "", 0, "shopkeeper"),
-        "wood" or "arrows" => new("material", "", 0, "", 0, ""),
-        _ => null,
-    };
+        var d = Catalog.Item(def);
+        return d == null ? null : new ItemFacts(d.Category, d.Consumable, d.Magnitude, d.EquipSlot, (int)d.BasePower, d.Deploys);
+    }
 
-    static string DeployKind(string def, string behaviorType) =>
-        behaviorType is "guard" or "worker" or "shopkeeper" ? behaviorType : def.Contains("worker") ? "worker" : def.Contains("shop") ? "shopkeeper" : "guard";
+    static string DeployKind(string def, string deploys) =>
+        deploys is "guard" or "worker" or "shopkeeper" ? deploys : def.Contains("worker") ? "worker" : def.Contains("shop") ? "shopkeeper" : "guard";
 
-    (long Buy, long Sell)? ShopLine(string characterCode, string itemCode) => itemCode switch
+    static (long Buy, long Sell)? ShopLine(string characterCode, string itemCode)
     {
-        "healing_potion" => (25, 10),
-        "arrows" => (2, 1),
-        "wood" => (3, 1),
-        "iron_sword" => (120, 40),
-        _ => null,
-    };
+        foreach (var line in Catalog.Character(characterCode)?.Shop ?? Array.Empty<(string, long, long)>())
+            if (line.Item == itemCode) return (line.Buy, line.Sell);
+        return null;
+    }
 
-    static string WildCode() => "wolf";
-    static (string Code, string ShopCode)? ShopkeeperCode() => ("shopkeeper", "general_store");
-    static (string Code, string ItemCode, int Capacity, string RespawnMode) NodeCode() => ("oak_tree", WoodCode, 6, "cooldown");
-    static List<(string, long)> FlagCost() => new() { (WoodCode, 100) };
-    static double NodeReach(string code) => Reach;
+    static CharacterDef WildDef() => Catalog.Characters.FirstOrDefault(c => c.Behavior is "aggressive" or "wild") ?? Catalog.Characters[0];
+    static CharacterDef ShopkeeperDef() => Catalog.Characters.FirstOrDefault(c => c.Behavior == "shopkeeper" && c.Shop.Length > 0);
+    static CharacterDef BeingDef(string behavior) => Catalog.Characters.FirstOrDefault(c => c.Behavior == behavior);
+    static NodeDef SeedNode() => Catalog.Nodes[0];
+    static (string, int)[] FlagCost() => Catalog.Buildings.FirstOrDefault(b => b.Code == "player_flag").Cost ?? Array.Empty<(string, int)>();
+    static double NodeReach(string code) => (Catalog.Node(code)?.RadiusMeters ?? 30) + 5;
+    static bool CurrencyDroppable(string currency) => Catalog.Currencies.Any(c => c.Code == currency && c.Droppable);
 
-    bool LocationOf(string locationId, out string name, out double lat, out double lon)
+    // Travel spots as the REST travel list names them: "home" (the anchor), the landmarks, and the player's own flags.
+    bool LocationOf(string accountId, string locationId, out string name, out double lat, out double lon)
     {
         name = locationId; lat = lon = 0;
+        var a = FindAccount(accountId);
+        if (locationId == "home" && a != null && a.HasAnchor) { name = "Home"; lat = a.AnchorLat; lon = a.AnchorLon; return true; }
+        foreach (var l in Catalog.Landmarks)
+            if (l.Id == locationId) { name = l.Name; lat = l.Lat; lon = l.Lon; return true; }
+        if (Things.TryGetValue(locationId, out var f) && f.Kind == ObjectKind.Flag && f.Owner == accountId)
+        {
+            name = string.IsNullOrEmpty(f.Name) ? "your flag" : f.Name; (lat, lon) = Offset(f.Lat, f.Lon, -6, 0); return true;
+        }
         return false;
     }
 }
