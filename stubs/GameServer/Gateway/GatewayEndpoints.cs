@@ -12,8 +12,7 @@ public static class GatewayEndpoints
 {
     public static void Map(WebApplication app, ServerState state)
     {
-        app.UseWebSockets();
-        state.StartWorldLoop();
+        state.StartWorldLoop(app.Lifetime.ApplicationStopping);
         state.HookGateway();
         app.Map("/ws", async (HttpContext context) =>
         {

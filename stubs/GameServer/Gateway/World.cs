@@ -235,16 +235,20 @@ public sealed partial class ServerState
 
     // ---------------------------------------------------------------- the tick
 
-    public void StartWorldLoop()
+    public void StartWorldLoop(CancellationToken stopping)
     {
         _ = Task.Run(async () =>
         {
             using var timer = new PeriodicTimer(TimeSpan.FromMilliseconds(250));
-            while (await timer.WaitForNextTickAsync())
+            try
             {
-                try { lock (WorldLock) Tick(); }
-                catch (Exception e) { Console.Error.WriteLine("[gateway] tick failed: " + e); }
+                while (await timer.WaitForNextTickAsync(stopping))
+                {
+                    try { lock (WorldLock) Tick(); }
+                    catch (Exception e) { Console.Error.WriteLine("[gateway] tick failed: " + e); }
+                }
             }
+            catch (OperationCanceledException) { }
         });
     }
 
