@@ -50,7 +50,7 @@ public static class Catalog
 
     public static readonly ItemDef[] Items =
     {
-        new() { Id = "wood", Name = "Wood", Category = "material", StackLimit = 999, WeightGrams = 500, Description = "Oak logs for building and forging." },
+        new() { Id = "wood", Name = "Wood", Category = "material", StackLimit = 999, WeightGrams = 100, Description = "Oak logs for building and forging." },
         new() { Id = "arrows", Name = "Arrows", Category = "material", StackLimit = 500, WeightGrams = 20, Description = "Ammunition for bows." },
         new() { Id = "wolf_pelt", Name = "Wolf Pelt", Category = "material", StackLimit = 50, WeightGrams = 800, Rarity = "uncommon", Description = "Taken from a wolf." },
         new() { Id = "healing_potion", Name = "Healing Potion", Category = "consumable", StackLimit = 20, WeightGrams = 200, Consumable = "heal", Magnitude = 30, Description = "Restores 30 HP." },
