@@ -62,16 +62,16 @@ public static class Http
             ? v.EnumerateArray().Where(x => x.ValueKind == JsonValueKind.Number).Select(x => x.GetInt64()).ToArray()
             : Array.Empty<long>();
 
-    // Idempotency: the answer stored for (account, key) if the key was seen, else null.
-    public static T Replay<T>(ServerState state, Account a, string key) where T : class
+    // Idempotency: the answer stored for (account, route, key) if the key was seen, else null; an empty key is never stored.
+    public static T Replay<T>(ServerState state, Account a, string route, string key) where T : class
     {
         if (string.IsNullOrEmpty(key)) return null;
-        lock (state.Gate) return state.Replays.TryGetValue(a.Id + "/" + key, out var v) ? v as T : null;
+        lock (state.Gate) return state.Replays.TryGetValue(a.Id + "/" + route + "/" + key, out var v) ? v as T : null;
     }
 
-    public static void Remember(ServerState state, Account a, string key, object answer)
+    public static void Remember(ServerState state, Account a, string route, string key, object answer)
     {
         if (string.IsNullOrEmpty(key)) return;
-        lock (state.Gate) state.Replays[a.Id + "/" + key] = answer;
+        lock (state.Gate) state.Replays[a.Id + "/" + route + "/" + key] = answer;
     }
 }

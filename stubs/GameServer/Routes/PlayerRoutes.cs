@@ -68,8 +68,8 @@ public static class PlayerRoutes
             if (ServerState.IsWater(lat, lon)) return Http.Bad("WATER_BLOCKED", "That spot is in the water. Choose a spot on land.");
             lock (state.Gate)
             {
-                var key = "anchor/" + b.Str("requestId");
-                if (Http.Replay<object>(state, a, key) == null)
+                var key = b.Str("requestId");
+                if (Http.Replay<object>(state, a, "anchor", key) == null)
                 {
                     a.HasAnchor = true;
                     a.AnchorLat = lat;
@@ -78,7 +78,7 @@ public static class PlayerRoutes
                     a.AnchorRevision++;
                     a.Lat = lat;
                     a.Lon = lon;
-                    Http.Remember(state, a, key, "done");
+                    Http.Remember(state, a, "anchor", key, "done");
                 }
                 return Results.Json(Anchor(state, a));
             }
@@ -132,10 +132,10 @@ public static class PlayerRoutes
             var a = Http.Caller(ctx, state);
             if (a == null) return Http.Unauthorized();
             var b = await Http.Body(ctx);
-            var key = "forge/" + b.Str("requestId");
+            var key = b.Str("requestId");
             lock (state.Gate)
             {
-                var seen = Http.Replay<Dictionary<string, object>>(state, a, key);
+                var seen = Http.Replay<Dictionary<string, object>>(state, a, "forge", key);
                 if (seen != null) return Results.Json(new Dictionary<string, object>(seen) { ["replayed"] = true });
                 var item = state.FindItem(a, b.Str("itemInstanceId"));
                 if (item == null) return Http.NotFound("You don't have that item.");
@@ -152,7 +152,7 @@ public static class PlayerRoutes
                     ["woodCost"] = cost, ["woodRemaining"] = state.StackCount(a, "wood"), ["nextCostWood"] = Catalog.EnhanceCost(item.EnhancementStep),
                     ["nextChancePercent"] = Catalog.EnhanceChance(item.EnhancementStep), ["replayed"] = false
                 };
-                Http.Remember(state, a, key, answer);
+                Http.Remember(state, a, "forge", key, answer);
                 state.RaiseInventoryChanged(a);
                 return Results.Json(answer);
             }
@@ -177,11 +177,11 @@ public static class PlayerRoutes
             var a = Http.Caller(ctx, state);
             if (a == null) return Http.Unauthorized();
             var b = await Http.Body(ctx);
-            var key = "craft/" + b.Str("craftId");
+            var key = b.Str("craftId");
             var recipe = Catalog.Recipes.FirstOrDefault(r => r.Code == b.Str("recipeCode"));
             lock (state.Gate)
             {
-                var seen = Http.Replay<Dictionary<string, object>>(state, a, key);
+                var seen = Http.Replay<Dictionary<string, object>>(state, a, "craft", key);
                 if (seen != null) return Results.Json(new Dictionary<string, object>(seen) { ["replayed"] = true });
                 if (recipe == null) return Http.NotFound("There is no such recipe.");
                 var missing = recipe.Costs.Where(c => state.StackCount(a, c.Code) < c.Quantity)
@@ -198,7 +198,7 @@ public static class PlayerRoutes
                     ["recipeCode"] = recipe.Code, ["outputDefinitionId"] = def.Id, ["displayName"] = def.Name,
                     ["quantityGranted"] = recipe.OutputQuantity, ["replayed"] = false
                 };
-                Http.Remember(state, a, key, answer);
+                Http.Remember(state, a, "craft", key, answer);
                 state.RaiseInventoryChanged(a);
                 return Results.Json(answer);
             }
