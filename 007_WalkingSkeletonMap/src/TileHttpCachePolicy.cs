@@ -23,6 +23,27 @@ namespace WalkingSkeleton.Map
             ExpiresUtc = expiresUtc;
         }
 
+        /// <summary>
+        /// no-store forbids storing; max-age wins over Expires; with neither the fallback applies.
+        /// The lifetime never runs past MaximumFreshness.
+        /// </summary>
+        public static TileHttpCachePolicy FromHeaders(string cacheControl, string expires, DateTime utcNow)
+        {
+            TimeSpan? lifetime = null;
+            foreach (string part in (cacheControl ?? "").Split(','))
+            {
+                string directive = part.Trim().ToLowerInvariant();
+                if (directive == "no-store") return new TileHttpCachePolicy(false, utcNow);
+                if (directive.StartsWith("max-age=") && long.TryParse(directive.Substring(8), out long seconds))
+                    lifetime = TimeSpan.FromSeconds(Math.Max(0, Math.Min(seconds, (long)MaximumFreshness.TotalSeconds)));
+            }
+            if (lifetime == null && DateTime.TryParse(expires, System.Globalization.CultureInfo.InvariantCulture,
+                    System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out DateTime expiresUtc))
+                lifetime = expiresUtc < utcNow ? TimeSpan.Zero : expiresUtc - utcNow;
+            TimeSpan freshness = lifetime ?? FallbackFreshness;
+            return new TileHttpCachePolicy(true, utcNow + (freshness > MaximumFreshness ? MaximumFreshness : freshness));
+        }
+
         public bool CanStore { get; }
         public DateTime ExpiresUtc { get; }
     }
