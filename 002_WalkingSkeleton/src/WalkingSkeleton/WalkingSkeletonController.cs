@@ -247,7 +247,7 @@ namespace WalkingSkeleton
         {
             try
             {
-                ChatMessageDto[] history = await _api.GetChatMessagesAsync(channel: channel, count: 50);
+                ChatMessageDto[] history = await _api.GetChatMessagesAsync(channel: channel, limit: 50);
                 // The response may land after a reconnect; stale results are dropped instead of
                 // mixed into the new session.
                 if (!_worldLifecycle.IsOnline(generation))
@@ -352,8 +352,8 @@ namespace WalkingSkeleton
 
                 MailMessageFrame frame = pair.Frame;
                 var entry = new MailEntry(
-                    seq: frame.Seq,
-                    id: frame.MessageId,
+                    id: frame.Seq,
+                    messageId: frame.MessageId,
                     kind: frame.Kind,
                     senderUsername: frame.SenderUsername,
                     body: frame.Body,
@@ -434,7 +434,7 @@ namespace WalkingSkeleton
         {
             try
             {
-                MailInboxResponse inbox = await _api.GetMailInboxAsync(count: 50);
+                MailInboxResponse inbox = await _api.GetMailInboxAsync(limit: 50);
                 if (!_worldLifecycle.IsOnline(generation))
                 {
                     return;
@@ -443,8 +443,8 @@ namespace WalkingSkeleton
                 foreach (MailMessageDto dto in inbox.messages ?? Array.Empty<MailMessageDto>())
                 {
                     entries.Add(new MailEntry(
-                        seq: dto.id,
-                        id: dto.messageId,
+                        id: dto.id,
+                        messageId: dto.messageId,
                         kind: dto.kind,
                         senderUsername: dto.senderUsername,
                         body: dto.body,
@@ -605,7 +605,7 @@ namespace WalkingSkeleton
                     && ex.Message.Contains("WATER_BLOCKED", StringComparison.Ordinal))
                 {
                     spawnedAtDefault = true;                                  // the fix was on water; fall back
-                    anchor = await _api.SetAnchorAsync(defaultSpawnLatitude, defaultSpawnLongitude, "times_square_fallback", accuracyMeters: 0);
+                    anchor = await _api.SetAnchorAsync(defaultSpawnLatitude, defaultSpawnLongitude, "times_square_fallback", horizontalAccuracyMeters: 0);
                 }
                 EnsureCurrent(lease);
             }
@@ -668,7 +668,7 @@ namespace WalkingSkeleton
                 _roamLat = spawnLat; _roamLon = spawnLon;
 
                 // A guaranteed tap target until the server's own completion snapshot arrives.
-                _selfMarker = CreateWorldSprite("sprite_player", new Color(0.15f, 0.8f, 0.3f), order: 12, scale: 0.55f);
+                _selfMarker = CreateWorldSprite("sprite_player", new Color(0.15f, 0.8f, 0.3f), sortingOrder: 12, scale: 0.55f);
                 _selfMarker.position = map.GeoToWorldPosition(_selfLat, _selfLon);
 
                 _territory = new GameObject("TerritoryOverlay").AddComponent<TerritoryOverlay>();
@@ -818,7 +818,7 @@ namespace WalkingSkeleton
                 _ui!.ShowLoading("Relocating…");
                 if (await EnterPlatformWorldAsync() == WorldEntryResult.RetryableFailure)
                 {
-                    StartReconnect(force: true);
+                    StartReconnect(immediate: true);
                 }
                 return true;
             }
@@ -830,7 +830,7 @@ namespace WalkingSkeleton
                 if (_resumeReconnectPending && !_ready && _worldLifecycle.CanConnect)
                 {
                     _resumeReconnectPending = false;
-                    StartReconnect(force: true);
+                    StartReconnect(immediate: true);
                 }
             }
         }

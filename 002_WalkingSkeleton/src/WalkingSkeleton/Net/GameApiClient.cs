@@ -81,6 +81,9 @@ namespace WalkingSkeleton.Net
         public bool isRegistered;
         public bool emailVerified;
         public string createdAt;
+        public bool hasCustomAvatar;
+        public string avatarObjectStorageKey;
+        public string avatarCatalogId;
     }
 
     [Serializable]
@@ -102,6 +105,7 @@ namespace WalkingSkeleton.Net
         public long anchorRevision;
         public string terrain;
         public bool adjustedToLand;
+        public string displayName;
     }
 
     [Serializable]

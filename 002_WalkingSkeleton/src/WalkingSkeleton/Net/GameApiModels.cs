@@ -72,6 +72,14 @@ namespace WalkingSkeleton.Net
         /// </summary>
         public PlatformCharacterXpDto characterXp;
         public PlatformSkillDto[] skills;
+        public string displayName;
+        public PlatformHeroDto activeHero;
+    }
+
+    [Serializable]
+    public class PlatformHeroDto
+    {
+        public int level;
     }
 
     [Serializable]

@@ -67,6 +67,34 @@ namespace WalkingSkeleton.UiToolkit
             }
         }
 
+        /// <summary>
+        /// Fills the widgets from the controller's HUD state, pushes a changed status line into the
+        /// feed, and shows the HUD once the world is ready.
+        /// </summary>
+        public void Tick()
+        {
+            var hud = _controller.GetHudState();
+            if (hud.Ready) _root.style.display = DisplayStyle.Flex;
+            bool hpKnown = hud.Hp >= 0 && hud.MaxHp > 0;
+            _hpFill.style.width = Length.Percent(hpKnown ? 100f * Mathf.Clamp01((float)hud.Hp / hud.MaxHp) : 0f);
+            _hpText.text = hpKnown ? $"{hud.Hp}/{hud.MaxHp}" : "—";
+            _xpFill.style.width = Length.Percent(hud.XpForNextMilestone > 0
+                ? 100f * Mathf.Clamp01((float)hud.XpIntoMilestone / hud.XpForNextMilestone) : 0f);
+            _xpText.text = $"Lv {hud.XpMilestone} · {hud.XpIntoMilestone}/{hud.XpForNextMilestone} XP";
+            _crownsText.text = hud.Crowns.ToString("N0", CultureInfo.InvariantCulture);
+            _weightText.text = hud.CapacityGrams > 0
+                ? $"{Kg(hud.CarriedGrams)} / {Kg(hud.CapacityGrams)} kg"
+                : $"{Kg(hud.CarriedGrams)} kg";
+            _weaponText.text = hud.WeaponLabel;
+            _combatPip.style.display = hud.InCombat ? DisplayStyle.Flex : DisplayStyle.None;
+            _combatText.text = hud.InCombat ? "In combat" : "";
+            if (hud.Status != _lastStatus)
+            {
+                _lastStatus = hud.Status;
+                if (!string.IsNullOrEmpty(hud.Status)) PushFeedLine(hud.Status);
+            }
+        }
+
         public void SetMenuOpen(bool open) => _menuButton.text = open ? "Map" : "Menu";
 
         /// <summary>

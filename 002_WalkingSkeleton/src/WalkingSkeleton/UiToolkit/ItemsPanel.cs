@@ -155,7 +155,7 @@ namespace WalkingSkeleton.UiToolkit
                 _searchDebounce.StartingIn(SearchDebounceMs);
             });
             _search.RegisterCallback<FocusInEvent>(_ => _searchFocused = true);
-            _search.RegisterCallback<FocusOutEvent>(_ =>
+            _search.RegisterCallback<FocusOutEvent>(e =>
             {
                 _searchFocused = false;
                 // A refetch is due only if a change arrived while the field had focus. The flag is
@@ -343,8 +343,8 @@ namespace WalkingSkeleton.UiToolkit
             {
                 if (entry.NeedsDropConfirm)
                     ConfirmDialog.Show(_menu.Dialogs, "Drop " + entry.Name + "?",
-                        "Other players may be able to pick it up.", "Drop", destructive: true,
-                        onConfirmed: () => CommitDropAsync("dropped " + entry.Name,
+                        "Other players may be able to pick it up.", "Drop", danger: true,
+                        onConfirm: () => CommitDropAsync("dropped " + entry.Name,
                             () => _controller.PlatformDropItemAsync(entry.ItemInstanceId)));
                 else
                     CommitDropAsync("dropped " + entry.Name,
@@ -371,8 +371,8 @@ namespace WalkingSkeleton.UiToolkit
             // asks at any quantity.
             if (quantity >= 10 || entry.NeedsDropConfirm)
                 ConfirmDialog.Show(_menu.Dialogs, $"Drop {quantity} {entry.Name}?",
-                    "Other players may be able to pick it up.", "Drop", destructive: true,
-                    onConfirmed: () => CommitDropAsync(status,
+                    "Other players may be able to pick it up.", "Drop", danger: true,
+                    onConfirm: () => CommitDropAsync(status,
                         () => _controller.PlatformDropStackAsync(entry.DefinitionId, quantity)));
             else
                 CommitDropAsync(status, () => _controller.PlatformDropStackAsync(entry.DefinitionId, quantity));
@@ -393,8 +393,8 @@ namespace WalkingSkeleton.UiToolkit
                     // Amounts from 1000 up ask for confirmation. 999 commits directly.
                     if (quantity >= 1000)
                         ConfirmDialog.Show(_menu.Dialogs, "Drop " + amount + " " + wallet.DisplayName + "?",
-                            "Other players may be able to collect them.", "Drop", destructive: true,
-                            onConfirmed: () => CommitDropAsync("dropped " + amount + " " + wallet.DisplayName,
+                            "Other players may be able to collect them.", "Drop", danger: true,
+                            onConfirm: () => CommitDropAsync("dropped " + amount + " " + wallet.DisplayName,
                                 () => _controller.PlatformDropCurrencyAsync(wallet.Currency, quantity)));
                     else
                         CommitDropAsync("dropped " + amount + " " + wallet.DisplayName,
@@ -547,6 +547,14 @@ namespace WalkingSkeleton.UiToolkit
         {
             var row = new VisualElement { pickingMode = PickingMode.Ignore };
             row.AddToClassList("cf-row");
+            return row;
+        }
+
+        // A row holding one child.
+        internal static VisualElement Row(VisualElement child)
+        {
+            var row = Row();
+            row.Add(child);
             return row;
         }
 

@@ -33,17 +33,17 @@ namespace WalkingSkeleton.UiToolkit
         private MenuScreen _menu;
         private ChatBar _chatBar;
         private ChatScreen _chat;
-        private Lifecycle.WalkingSkeletonController _chatController;
+        private WalkingSkeletonController _chatController;
         private AuthFlow _auth;
         private string _authServerBaseUrl;
         private string _authEnvironmentName;
-        private Lifecycle.WalkingSkeletonController _authController;
+        private WalkingSkeletonController _authController;
         private ProfileScreen _profile;
         private GameApiClient _profileApi;
-        private Lifecycle.WalkingSkeletonController _profileController;
+        private WalkingSkeletonController _profileController;
         private MessagesScreen _messages;
         private ToastHost _toasts;
-        private Lifecycle.WalkingSkeletonController _mailController;
+        private WalkingSkeletonController _mailController;
         private WorldContextMenu _contextMenu;
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace WalkingSkeleton.UiToolkit
         }
 
         /// <summary>Shows the login/register surface with the given (possibly user-typed) server.</summary>
-        public void ShowAuth(string serverBaseUrl, string environmentName, Lifecycle.WalkingSkeletonController controller)
+        public void ShowAuth(string serverBaseUrl, string environmentName, WalkingSkeletonController controller)
         {
             _authServerBaseUrl = serverBaseUrl;
             _authEnvironmentName = environmentName;
@@ -106,16 +106,16 @@ namespace WalkingSkeleton.UiToolkit
         }
 
         /// <summary>Features: Home Base — self header. Shows the player's own stat strip over the world.</summary>
-        public void ShowHud(Lifecycle.WalkingSkeletonController controller, System.Action onMenu)
+        public void ShowHud(WalkingSkeletonController controller, System.Action onMenu)
         {
             _hud ??= new HudScreen(_layerHud, controller, onMenu);
         }
 
         /// <summary>Wires the chat channel strip over the world HUD.</summary>
-        public void ShowChatBar(Lifecycle.WalkingSkeletonController controller)
+        public void ShowChatBar(WalkingSkeletonController controller)
         {
             _chatController = controller;
-            _chatBar ??= new ChatBar(_layerHud, controller.ChatState, controller.SetActiveChatChannel, onOpenChat: OpenChat);
+            _chatBar ??= new ChatBar(_layerHud, controller.ChatState, controller.SetActiveChatChannel, onOpen: OpenChat);
         }
 
         /// <summary>Opens the slide-down chat panel.</summary>
@@ -140,7 +140,7 @@ namespace WalkingSkeleton.UiToolkit
         }
 
         /// <summary>Features: Menu — hamburger "more" surface wired to the profile service.</summary>
-        public void AttachMenu(Lifecycle.WalkingSkeletonController controller, GameApiClient api)
+        public void AttachMenu(WalkingSkeletonController controller, GameApiClient api)
         {
             // The first controller and API win; repeat calls do nothing, and they also supply the
             // profile screen.
@@ -159,7 +159,7 @@ namespace WalkingSkeleton.UiToolkit
 
         /// <summary>Wires toasts to the controller's mail and friend-presence events,
         /// honoring the notification settings.</summary>
-        public void AttachMail(Lifecycle.WalkingSkeletonController controller)
+        public void AttachMail(WalkingSkeletonController controller)
         {
             // Guards against attaching the handlers twice, which would show every toast twice.
             if (_mailController != null)
