@@ -10,18 +10,18 @@ namespace Rallavik.Contracts.Protobuf.World.V1 {
     public static MessageDescriptor Descriptor => RealtimeReflection.Descriptor.MessageTypes[0];
     protected override MessageDescriptor TypeDescriptor => Descriptor;
     public long Sequence { get; set; }
-    public ClientHello Hello { get => frame_Case == FrameOneofCase.Hello ? (ClientHello) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Hello; } }
-    public ClientMove Move { get => frame_Case == FrameOneofCase.Move ? (ClientMove) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Move; } }
-    public ClientPing Ping { get => frame_Case == FrameOneofCase.Ping ? (ClientPing) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Ping; } }
-    public InteractCommand Interact { get => frame_Case == FrameOneofCase.Interact ? (InteractCommand) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Interact; } }
+    public ClientHello Hello { get => frameCase_ == FrameOneofCase.Hello ? (ClientHello) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Hello; } }
+    public ClientMove Move { get => frameCase_ == FrameOneofCase.Move ? (ClientMove) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Move; } }
+    public ClientPing Ping { get => frameCase_ == FrameOneofCase.Ping ? (ClientPing) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Ping; } }
+    public InteractCommand Interact { get => frameCase_ == FrameOneofCase.Interact ? (InteractCommand) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Interact; } }
     private object frame_;
     public enum FrameOneofCase { None = 0, Hello = 2, Move = 3, Ping = 4, Interact = 5 }
-    private FrameOneofCase frame_Case = FrameOneofCase.None;
-    public FrameOneofCase FrameCase => frame_Case;
-    public void ClearFrame() { frame_Case = FrameOneofCase.None; frame_ = null; }
+    private FrameOneofCase frameCase_ = FrameOneofCase.None;
+    public FrameOneofCase FrameCase => frameCase_;
+    public void ClearFrame() { frameCase_ = FrameOneofCase.None; frame_ = null; }
     protected override bool Same(ClientFrame other) => Sequence == other.Sequence &&
-      frame_Case == other.frame_Case && object.Equals(frame_, other.frame_);
-    protected override int Hash() => 1 ^ Sequence.GetHashCode() ^ (frame_?.GetHashCode() ?? 0) ^ (int) frame_Case;
+      frameCase_ == other.frameCase_ && object.Equals(frame_, other.frame_);
+    protected override int Hash() => 1 ^ Sequence.GetHashCode() ^ (frame_?.GetHashCode() ?? 0) ^ (int) frameCase_;
     protected override void Write(ref WriteContext output) { W(ref output, 8, Sequence); W(ref output, 18, Hello); W(ref output, 26, Move);
       W(ref output, 34, Ping); W(ref output, 42, Interact); }
     protected override int Size() => S(8, Sequence) + S(18, Hello) + S(26, Move) + S(34, Ping) + S(42, Interact);
@@ -50,25 +50,25 @@ namespace Rallavik.Contracts.Protobuf.World.V1 {
     public static MessageDescriptor Descriptor => RealtimeReflection.Descriptor.MessageTypes[4];
     protected override MessageDescriptor TypeDescriptor => Descriptor;
     public long Sequence { get; set; }
-    public ServerWelcome Welcome { get => frame_Case == FrameOneofCase.Welcome ? (ServerWelcome) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Welcome; } }
-    public ServerReject Reject { get => frame_Case == FrameOneofCase.Reject ? (ServerReject) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Reject; } }
-    public EntitySnapshot Snapshot { get => frame_Case == FrameOneofCase.Snapshot ? (EntitySnapshot) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Snapshot; } }
-    public InputAck Ack { get => frame_Case == FrameOneofCase.Ack ? (InputAck) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Ack; } }
-    public ServerPong Pong { get => frame_Case == FrameOneofCase.Pong ? (ServerPong) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Pong; } }
-    public WorldEventFrame Event { get => frame_Case == FrameOneofCase.Event ? (WorldEventFrame) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Event; } }
-    public ObjectSync ObjectSync { get => frame_Case == FrameOneofCase.ObjectSync ? (ObjectSync) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.ObjectSync; } }
-    public InteractionResult InteractionResult { get => frame_Case == FrameOneofCase.InteractionResult ? (InteractionResult) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.InteractionResult; } }
-    public ChatMessageFrame Chat { get => frame_Case == FrameOneofCase.Chat ? (ChatMessageFrame) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Chat; } }
-    public MailMessageFrame Mail { get => frame_Case == FrameOneofCase.Mail ? (MailMessageFrame) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Mail; } }
-    public PresenceFrame Presence { get => frame_Case == FrameOneofCase.Presence ? (PresenceFrame) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Presence; } }
+    public ServerWelcome Welcome { get => frameCase_ == FrameOneofCase.Welcome ? (ServerWelcome) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Welcome; } }
+    public ServerReject Reject { get => frameCase_ == FrameOneofCase.Reject ? (ServerReject) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Reject; } }
+    public EntitySnapshot Snapshot { get => frameCase_ == FrameOneofCase.Snapshot ? (EntitySnapshot) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Snapshot; } }
+    public InputAck Ack { get => frameCase_ == FrameOneofCase.Ack ? (InputAck) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Ack; } }
+    public ServerPong Pong { get => frameCase_ == FrameOneofCase.Pong ? (ServerPong) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Pong; } }
+    public WorldEventFrame Event { get => frameCase_ == FrameOneofCase.Event ? (WorldEventFrame) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Event; } }
+    public ObjectSync ObjectSync { get => frameCase_ == FrameOneofCase.ObjectSync ? (ObjectSync) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.ObjectSync; } }
+    public InteractionResult InteractionResult { get => frameCase_ == FrameOneofCase.InteractionResult ? (InteractionResult) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.InteractionResult; } }
+    public ChatMessageFrame Chat { get => frameCase_ == FrameOneofCase.Chat ? (ChatMessageFrame) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Chat; } }
+    public MailMessageFrame Mail { get => frameCase_ == FrameOneofCase.Mail ? (MailMessageFrame) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Mail; } }
+    public PresenceFrame Presence { get => frameCase_ == FrameOneofCase.Presence ? (PresenceFrame) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Presence; } }
     private object frame_;
     public enum FrameOneofCase { None = 0, Welcome = 2, Reject = 3, Snapshot = 4, Ack = 5, Pong = 6, Event = 7, ObjectSync = 8, InteractionResult = 9, Chat = 10, Mail = 11, Presence = 12 }
-    private FrameOneofCase frame_Case = FrameOneofCase.None;
-    public FrameOneofCase FrameCase => frame_Case;
-    public void ClearFrame() { frame_Case = FrameOneofCase.None; frame_ = null; }
+    private FrameOneofCase frameCase_ = FrameOneofCase.None;
+    public FrameOneofCase FrameCase => frameCase_;
+    public void ClearFrame() { frameCase_ = FrameOneofCase.None; frame_ = null; }
     protected override bool Same(ServerFrame other) => Sequence == other.Sequence &&
-      frame_Case == other.frame_Case && object.Equals(frame_, other.frame_);
-    protected override int Hash() => 1 ^ Sequence.GetHashCode() ^ (frame_?.GetHashCode() ?? 0) ^ (int) frame_Case;
+      frameCase_ == other.frameCase_ && object.Equals(frame_, other.frame_);
+    protected override int Hash() => 1 ^ Sequence.GetHashCode() ^ (frame_?.GetHashCode() ?? 0) ^ (int) frameCase_;
     protected override void Write(ref WriteContext output) { W(ref output, 8, Sequence); W(ref output, 18, Welcome); W(ref output, 26, Reject);
       W(ref output, 34, Snapshot); W(ref output, 42, Ack); W(ref output, 50, Pong); W(ref output, 58, Event); W(ref output, 66, ObjectSync);
       W(ref output, 74, InteractionResult); W(ref output, 82, Chat); W(ref output, 90, Mail); W(ref output, 98, Presence); }

@@ -9,16 +9,16 @@ namespace Rallavik.Contracts.Protobuf.World.V1 {
   public sealed class SessionToWorker : ContractMessage<SessionToWorker> {
     public static MessageDescriptor Descriptor => WorldWorkerReflection.Descriptor.MessageTypes[30];
     protected override MessageDescriptor TypeDescriptor => Descriptor;
-    public SessionHello Hello { get => frame_Case == FrameOneofCase.Hello ? (SessionHello) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Hello; } }
-    public MoveCommand Move { get => frame_Case == FrameOneofCase.Move ? (MoveCommand) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Move; } }
-    public InteractCommand Interact { get => frame_Case == FrameOneofCase.Interact ? (InteractCommand) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Interact; } }
+    public SessionHello Hello { get => frameCase_ == FrameOneofCase.Hello ? (SessionHello) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Hello; } }
+    public MoveCommand Move { get => frameCase_ == FrameOneofCase.Move ? (MoveCommand) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Move; } }
+    public InteractCommand Interact { get => frameCase_ == FrameOneofCase.Interact ? (InteractCommand) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Interact; } }
     private object frame_;
     public enum FrameOneofCase { None = 0, Hello = 1, Move = 2, Interact = 3 }
-    private FrameOneofCase frame_Case = FrameOneofCase.None;
-    public FrameOneofCase FrameCase => frame_Case;
-    public void ClearFrame() { frame_Case = FrameOneofCase.None; frame_ = null; }
-    protected override bool Same(SessionToWorker other) => frame_Case == other.frame_Case && object.Equals(frame_, other.frame_);
-    protected override int Hash() => 1 ^ (frame_?.GetHashCode() ?? 0) ^ (int) frame_Case;
+    private FrameOneofCase frameCase_ = FrameOneofCase.None;
+    public FrameOneofCase FrameCase => frameCase_;
+    public void ClearFrame() { frameCase_ = FrameOneofCase.None; frame_ = null; }
+    protected override bool Same(SessionToWorker other) => frameCase_ == other.frameCase_ && object.Equals(frame_, other.frame_);
+    protected override int Hash() => 1 ^ (frame_?.GetHashCode() ?? 0) ^ (int) frameCase_;
     protected override void Write(ref WriteContext output) { W(ref output, 10, Hello); W(ref output, 18, Move); W(ref output, 26, Interact); }
     protected override int Size() => S(10, Hello) + S(18, Move) + S(26, Interact);
     protected override void Merge(SessionToWorker other) {
@@ -707,20 +707,20 @@ namespace Rallavik.Contracts.Protobuf.World.V1 {
   public sealed class WorkerToSession : ContractMessage<WorkerToSession> {
     public static MessageDescriptor Descriptor => WorldWorkerReflection.Descriptor.MessageTypes[59];
     protected override MessageDescriptor TypeDescriptor => Descriptor;
-    public EntitySnapshot Snapshot { get => frame_Case == FrameOneofCase.Snapshot ? (EntitySnapshot) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Snapshot; } }
-    public InputAck Ack { get => frame_Case == FrameOneofCase.Ack ? (InputAck) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Ack; } }
-    public RouteChange RouteChange { get => frame_Case == FrameOneofCase.RouteChange ? (RouteChange) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.RouteChange; } }
-    public WorldEventFrame Event { get => frame_Case == FrameOneofCase.Event ? (WorldEventFrame) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.Event; } }
-    public ObjectSync ObjectSync { get => frame_Case == FrameOneofCase.ObjectSync ? (ObjectSync) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.ObjectSync; } }
-    public InteractionResult InteractionResult { get => frame_Case == FrameOneofCase.InteractionResult ? (InteractionResult) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.InteractionResult; } }
-    public SessionEnd SessionEnd { get => frame_Case == FrameOneofCase.SessionEnd ? (SessionEnd) frame_ : null; set { frame_ = value; frame_Case = value == null ? FrameOneofCase.None : FrameOneofCase.SessionEnd; } }
+    public EntitySnapshot Snapshot { get => frameCase_ == FrameOneofCase.Snapshot ? (EntitySnapshot) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Snapshot; } }
+    public InputAck Ack { get => frameCase_ == FrameOneofCase.Ack ? (InputAck) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Ack; } }
+    public RouteChange RouteChange { get => frameCase_ == FrameOneofCase.RouteChange ? (RouteChange) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.RouteChange; } }
+    public WorldEventFrame Event { get => frameCase_ == FrameOneofCase.Event ? (WorldEventFrame) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.Event; } }
+    public ObjectSync ObjectSync { get => frameCase_ == FrameOneofCase.ObjectSync ? (ObjectSync) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.ObjectSync; } }
+    public InteractionResult InteractionResult { get => frameCase_ == FrameOneofCase.InteractionResult ? (InteractionResult) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.InteractionResult; } }
+    public SessionEnd SessionEnd { get => frameCase_ == FrameOneofCase.SessionEnd ? (SessionEnd) frame_ : null; set { frame_ = value; frameCase_ = value == null ? FrameOneofCase.None : FrameOneofCase.SessionEnd; } }
     private object frame_;
     public enum FrameOneofCase { None = 0, Snapshot = 1, Ack = 2, RouteChange = 3, Event = 4, ObjectSync = 5, InteractionResult = 6, SessionEnd = 7 }
-    private FrameOneofCase frame_Case = FrameOneofCase.None;
-    public FrameOneofCase FrameCase => frame_Case;
-    public void ClearFrame() { frame_Case = FrameOneofCase.None; frame_ = null; }
-    protected override bool Same(WorkerToSession other) => frame_Case == other.frame_Case && object.Equals(frame_, other.frame_);
-    protected override int Hash() => 1 ^ (frame_?.GetHashCode() ?? 0) ^ (int) frame_Case;
+    private FrameOneofCase frameCase_ = FrameOneofCase.None;
+    public FrameOneofCase FrameCase => frameCase_;
+    public void ClearFrame() { frameCase_ = FrameOneofCase.None; frame_ = null; }
+    protected override bool Same(WorkerToSession other) => frameCase_ == other.frameCase_ && object.Equals(frame_, other.frame_);
+    protected override int Hash() => 1 ^ (frame_?.GetHashCode() ?? 0) ^ (int) frameCase_;
     protected override void Write(ref WriteContext output) { W(ref output, 10, Snapshot); W(ref output, 18, Ack); W(ref output, 26, RouteChange);
       W(ref output, 34, Event); W(ref output, 42, ObjectSync); W(ref output, 50, InteractionResult); W(ref output, 58, SessionEnd); }
     protected override int Size() => S(10, Snapshot) + S(18, Ack) + S(26, RouteChange) + S(34, Event) + S(42, ObjectSync) +
@@ -1054,26 +1054,26 @@ namespace Rallavik.Contracts.Protobuf.World.V1 {
   public sealed class WorldEventFrame : ContractMessage<WorldEventFrame> {
     public static MessageDescriptor Descriptor => WorldWorkerReflection.Descriptor.MessageTypes[68];
     protected override MessageDescriptor TypeDescriptor => Descriptor;
-    public AttackResolvedEvent AttackResolved { get => event_Case == EventOneofCase.AttackResolved ? (AttackResolvedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.AttackResolved; } }
-    public EngagementStartedEvent EngagementStarted { get => event_Case == EventOneofCase.EngagementStarted ? (EngagementStartedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.EngagementStarted; } }
-    public EngagementEndedEvent EngagementEnded { get => event_Case == EventOneofCase.EngagementEnded ? (EngagementEndedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.EngagementEnded; } }
-    public ResourceGatheredEvent ResourceGathered { get => event_Case == EventOneofCase.ResourceGathered ? (ResourceGatheredEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.ResourceGathered; } }
-    public FlagPlacedEvent FlagPlaced { get => event_Case == EventOneofCase.FlagPlaced ? (FlagPlacedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.FlagPlaced; } }
-    public FlagRemovedEvent FlagRemoved { get => event_Case == EventOneofCase.FlagRemoved ? (FlagRemovedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.FlagRemoved; } }
-    public EntityTeleportedEvent EntityTeleported { get => event_Case == EventOneofCase.EntityTeleported ? (EntityTeleportedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.EntityTeleported; } }
-    public SkillXpEvent SkillXp { get => event_Case == EventOneofCase.SkillXp ? (SkillXpEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.SkillXp; } }
-    public GatherCanceledEvent GatherCanceled { get => event_Case == EventOneofCase.GatherCanceled ? (GatherCanceledEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.GatherCanceled; } }
-    public ItemUsedEvent ItemUsed { get => event_Case == EventOneofCase.ItemUsed ? (ItemUsedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.ItemUsed; } }
-    public InventoryChangedEvent InventoryChanged { get => event_Case == EventOneofCase.InventoryChanged ? (InventoryChangedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.InventoryChanged; } }
-    public RewardGrantedEvent RewardGranted { get => event_Case == EventOneofCase.RewardGranted ? (RewardGrantedEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.RewardGranted; } }
-    public NoticeEvent Notice { get => event_Case == EventOneofCase.Notice ? (NoticeEvent) event_ : null; set { event_ = value; event_Case = value == null ? EventOneofCase.None : EventOneofCase.Notice; } }
+    public AttackResolvedEvent AttackResolved { get => eventCase_ == EventOneofCase.AttackResolved ? (AttackResolvedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.AttackResolved; } }
+    public EngagementStartedEvent EngagementStarted { get => eventCase_ == EventOneofCase.EngagementStarted ? (EngagementStartedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.EngagementStarted; } }
+    public EngagementEndedEvent EngagementEnded { get => eventCase_ == EventOneofCase.EngagementEnded ? (EngagementEndedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.EngagementEnded; } }
+    public ResourceGatheredEvent ResourceGathered { get => eventCase_ == EventOneofCase.ResourceGathered ? (ResourceGatheredEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.ResourceGathered; } }
+    public FlagPlacedEvent FlagPlaced { get => eventCase_ == EventOneofCase.FlagPlaced ? (FlagPlacedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.FlagPlaced; } }
+    public FlagRemovedEvent FlagRemoved { get => eventCase_ == EventOneofCase.FlagRemoved ? (FlagRemovedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.FlagRemoved; } }
+    public EntityTeleportedEvent EntityTeleported { get => eventCase_ == EventOneofCase.EntityTeleported ? (EntityTeleportedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.EntityTeleported; } }
+    public SkillXpEvent SkillXp { get => eventCase_ == EventOneofCase.SkillXp ? (SkillXpEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.SkillXp; } }
+    public GatherCanceledEvent GatherCanceled { get => eventCase_ == EventOneofCase.GatherCanceled ? (GatherCanceledEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.GatherCanceled; } }
+    public ItemUsedEvent ItemUsed { get => eventCase_ == EventOneofCase.ItemUsed ? (ItemUsedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.ItemUsed; } }
+    public InventoryChangedEvent InventoryChanged { get => eventCase_ == EventOneofCase.InventoryChanged ? (InventoryChangedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.InventoryChanged; } }
+    public RewardGrantedEvent RewardGranted { get => eventCase_ == EventOneofCase.RewardGranted ? (RewardGrantedEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.RewardGranted; } }
+    public NoticeEvent Notice { get => eventCase_ == EventOneofCase.Notice ? (NoticeEvent) event_ : null; set { event_ = value; eventCase_ = value == null ? EventOneofCase.None : EventOneofCase.Notice; } }
     private object event_;
     public enum EventOneofCase { None = 0, AttackResolved = 1, EngagementStarted = 2, EngagementEnded = 3, ResourceGathered = 4, FlagPlaced = 5, FlagRemoved = 6, EntityTeleported = 7, SkillXp = 8, GatherCanceled = 9, ItemUsed = 10, InventoryChanged = 11, RewardGranted = 12, Notice = 13 }
-    private EventOneofCase event_Case = EventOneofCase.None;
-    public EventOneofCase EventCase => event_Case;
-    public void ClearEvent() { event_Case = EventOneofCase.None; event_ = null; }
-    protected override bool Same(WorldEventFrame other) => event_Case == other.event_Case && object.Equals(event_, other.event_);
-    protected override int Hash() => 1 ^ (event_?.GetHashCode() ?? 0) ^ (int) event_Case;
+    private EventOneofCase eventCase_ = EventOneofCase.None;
+    public EventOneofCase EventCase => eventCase_;
+    public void ClearEvent() { eventCase_ = EventOneofCase.None; event_ = null; }
+    protected override bool Same(WorldEventFrame other) => eventCase_ == other.eventCase_ && object.Equals(event_, other.event_);
+    protected override int Hash() => 1 ^ (event_?.GetHashCode() ?? 0) ^ (int) eventCase_;
     protected override void Write(ref WriteContext output) { W(ref output, 10, AttackResolved); W(ref output, 18, EngagementStarted);
       W(ref output, 26, EngagementEnded); W(ref output, 34, ResourceGathered); W(ref output, 42, FlagPlaced); W(ref output, 50, FlagRemoved);
       W(ref output, 58, EntityTeleported); W(ref output, 66, SkillXp); W(ref output, 74, GatherCanceled); W(ref output, 82, ItemUsed);

@@ -338,21 +338,21 @@ namespace Rallavik.Contracts.Protobuf.World.V1 {
     public AuthorityStamp Authority { get; set; }
     private string mutationId_ = "";
     public string MutationId { get => mutationId_; set => mutationId_ = ProtoPreconditions.CheckNotNull(value, "value"); }
-    public WorldObject Upsert { get => mutation_Case == MutationOneofCase.Upsert ? (WorldObject) mutation_ : null; set { mutation_ = value; mutation_Case = value == null ? MutationOneofCase.None : MutationOneofCase.Upsert; } }
-    public string RemoveObjectId { get => mutation_Case == MutationOneofCase.RemoveObjectId ? (string) mutation_ : ""; set { mutation_ = ProtoPreconditions.CheckNotNull(value, "value"); mutation_Case = MutationOneofCase.RemoveObjectId; } }
+    public WorldObject Upsert { get => mutationCase_ == MutationOneofCase.Upsert ? (WorldObject) mutation_ : null; set { mutation_ = value; mutationCase_ = value == null ? MutationOneofCase.None : MutationOneofCase.Upsert; } }
+    public string RemoveObjectId { get => mutationCase_ == MutationOneofCase.RemoveObjectId ? (string) mutation_ : ""; set { mutation_ = ProtoPreconditions.CheckNotNull(value, "value"); mutationCase_ = MutationOneofCase.RemoveObjectId; } }
     private object mutation_;
     public enum MutationOneofCase { None = 0, Upsert = 3, RemoveObjectId = 4 }
-    private MutationOneofCase mutation_Case = MutationOneofCase.None;
-    public MutationOneofCase MutationCase => mutation_Case;
-    public void ClearMutation() { mutation_Case = MutationOneofCase.None; mutation_ = null; }
+    private MutationOneofCase mutationCase_ = MutationOneofCase.None;
+    public MutationOneofCase MutationCase => mutationCase_;
+    public void ClearMutation() { mutationCase_ = MutationOneofCase.None; mutation_ = null; }
     protected override bool Same(ApplyObjectMutationRequest other) => object.Equals(Authority, other.Authority) && MutationId == other.MutationId &&
-      mutation_Case == other.mutation_Case && object.Equals(mutation_, other.mutation_);
+      mutationCase_ == other.mutationCase_ && object.Equals(mutation_, other.mutation_);
     protected override int Hash() => 1 ^ (Authority?.GetHashCode() ?? 0) ^ MutationId.GetHashCode() ^
-      (mutation_?.GetHashCode() ?? 0) ^ (int) mutation_Case;
+      (mutation_?.GetHashCode() ?? 0) ^ (int) mutationCase_;
     protected override void Write(ref WriteContext output) { W(ref output, 10, Authority); W(ref output, 18, MutationId); W(ref output, 26, Upsert);
-      if (mutation_Case == MutationOneofCase.RemoveObjectId) { output.WriteTag(34); output.WriteString(RemoveObjectId); } }
+      if (mutationCase_ == MutationOneofCase.RemoveObjectId) { output.WriteTag(34); output.WriteString(RemoveObjectId); } }
     protected override int Size() => S(10, Authority) + S(18, MutationId) + S(26, Upsert) +
-      (mutation_Case == MutationOneofCase.RemoveObjectId ? 1 + CodedOutputStream.ComputeStringSize(RemoveObjectId) : 0);
+      (mutationCase_ == MutationOneofCase.RemoveObjectId ? 1 + CodedOutputStream.ComputeStringSize(RemoveObjectId) : 0);
     protected override void Merge(ApplyObjectMutationRequest other) {
       if (other.Authority != null) (Authority ??= new AuthorityStamp()).MergeFrom(other.Authority);
       if (other.MutationId.Length != 0) MutationId = other.MutationId;
