@@ -35,7 +35,7 @@ namespace WalkingSkeleton.Tests
                     input.SkipLastField();
                     Assert.True(input.IsAtEnd, $"{md.Name}.{fd.Name}: more than the one field written");
                     IMessage parsed = md.Parser.ParseFrom(bytes);
-                    Assert.True(one.Equals(parsed), $"{md.Name}.{fd.Name}: parsed back unequal");
+                    Assert.True(one.Equals(parsed) && !parsed.Equals(md.Parser.ParseFrom(ByteString.Empty)), $"{md.Name}.{fd.Name}: parsed back unequal");
                 }
                 IMessage back = md.Parser.ParseFrom(all.ToByteArray());
                 Assert.True(all.Equals(back) && all.GetHashCode() == back.GetHashCode(), md.Name + ": parsed back unequal");
