@@ -14,16 +14,11 @@ namespace WalkingSkeleton.Config
 
         public static EnvironmentConfig Active { get; private set; }
 
-        // Only a successful resolution is kept, so a failed boot reads the file again.
+        // Reads the file on every call (the game makes one per boot); Active changes only on success.
         public static async Task EnsureResolvedAsync()
         {
-            if (Active != null)
-            {
-                return;
-            }
-
             TextAsset file = Resources.Load<TextAsset>(ResourcePath);
-            if (file == null || string.IsNullOrWhiteSpace(file.text))
+            if (file == null)
             {
                 throw new EnvironmentConfigException(
                     "This build has no server settings, so it cannot find the realm. Please reinstall the game.");
