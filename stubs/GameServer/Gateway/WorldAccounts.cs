@@ -174,7 +174,7 @@ public sealed partial class ServerState
         return item == null ? 0 : (ItemInfo(item.DefinitionId)?.BasePower ?? 0) / 2 + item.Step;
     }
 
-    // Skill XP: level n needs 50·(n−1)² XP. Returns the skill's total and the new level when one was reached (else 0).
+    // Skill XP on the REST side's level curve. Returns the skill's total and the new level when one was reached (else 0).
     (long, int) AddSkillXp(string accountId, string skill, long xp)
     {
         var a = FindAccount(accountId);
@@ -182,7 +182,7 @@ public sealed partial class ServerState
         long before = a.SkillXp.TryGetValue(skill, out var v) ? v : 0, after = before + xp;
         a.SkillXp[skill] = after;
         a.TotalXp += xp;
-        int oldLevel = 1 + (int)Math.Sqrt(before / 50.0), newLevel = 1 + (int)Math.Sqrt(after / 50.0);
+        int oldLevel = PlayerRoutes.SkillLevel(before), newLevel = PlayerRoutes.SkillLevel(after);
         return (after, newLevel > oldLevel ? newLevel : 0);
     }
 
