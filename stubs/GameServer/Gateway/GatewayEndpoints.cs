@@ -51,14 +51,14 @@ public sealed class GatewaySession
                 ErrorDetail refusal = first?.Hello == null
                     ? new ErrorDetail { Code = "hello_expected", Message = "The first frame must be a hello." }
                     : null;
-                if (refusal == null) lock (_state.WorldLock) refusal = _state.Join(this, first.Hello);
+                if (refusal == null) lock (_state.Gate) refusal = _state.Join(this, first.Hello);
                 if (refusal != null) { Send(new ServerFrame { Reject = new ServerReject { Error = refusal } }); return; }
             }
             while (true)
             {
                 ClientFrame frame = await ReceiveAsync(aborted);
                 if (frame == null) break;
-                lock (_state.WorldLock) _state.Handle(this, frame);
+                lock (_state.Gate) _state.Handle(this, frame);
             }
         }
         catch (OperationCanceledException) { }
@@ -66,7 +66,7 @@ public sealed class GatewaySession
         catch (InvalidProtocolBufferException) { }
         finally
         {
-            lock (_state.WorldLock) _state.Leave(this);
+            lock (_state.Gate) _state.Leave(this);
             _outbox.Writer.TryComplete();
             try { await writer; } catch { }
             try
@@ -107,7 +107,7 @@ public sealed partial class ServerState
 {
     static ErrorDetail Error(string code, string message) => new() { Code = code, Message = message };
 
-    // Under WorldLock. Null on success; otherwise the refusal to send.
+    // Under Gate. Null on success; otherwise the refusal to send.
     public ErrorDetail Join(GatewaySession s, ClientHello hello)
     {
         if (!TakeTicket(hello.Ticket, hello.Nonce, out string accountId))

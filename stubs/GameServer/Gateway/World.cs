@@ -76,7 +76,6 @@ public sealed class Thing
 
 public sealed partial class ServerState
 {
-    public object WorldLock => Gate;
     public readonly Dictionary<string, Avatar> Avatars = new();
     public readonly Dictionary<string, Being> Beings = new();
     public readonly Dictionary<string, Thing> Things = new();
@@ -91,7 +90,7 @@ public sealed partial class ServerState
         TravelMaxCostDistance = 20000, Reach = 35, SeedSpacing = 250, ViewRadius = 400, LeashRadius = 70;
     public const long TravelMinCost = 1, TravelMaxCost = 25, SwingMs = 1200, CombatCoolMs = 6000, GatherMs = 3000;
 
-        public static string NewId(string prefix) => prefix + "_" + Guid.NewGuid().ToString("N")[..12];
+    public static string NewId(string prefix) => prefix + "_" + Guid.NewGuid().ToString("N")[..12];
     public static double Meters(double lat1, double lon1, double lat2, double lon2) => TravelMath.DistanceMeters(lat1, lon1, lat2, lon2);
     public static (double, double) Offset(double lat, double lon, double north, double east) =>
         (lat + north / 111320.0, lon + east / (111320.0 * Math.Cos(lat * Math.PI / 180)));
@@ -244,7 +243,7 @@ public sealed partial class ServerState
             {
                 while (await timer.WaitForNextTickAsync(stopping))
                 {
-                    try { lock (WorldLock) Tick(); }
+                    try { lock (Gate) Tick(); }
                     catch (Exception e) { Console.Error.WriteLine("[gateway] tick failed: " + e); }
                 }
             }
