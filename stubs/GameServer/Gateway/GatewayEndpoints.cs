@@ -117,7 +117,7 @@ public sealed partial class ServerState
         if (!Avatars.TryGetValue(accountId, out Avatar a))
             Avatars[accountId] = a = new Avatar { AccountId = accountId, Lat = lat, Lon = lon, RoamLat = lat, RoamLon = lon };
         // A new anchor (first entry, or a relocation) puts the player there; a plain reconnect keeps its spot.
-        if (a.Sessions == 0 && Meters(a.RoamLat, a.RoamLon, lat, lon) > 1 && Meters(a.AnchorLat, a.AnchorLon, lat, lon) > 1)
+        if (Meters(a.AnchorLat, a.AnchorLon, lat, lon) > 1)
         {
             a.Lat = a.RoamLat = lat; a.Lon = a.RoamLon = lon; a.ToLat = a.ToLon = null;
         }
