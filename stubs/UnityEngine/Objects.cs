@@ -221,6 +221,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
+        internal int yieldFrame;
         internal bool stopped, done;
     }
 

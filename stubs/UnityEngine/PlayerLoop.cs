@@ -147,6 +147,9 @@ namespace UnityEngine
             Context.Drain();
         });
 
+        // Runs host work (UI input) as part of the loop: on its SynchronizationContext, exceptions logged.
+        public static void Run(Action body) => OnLoopThread(() => { try { body(); } catch (Exception e) { Debug.LogException(e); } });
+
         static void OnLoopThread(Action body)
         {
             SynchronizationContext previous = SynchronizationContext.Current;
@@ -250,7 +253,7 @@ namespace UnityEngine
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.stopped || !co.owner.IsAlive || !co.owner.gameObject.activeInHierarchy) co.done = true;
-                else if (Ready(co.waitingOn)) Advance(co);
+                else if (Ready(co.waitingOn) && (co.waitingOn != null || Time.frameCount > co.yieldFrame)) Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
         }
@@ -276,6 +279,7 @@ namespace UnityEngine
                 object yielded = top.Current;
                 if (yielded is IEnumerator nested && !(yielded is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
                 co.waitingOn = yielded;
+                co.yieldFrame = Time.frameCount;
                 return;
             }
             co.done = true;

@@ -1,0 +1,256 @@
+// Stand-in for the Unity player and the game's scene (not Unity's code): builds the scene in code (the map
+// renderer and the game controller), runs the player loop at about 30 frames a second and turns typed
+// lines into what a player's screen, pointer, keyboard and device would deliver.
+using System;
+using System.Collections.Generic;
+
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UIElements;
+
+namespace UnityPlayer
+{
+    public sealed class PlayerHost
+    {
+        public const float FrameSeconds = 1f / 30f;
+        readonly List<string> log = new List<string>();
+        readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        double nextFrameAt;
+
+        public GameObject MapObject { get; }
+        public GameObject GameObject { get; }
+        public bool HasQuit { get; private set; }
+
+        // Sleep between frames to hold about 30 fps (tests may turn it off to run frames back to back).
+        public bool Paced { get; set; } = true;
+
+        public PlayerHost(string dataDirectory = null, string resourcesDirectory = null)
+        {
+            if (dataDirectory != null) Application.persistentDataPath = Path.GetFullPath(dataDirectory);
+            if (resourcesDirectory != null) Resources.Roots.Insert(0, Path.GetFullPath(resourcesDirectory));
+            Application.logMessageReceived += OnLog;
+
+            // The scene: the map renderer, and the controller that finds it and attaches its own UI.
+            MapObject = new GameObject("Map");
+            AddByName(MapObject, "Spikes.TileRendering.TileRenderingSpike");
+            GameObject = new GameObject("WalkingSkeleton");
+            AddByName(GameObject, "WalkingSkeleton.WalkingSkeletonController");
+            RunFrames(1);
+        }
+
+        static void AddByName(GameObject host, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", WalkingSkeleton");
+            if (type == null) Debug.LogError($"Scene: {typeName} is not in the game build.");
+            else host.AddComponent(type);
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            lock (log) log.Add(type == LogType.Log ? condition : $"{type.ToString().ToLowerInvariant()}: {condition}");
+        }
+
+        public void RunFrames(int count)
+        {
+            for (int i = 0; i < count && !HasQuit; i++)
+            {
+                if (Paced)
+                {
+                    double wait = nextFrameAt - clock.Elapsed.TotalSeconds;
+                    if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+                    nextFrameAt = Math.Max(nextFrameAt + FrameSeconds, clock.Elapsed.TotalSeconds);
+                }
+                PlayerLoopDriver.RunFrame(Paced ? -1f : FrameSeconds);
+            }
+        }
+
+        public void Wait(double seconds) => RunFrames(Math.Max(1, (int)Math.Round(seconds / FrameSeconds)));
+
+        // Runs one typed line and returns what it printed.
+        public string Execute(string line)
+        {
+            string[] parts = (line ?? "").Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return "";
+            string command = parts[0].ToLowerInvariant(), rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (command)
+            {
+                case "show": return Show();
+                case "type": return TypeInto(rest);
+                case "click": return Click(rest);
+                case "key": return Key(rest);
+                case "tap": return TryCoordinate(rest, out double lat, out double lon) ? Tap(lat, lon) : "usage: tap <lat> <lon>";
+                case "location":
+                    if (!TryCoordinate(rest, out lat, out lon)) return "usage: location <lat> <lon>";
+                    UnityEngine.Input.location.SetFix(lat, lon);
+                    RunFrames(1);
+                    return "";
+                case "pause": PlayerLoopDriver.RaisePause(true); RunFrames(1); return "";
+                case "resume": PlayerLoopDriver.RaisePause(false); RunFrames(1); return "";
+                case "wait":
+                    if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds)) return "usage: wait <seconds>";
+                    Wait(seconds);
+                    return "";
+                case "quit": Quit(); return "";
+                default: return "commands: show, type <field> <text>, click <button>, key escape|enter, tap <lat> <lon>, location <lat> <lon>, pause, resume, wait <seconds>, quit";
+            }
+        }
+
+        public void Quit()
+        {
+            if (HasQuit) return;
+            PlayerLoopDriver.Quit();
+            Application.logMessageReceived -= OnLog;
+            HasQuit = true;
+        }
+
+        static bool TryCoordinate(string text, out double lat, out double lon)
+        {
+            lat = lon = 0;
+            string[] p = text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+            return p.Length == 2 && double.TryParse(p[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
+                && double.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
+        }
+
+        // The roots of every live UI document.
+        static IEnumerable<VisualElement> Roots()
+        {
+            UIDocument document = UnityEngine.Object.FindAnyObjectByType<UIDocument>();
+            return document == null ? Enumerable.Empty<VisualElement>() : new[] { document.rootVisualElement };
+        }
+
+        static bool Shown(VisualElement e) => e.style.display != DisplayStyle.None && e.style.visibility != Visibility.Hidden;
+
+        static IEnumerable<VisualElement> Visible(VisualElement e)
+        {
+            if (!Shown(e)) yield break;
+            yield return e;
+            foreach (VisualElement child in e.Children())
+                foreach (VisualElement v in Visible(child)) yield return v;
+        }
+
+        static IEnumerable<VisualElement> VisibleElements() => Roots().SelectMany(Visible);
+
+        static string Plain(string text) => Regex.Replace(text ?? "", "<[^>]*>", "").Trim();
+
+        static string FieldKey(TextField f) =>
+            !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder : f.name ?? "";
+
+        // The visible UI in tree order, then the log lines since the last show.
+        public string Show()
+        {
+            var output = new StringBuilder();
+            foreach (VisualElement e in VisibleElements())
+            {
+                string disabled = e.enabledInHierarchy ? "" : " (disabled)";
+                switch (e)
+                {
+                    case Button b:
+                        output.AppendLine($"[{(Plain(b.text) is { Length: > 0 } label ? label : b.name)}]{disabled}");
+                        break;
+                    case TextElement t when Plain(t.text).Length > 0:
+                        output.AppendLine(Plain(t.text));
+                        break;
+                    case TextField f:
+                        output.AppendLine($"{FieldKey(f)} = {(f.isPasswordField ? new string('*', f.value.Length) : f.value)}{disabled}");
+                        break;
+                }
+            }
+            lock (log)
+            {
+                foreach (string line in log) output.AppendLine("log: " + line);
+                log.Clear();
+            }
+            return output.ToString().TrimEnd();
+        }
+
+        string TypeInto(string rest)
+        {
+            TextField best = null;
+            string bestKey = null;
+            foreach (TextField f in VisibleElements().OfType<TextField>())
+            {
+                foreach (string key in new[] { f.label, f.textEdition.placeholder, f.name })
+                    if (!string.IsNullOrEmpty(key) && (bestKey == null || key.Length > bestKey.Length)
+                        && rest.StartsWith(key, StringComparison.OrdinalIgnoreCase) && (rest.Length == key.Length || rest[key.Length] == ' '))
+                    {
+                        best = f;
+                        bestKey = key;
+                    }
+            }
+            if (best == null) return "no visible text field named like that";
+            bool typed = false;
+            PlayerLoopDriver.Run(() => typed = PanelInput.Type(best, rest.Substring(bestKey.Length).TrimStart()));
+            if (!typed) return $"{bestKey} is disabled";
+            RunFrames(1);
+            return "";
+        }
+
+        string Click(string text)
+        {
+            Button[] buttons = VisibleElements().OfType<Button>().Where(b => b.enabledInHierarchy).ToArray();
+            Button button = buttons.FirstOrDefault(b => string.Equals(Plain(b.text), text, StringComparison.OrdinalIgnoreCase))
+                ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
+            if (button == null)
+            {
+                Button[] partial = buttons.Where(b => Plain(b.text).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+                if (partial.Length != 1) return partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
+                button = partial[0];
+            }
+            PlayerLoopDriver.Run(() => PanelInput.Click(button));
+            RunFrames(1);
+            return "";
+        }
+
+        string Key(string name)
+        {
+            Keyboard keyboard = Keyboard.current;
+            IPanel panel = Roots().FirstOrDefault()?.panel;
+            switch (name.ToLowerInvariant())
+            {
+                case "escape":
+                    PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Escape, '\0'));
+                    Press(keyboard.escapeKey);
+                    return "";
+                case "enter":
+                    PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Return, '\n'));
+                    Press(keyboard.enterKey);
+                    return "";
+                default:
+                    return "usage: key escape|enter";
+            }
+        }
+
+        void Press(UnityEngine.InputSystem.Controls.ButtonControl button)
+        {
+            button.QueueState(true);
+            button.QueueState(false);
+            RunFrames(2);
+        }
+
+        // Presses and releases the mouse where the map shows that coordinate, so the map's own input
+        // code sees the tap.
+        string Tap(double latitude, double longitude)
+        {
+            Component map = MapObject.GetComponents<Component>().FirstOrDefault(c => c.GetType().FullName == "Spikes.TileRendering.TileRenderingSpike");
+            MethodInfo geoToWorld = map?.GetType().GetMethod("GeoToWorldPosition", new[] { Type.GetType("WalkingSkeleton.Map.GeoCoordinate, WalkingSkeleton") });
+            Camera camera = Camera.main;
+            if (geoToWorld == null || camera == null) return "the map is not ready";
+            object coordinate = Activator.CreateInstance(geoToWorld.GetParameters()[0].ParameterType, latitude, longitude);
+            Vector3 screen = camera.WorldToScreenPoint((Vector3)geoToWorld.Invoke(map, new[] { coordinate }));
+            if (screen.x < 0 || screen.y < 0 || screen.x >= Screen.width || screen.y >= Screen.height) return "that point is off the screen";
+            Mouse mouse = Mouse.current;
+            mouse.position.Set(new Vector2(screen.x, screen.y));
+            mouse.leftButton.QueueState(true);
+            mouse.leftButton.QueueState(false);
+            RunFrames(2);
+            return "";
+        }
+    }
+}
