@@ -14,6 +14,7 @@ namespace WalkingSkeleton.UiToolkit
     /// </summary>
     public sealed class AuthFlow
     {
+        private const string PrefLegacyRefreshToken = "cf_refresh_token";
         private static readonly string[] Genders = { "female", "male" };
 
         private readonly VisualElement _root;
@@ -68,10 +69,15 @@ namespace WalkingSkeleton.UiToolkit
             try
             {
                 await _api.LoadStoredSessionAsync();
-                // Tokens kept by an older build move into the current store once.
-                var legacy = _store.LegacyRefreshToken;
-                if (!_api.IsAuthenticated && !string.IsNullOrEmpty(legacy))
+                // A refresh token kept by an older build moves into the current store once; the
+                // key is dropped so a later sign-out can't bring it back.
+                var legacy = PlayerPrefs.GetString(PrefLegacyRefreshToken, "");
+                if (legacy.Length > 0)
+                {
                     await _api.MigrateLegacySessionAsync(legacy);
+                    PlayerPrefs.DeleteKey(PrefLegacyRefreshToken);
+                    PlayerPrefs.Save();
+                }
             }
             catch (Exception ex)
             {
@@ -122,7 +128,8 @@ namespace WalkingSkeleton.UiToolkit
             var email = Field("Email", "email");
             var user = Field("Username", "username");
             var password = Field("Password", "password", password: true);
-            string gender = null;
+            // Gender is optional; an empty one goes as "".
+            string gender = "";
             Body("Gender");
             var chips = new VisualElement { pickingMode = PickingMode.Ignore };
             chips.AddToClassList("cf-inv-chips");
@@ -144,8 +151,8 @@ namespace WalkingSkeleton.UiToolkit
             Actions(
                 PanelUi.RowButton("Register", true, () =>
                 {
-                    if (Refused(Text(email).Length == 0 || Text(user).Length == 0 || string.IsNullOrEmpty(password.value) || gender == null,
-                            "An email, a username, a password and a gender are required.", server))
+                    if (Refused(Text(email).Length == 0 || Text(user).Length == 0 || string.IsNullOrEmpty(password.value),
+                            "An email, a username and a password are required.", server))
                         return;
                     _ = RunAsync("Creating your account…", () => _api.RegisterAsync(Text(email), Text(user), password.value, gender), Enter);
                 }),

@@ -233,7 +233,7 @@ namespace WalkingSkeleton.UiToolkit
             if (_menu.Can("goto_player"))
                 headActions.Add(PanelUi.AsyncRowButton("Go To Player", false,
                     () => RunAsync(() => _api.GoToPlayerAsync(player.playerId), $"Moved you to {who}.")));
-            if (_menu.Can("unban_account"))
+            if (_menu.Can("ban"))
                 headActions.Add(PanelUi.AsyncRowButton("Unban", false,
                     () => RunAsync(() => _api.UnbanAsync(player.accountId), $"Unbanned {who}.")));
             head.Add(headActions);
@@ -258,7 +258,7 @@ namespace WalkingSkeleton.UiToolkit
                         ? Refuse("A whole number of wood above zero is required.")
                         : RunAsync(() => _api.GrantWoodAsync(player.playerId, quantity), $"Granted {quantity} wood to {who}."));
             }
-            if (_menu.Can("ban_account"))
+            if (_menu.Can("ban"))
             {
                 var reason = Field("Ban reason", "staff-ban-reason");
                 var hours = Field("Ban hours", "staff-ban-hours");
