@@ -142,32 +142,42 @@ namespace UnityPlayer
         static string FieldKey(TextField f) =>
             !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder : f.name ?? "";
 
+        // A button's caption: its text, else the text of the labels inside it, else its name.
+        static string Caption(Button b) =>
+            Plain(b.text) is { Length: > 0 } text ? text
+            : string.Join(" ", Visible(b).OfType<TextElement>().Select(t => Plain(t.text)).Where(t => t.Length > 0)) is { Length: > 0 } inner ? inner
+            : b.name ?? "";
+
         // The visible UI in tree order, then the log lines since the last show.
         public string Show()
         {
             var output = new StringBuilder();
-            foreach (VisualElement e in VisibleElements())
-            {
-                string disabled = e.enabledInHierarchy ? "" : " (disabled)";
-                switch (e)
-                {
-                    case Button b:
-                        output.AppendLine($"[{(Plain(b.text) is { Length: > 0 } label ? label : b.name)}]{disabled}");
-                        break;
-                    case TextElement t when Plain(t.text).Length > 0:
-                        output.AppendLine(Plain(t.text));
-                        break;
-                    case TextField f:
-                        output.AppendLine($"{FieldKey(f)} = {(f.isPasswordField ? new string('*', f.value.Length) : f.value)}{disabled}");
-                        break;
-                }
-            }
+            foreach (VisualElement root in Roots()) Describe(root, output);
             lock (log)
             {
                 foreach (string line in log) output.AppendLine("log: " + line);
                 log.Clear();
             }
             return output.ToString().TrimEnd();
+        }
+
+        static void Describe(VisualElement e, StringBuilder output)
+        {
+            if (!Shown(e)) return;
+            string disabled = e.enabledInHierarchy ? "" : " (disabled)";
+            switch (e)
+            {
+                case Button b:
+                    output.AppendLine($"[{Caption(b)}]{disabled}");
+                    return;
+                case TextElement t when Plain(t.text).Length > 0:
+                    output.AppendLine(Plain(t.text));
+                    break;
+                case TextField f:
+                    output.AppendLine($"{FieldKey(f)} = {(f.isPasswordField ? new string('*', f.value.Length) : f.value)}{disabled}");
+                    break;
+            }
+            foreach (VisualElement child in e.Children()) Describe(child, output);
         }
 
         string TypeInto(string rest)
@@ -195,11 +205,11 @@ namespace UnityPlayer
         string Click(string text)
         {
             Button[] buttons = VisibleElements().OfType<Button>().Where(b => b.enabledInHierarchy).ToArray();
-            Button button = buttons.FirstOrDefault(b => string.Equals(Plain(b.text), text, StringComparison.OrdinalIgnoreCase))
+            Button button = buttons.FirstOrDefault(b => string.Equals(Caption(b), text, StringComparison.OrdinalIgnoreCase))
                 ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
             if (button == null)
             {
-                Button[] partial = buttons.Where(b => Plain(b.text).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+                Button[] partial = buttons.Where(b => Caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
                 if (partial.Length != 1) return partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
                 button = partial[0];
             }
