@@ -145,6 +145,8 @@ namespace UnityEngine
             Broadcast("OnApplicationQuit");
             foreach (GameObject go in GameObject.Live.ToArray()) DestroyNow(go);
             Context.Drain();
+            coroutines.Clear();
+            UIElements.Scheduler.Clear();
         });
 
         // Runs host work (UI input) as part of the loop: on its SynchronizationContext, exceptions logged.

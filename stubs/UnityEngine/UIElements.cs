@@ -370,6 +370,8 @@ namespace UnityEngine.UIElements
             }
         }
 
+        internal static void Clear() => items.Clear();
+
         internal static void Tick(long now)
         {
             foreach (Item item in items.ToArray())

@@ -7,13 +7,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
+using Spikes.TileRendering;
+using WalkingSkeleton.Map;
 
 namespace UnityPlayer
 {
@@ -25,6 +26,7 @@ namespace UnityPlayer
         double nextFrameAt;
 
         public GameObject MapObject { get; }
+        public TileRenderingSpike Map { get; }
         public GameObject GameObject { get; }
         public bool HasQuit { get; private set; }
 
@@ -39,7 +41,7 @@ namespace UnityPlayer
 
             // The scene: the map renderer, and the controller that finds it and attaches its own UI.
             MapObject = new GameObject("Map");
-            AddByName(MapObject, "Spikes.TileRendering.TileRenderingSpike");
+            Map = MapObject.AddComponent<TileRenderingSpike>();
             GameObject = new GameObject("WalkingSkeleton");
             AddByName(GameObject, "WalkingSkeleton.WalkingSkeletonController");
             RunFrames(1);
@@ -248,12 +250,9 @@ namespace UnityPlayer
         // code sees the tap.
         string Tap(double latitude, double longitude)
         {
-            Component map = MapObject.GetComponents<Component>().FirstOrDefault(c => c.GetType().FullName == "Spikes.TileRendering.TileRenderingSpike");
-            MethodInfo geoToWorld = map?.GetType().GetMethod("GeoToWorldPosition", new[] { Type.GetType("WalkingSkeleton.Map.GeoCoordinate, WalkingSkeleton") });
             Camera camera = Camera.main;
-            if (geoToWorld == null || camera == null) return "the map is not ready";
-            object coordinate = Activator.CreateInstance(geoToWorld.GetParameters()[0].ParameterType, latitude, longitude);
-            Vector3 screen = camera.WorldToScreenPoint((Vector3)geoToWorld.Invoke(map, new[] { coordinate }));
+            if (camera == null) return "the map is not ready";
+            Vector3 screen = camera.WorldToScreenPoint(Map.GeoToWorldPosition(new GeoCoordinate(latitude, longitude)));
             if (screen.x < 0 || screen.y < 0 || screen.x >= Screen.width || screen.y >= Screen.height) return "that point is off the screen";
             Mouse mouse = Mouse.current;
             mouse.position.Set(new Vector2(screen.x, screen.y));
