@@ -7,13 +7,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
+using Spikes.TileRendering;
+using WalkingSkeleton.Map;
 
 namespace UnityPlayer
 {
@@ -25,6 +26,7 @@ namespace UnityPlayer
         double nextFrameAt;
 
         public GameObject MapObject { get; }
+        public TileRenderingSpike Map { get; }
         public GameObject GameObject { get; }
         public bool HasQuit { get; private set; }
 
@@ -39,7 +41,7 @@ namespace UnityPlayer
 
             // The scene: the map renderer, and the controller that finds it and attaches its own UI.
             MapObject = new GameObject("Map");
-            AddByName(MapObject, "Spikes.TileRendering.TileRenderingSpike");
+            Map = MapObject.AddComponent<TileRenderingSpike>();
             GameObject = new GameObject("WalkingSkeleton");
             AddByName(GameObject, "WalkingSkeleton.WalkingSkeletonController");
             RunFrames(1);
@@ -142,32 +144,42 @@ namespace UnityPlayer
         static string FieldKey(TextField f) =>
             !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder : f.name ?? "";
 
+        // A button's caption: its text, else the text of the labels inside it, else its name.
+        static string Caption(Button b) =>
+            Plain(b.text) is { Length: > 0 } text ? text
+            : string.Join(" ", Visible(b).OfType<TextElement>().Select(t => Plain(t.text)).Where(t => t.Length > 0)) is { Length: > 0 } inner ? inner
+            : b.name ?? "";
+
         // The visible UI in tree order, then the log lines since the last show.
         public string Show()
         {
             var output = new StringBuilder();
-            foreach (VisualElement e in VisibleElements())
-            {
-                string disabled = e.enabledInHierarchy ? "" : " (disabled)";
-                switch (e)
-                {
-                    case Button b:
-                        output.AppendLine($"[{(Plain(b.text) is { Length: > 0 } label ? label : b.name)}]{disabled}");
-                        break;
-                    case TextElement t when Plain(t.text).Length > 0:
-                        output.AppendLine(Plain(t.text));
-                        break;
-                    case TextField f:
-                        output.AppendLine($"{FieldKey(f)} = {(f.isPasswordField ? new string('*', f.value.Length) : f.value)}{disabled}");
-                        break;
-                }
-            }
+            foreach (VisualElement root in Roots()) Describe(root, output);
             lock (log)
             {
                 foreach (string line in log) output.AppendLine("log: " + line);
                 log.Clear();
             }
             return output.ToString().TrimEnd();
+        }
+
+        static void Describe(VisualElement e, StringBuilder output)
+        {
+            if (!Shown(e)) return;
+            string disabled = e.enabledInHierarchy ? "" : " (disabled)";
+            switch (e)
+            {
+                case Button b:
+                    output.AppendLine($"[{Caption(b)}]{disabled}");
+                    return;
+                case TextElement t when Plain(t.text).Length > 0:
+                    output.AppendLine(Plain(t.text));
+                    break;
+                case TextField f:
+                    output.AppendLine($"{FieldKey(f)} = {(f.isPasswordField ? new string('*', f.value.Length) : f.value)}{disabled}");
+                    break;
+            }
+            foreach (VisualElement child in e.Children()) Describe(child, output);
         }
 
         string TypeInto(string rest)
@@ -195,11 +207,11 @@ namespace UnityPlayer
         string Click(string text)
         {
             Button[] buttons = VisibleElements().OfType<Button>().Where(b => b.enabledInHierarchy).ToArray();
-            Button button = buttons.FirstOrDefault(b => string.Equals(Plain(b.text), text, StringComparison.OrdinalIgnoreCase))
+            Button button = buttons.FirstOrDefault(b => string.Equals(Caption(b), text, StringComparison.OrdinalIgnoreCase))
                 ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
             if (button == null)
             {
-                Button[] partial = buttons.Where(b => Plain(b.text).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+                Button[] partial = buttons.Where(b => Caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
                 if (partial.Length != 1) return partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
                 button = partial[0];
             }
@@ -238,12 +250,9 @@ namespace UnityPlayer
         // code sees the tap.
         string Tap(double latitude, double longitude)
         {
-            Component map = MapObject.GetComponents<Component>().FirstOrDefault(c => c.GetType().FullName == "Spikes.TileRendering.TileRenderingSpike");
-            MethodInfo geoToWorld = map?.GetType().GetMethod("GeoToWorldPosition", new[] { Type.GetType("WalkingSkeleton.Map.GeoCoordinate, WalkingSkeleton") });
             Camera camera = Camera.main;
-            if (geoToWorld == null || camera == null) return "the map is not ready";
-            object coordinate = Activator.CreateInstance(geoToWorld.GetParameters()[0].ParameterType, latitude, longitude);
-            Vector3 screen = camera.WorldToScreenPoint((Vector3)geoToWorld.Invoke(map, new[] { coordinate }));
+            if (camera == null) return "the map is not ready";
+            Vector3 screen = camera.WorldToScreenPoint(Map.GeoToWorldPosition(new GeoCoordinate(latitude, longitude)));
             if (screen.x < 0 || screen.y < 0 || screen.x >= Screen.width || screen.y >= Screen.height) return "that point is off the screen";
             Mouse mouse = Mouse.current;
             mouse.position.Set(new Vector2(screen.x, screen.y));
