@@ -207,17 +207,32 @@ namespace UnityPlayer
         string Click(string text)
         {
             Button[] buttons = VisibleElements().OfType<Button>().Where(b => b.enabledInHierarchy).ToArray();
-            Button button = buttons.FirstOrDefault(b => string.Equals(Caption(b), text, StringComparison.OrdinalIgnoreCase))
-                ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
+            // Of equal captions the top-most (drawn last, e.g. a dialog over a list) wins; "<row text> <caption>"
+            // picks the button of one row (e.g. "Mail Toasts On"), a text above it being the first one of an enclosing element.
+            VisualElement button = buttons.LastOrDefault(b => string.Equals(Caption(b), text, StringComparison.OrdinalIgnoreCase))
+                ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase))
+                ?? buttons.LastOrDefault(b => RowTexts(b).Any(r => string.Equals(r + " " + Caption(b), text, StringComparison.OrdinalIgnoreCase)));
             if (button == null)
             {
                 Button[] partial = buttons.Where(b => Caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
-                if (partial.Length != 1) return partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
-                button = partial[0];
+                if (partial.Length > 1) return $"'{text}' matches several buttons";
+                // No button: a tap on that text lands on the nearest element under it that takes the pointer.
+                button = partial.Length == 1 ? partial[0] : VisibleElements().OfType<TextElement>()
+                    .Where(t => !(t is Button) && string.Equals(Plain(t.text), text, StringComparison.OrdinalIgnoreCase))
+                    .Select(t => { VisualElement e = t; while (e != null && e.pickingMode == PickingMode.Ignore) e = e.parent; return e; })
+                    .LastOrDefault(e => e != null && e.enabledInHierarchy);
+                if (button == null) return $"no visible enabled button '{text}'";
             }
             PlayerLoopDriver.Run(() => PanelInput.Click(button));
             RunFrames(1);
             return "";
+        }
+
+        // The first text shown in each enclosing element (a row's title among them).
+        static IEnumerable<string> RowTexts(Button b)
+        {
+            for (VisualElement e = b.parent; e != null; e = e.parent)
+                if (Visible(e).OfType<TextElement>().FirstOrDefault(t => !(t is Button) && Plain(t.text).Length > 0) is TextElement t) yield return Plain(t.text);
         }
 
         string Key(string name)
