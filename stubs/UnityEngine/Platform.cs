@@ -130,9 +130,12 @@ namespace UnityEngine
     {
         public static readonly List<string> Roots = new List<string> { Path.Combine(AppContext.BaseDirectory, "Resources") };
         static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        static string loadedRoots;
 
         public static T Load<T>(string path) where T : Object
         {
+            // Another set of roots (a new player in the same process) starts from an empty cache.
+            if (string.Join("\n", Roots) is var roots && roots != loadedRoots) { loaded.Clear(); loadedRoots = roots; }
             if (loaded.TryGetValue((path, typeof(T)), out Object cached) && cached != null) return (T)cached;
             foreach (string root in Roots)
             {

@@ -539,7 +539,8 @@ namespace UnityEngine.UIElements
         {
             focusable = true;
             clicked += clickEvent;
-            RegisterCallback<ClickEvent>(_ => { if (enabledInHierarchy) clicked?.Invoke(); });
+            // The button takes the click: a button around it (a list row holding a Delete button) does not fire too.
+            RegisterCallback<ClickEvent>(e => { if (enabledInHierarchy) clicked?.Invoke(); e.StopPropagation(); });
         }
     }
 

@@ -142,7 +142,12 @@ namespace UnityPlayer
         static string Plain(string text) => Regex.Replace(text ?? "", "<[^>]*>", "").Trim();
 
         static string FieldKey(TextField f) =>
-            !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder : f.name ?? "";
+            !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder
+            : !string.IsNullOrEmpty(f.name) ? f.name : Unnamed(f);
+
+        // A field with no label, placeholder or name is known by its place among such fields on screen: #1, #2…
+        static string Unnamed(TextField f) => "#" + (VisibleElements().OfType<TextField>()
+            .Where(t => string.IsNullOrEmpty(t.label) && string.IsNullOrEmpty(t.textEdition.placeholder) && string.IsNullOrEmpty(t.name)).ToList().IndexOf(f) + 1);
 
         // A button's caption: its text, else the text of the labels inside it, else its name.
         static string Caption(Button b) =>
@@ -188,7 +193,7 @@ namespace UnityPlayer
             string bestKey = null;
             foreach (TextField f in VisibleElements().OfType<TextField>())
             {
-                foreach (string key in new[] { f.label, f.textEdition.placeholder, f.name })
+                foreach (string key in new[] { f.label, f.textEdition.placeholder, f.name, FieldKey(f) })
                     if (!string.IsNullOrEmpty(key) && (bestKey == null || key.Length > bestKey.Length)
                         && rest.StartsWith(key, StringComparison.OrdinalIgnoreCase) && (rest.Length == key.Length || rest[key.Length] == ' '))
                     {

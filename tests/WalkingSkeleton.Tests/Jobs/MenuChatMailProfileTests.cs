@@ -1,0 +1,244 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace WalkingSkeleton.Tests.Jobs
+{
+    [Collection("Unity statics")]
+    public class MenuChatMailProfileTests
+    {
+        // Typed lines that must all be taken (a click on a missing button prints why).
+        static void Do(Game game, params string[] lines) => Assert.Equal("", game.Do(lines));
+
+        // Runs frames until the server's state shows the effect.
+        static void Until(Game game, System.Func<bool> reached)
+        {
+            for (int i = 0; i < 80 && !reached(); i++) game.Player.Wait(0.25);
+            Assert.True(reached());
+        }
+
+        [Fact]
+        public void MenuItemsGearEnhanceCraftAndSkills()
+        {
+            using var game = new Game();
+            game.Register("ann");
+            Account ann = game.Account("ann");
+            ItemInstance sword = ann.Items.Single(i => i.DefinitionId == "iron_sword");
+
+            // F1 the Menu button opens the grid (its label flips to Map), no Staff button without permissions; Esc closes it
+            Do(game, "click Menu");
+            string menu = game.WaitFor("[Skills]");
+            Assert.Contains("[Map]", menu);
+            Assert.DoesNotContain("[Staff]", menu);
+            Do(game, "key escape");
+            Assert.Contains("[Menu]", game.WaitGone("[Skills]"));
+
+            // F2 inventory: weight bar, sections, search
+            Do(game, "click Menu", "click Items");
+            string items = game.WaitFor("WEAPONS");
+            Assert.Contains("Inventory Weight: 18.70 / 50.00 kg", items);
+            Assert.Contains("MATERIALS", items);
+            Do(game, "type Search items… bow");
+            Assert.Contains("Hunting Bow +0", game.WaitGone("CONSUMABLES"));
+            Do(game, "type Search items… zzz");
+            game.WaitFor("No items match.");
+            Do(game, "type Search items…");
+            game.WaitFor("CONSUMABLES");
+
+            // F3 unequip and equip the sword from its row
+            Do(game, "click Iron Sword +0", "click Unequip");
+            game.WaitFor("unequipped Iron Sword");
+            Assert.Equal("", sword.EquippedSlot);
+            game.WaitFor("[Equip]");
+            Do(game, "click Equip");
+            game.WaitFor("\nequipped Iron Sword");
+            Assert.Equal("weapon", sword.EquippedSlot);
+
+            // F4 enhance the equipped sword: wood is spent, the next cost shows
+            game.WaitFor("[Enhance (10w, 100%)]");
+            Do(game, "click Enhance (10w, 100%)");
+            game.WaitFor("enhancement SUCCESS — now +1 (-10 wood)");
+            game.WaitFor("[Enhance (20w, 90%)]");
+            Assert.Equal(1, sword.EnhancementStep);
+            Assert.Equal(140, game.State.StackCount(ann, "wood"));
+
+            // F7 craft: a confirmed recipe, and one short of materials
+            Do(game, "click Back", "click Crafting");
+            game.WaitFor("Bundle of Arrows ×10");
+            Do(game, "click Bundle of Arrows ×10 Craft", "click Craft");
+            game.WaitFor("Crafted Arrows ×10.");
+            Assert.Equal(30, game.State.StackCount(ann, "arrows"));
+            Do(game, "click Healing Potion Craft");
+            game.WaitFor("You need 1 more Wolf Pelt.");
+            Do(game, "click OK");
+
+            // F8 skills
+            Do(game, "click Back", "click Skills");
+            Assert.Contains("Woodcutting\nLevel 1 of 99 · 0 / 50 XP", game.WaitFor("Woodcutting"));
+        }
+
+        [Fact]
+        public void TravelRelocateAndMailToastsOff()
+        {
+            using var game = new Game();
+            game.Register("cara");
+            Account cara = game.Account("cara");
+            string bob = game.OtherPlayer("bob");
+
+            // F9 travel to a named location: distance and fare per row, then teleported there
+            Do(game, "click Menu", "click Travel");
+            Assert.Contains("Central Park\n3.2 km · 3 wayfeathers", game.WaitFor("[Travel to Central Park]"));
+            Do(game, "click Travel to Central Park");
+            game.WaitFor("Travelled to Central Park.");
+            game.WaitFor("teleported");
+            Assert.True(ServerState.DistanceMeters(cara.Lat, cara.Lon, 40.7829, -73.9654) < 50);
+
+            // F10 relocate: the device fix becomes the anchor, and the world is entered again there
+            Do(game, "click Back", "click Settings", "location 40.7484 -73.9857", "click Relocate");
+            game.WaitFor("Relocated to your location.", 40);
+            Assert.Equal((40.7484, -73.9857), (cara.AnchorLat, cara.AnchorLon));
+
+            // F11 mail toasts off: the pref flips and a new mail raises no toast
+            Do(game, "click Mail Toasts On");
+            game.WaitFor("[Off]");
+            Assert.Equal(0, PlayerPrefs.GetInt("cf_toast_mail", 1));
+            game.Rest(bob, "POST", "/v1/mail/messages", new { toUsername = "cara", body = "Quiet mail.", clientMessageId = "m1" });
+            Do(game, "key escape", "click Menu", "click Messages");
+            string inbox = game.WaitFor("[bob Quiet mail.");
+            Assert.DoesNotContain("\nQuiet mail.\n", inbox);
+        }
+
+        [Fact]
+        public void StaffModeratesAnotherPlayer()
+        {
+            using var game = new Game("--staff", "sam");
+            game.Register("sam");
+            game.OtherPlayer("bob");
+            Account sam = game.Account("sam"), bob = game.Account("bob");
+            lock (game.State.Gate) (bob.Lat, bob.Lon) = (40.7527, -73.9772);
+
+            // F1 the Staff button shows for a player with permissions; F12 search, inspect, rename, grant, ban/unban, role, go to
+            Do(game, "click Menu");
+            game.WaitFor("[Staff]");
+            Do(game, "click Staff", "type Player name bob", "click Search");
+            game.WaitFor("[Select bob]");
+            Do(game, "click Select bob", "click Inspect");
+            game.WaitFor("Not banned.");
+            Do(game, "type New display name Bobby", "click Rename");
+            game.WaitFor("Renamed bob to Bobby.");
+            Do(game, "type Wood amount 40", "click Grant Wood");
+            game.WaitFor("Granted 40 wood to bob.");
+            Do(game, "type Ban reason spam", "type Ban hours 2", "click Ban");
+            game.WaitFor("Banned bob for 2 hours.");
+            Assert.True(bob.IsBanned(System.DateTimeOffset.UtcNow));
+            Do(game, "click Unban");
+            game.WaitFor("Unbanned bob.");
+            Do(game, "type Role moderator", "click Set Role");
+            game.WaitFor("bob is now moderator.");
+            Assert.Equal(("Bobby", 190L, false, "moderator"),
+                (bob.DisplayName, game.State.StackCount(bob, "wood"), bob.IsBanned(System.DateTimeOffset.UtcNow), bob.Role));
+            Do(game, "click Go To Player");
+            game.WaitFor("Moved you to bob.");
+            game.WaitFor("teleported");
+            Assert.True(ServerState.DistanceMeters(sam.Lat, sam.Lon, bob.Lat, bob.Lon) < 50);
+        }
+
+        [Fact]
+        public void ChatAndMail()
+        {
+            using var game = new Game();
+            game.Register("dana");
+            Account dana = game.Account("dana");
+            string bob = game.OtherPlayer("bob");
+
+            // G1 the chat bar switches to Help, and the channel is kept for the next start
+            Do(game, "click Help");
+            Assert.Equal("help", PlayerPrefs.GetString("cf_chat_channel"));
+            // G2 a message bob posts there arrives live in the bar; the line opens the chat
+            game.Rest(bob, "POST", "/v1/chat/messages", new { channel = "help", body = "anyone around?", clientMessageId = "c1" });
+            game.WaitFor("bob: anyone around?");
+            Do(game, "click bob: anyone around?");
+            game.WaitFor("[bob:]\nanyone around?");
+            // G3 send: the input clears, the row shows, the server has it
+            Do(game, "type chat-input hello bob", "click Send");
+            Assert.Contains("chat-input =\n", game.WaitFor("dana:\nhello bob"));
+            Assert.Contains(game.State.Chat["help"], r => r.Username == "dana" && r.Body == "hello bob");
+            Do(game, "key escape");
+
+            // H1 a mail from bob shows as a toast and in the inbox; opening it marks it read
+            game.Rest(bob, "POST", "/v1/mail/messages", new { toUsername = "dana", body = "Want to trade wood?", clientMessageId = "m1" });
+            game.WaitFor("\nWant to trade wood?\n");
+            Do(game, "click Menu", "click Messages", "click bob Want to trade wood?");
+            game.WaitFor("[Delete]\n[Close]");
+            Do(game, "click Close");
+            Until(game, () => game.State.Mail.Single(m => m.Body == "Want to trade wood?").Read);
+
+            // H4 answer a passage request from its message
+            game.Rest(bob, "POST", "/v1/players/me/passage/requests", new { username = "dana" });
+            game.WaitFor("bob asks for passage");
+            Do(game, "click bob asks", "click Grant Passage");
+            game.WaitFor("bob may now travel your flags.");
+            Assert.Contains(game.Account("bob").Id, dana.PassageGranted);
+
+            // H2 compose and send
+            Do(game, "click Compose", "type #1 bob", "type #2 Come over", "click Send");
+            game.WaitFor("Message sent to bob.");
+            Assert.Contains(game.State.Mail, m => m.SenderUsername == "dana" && m.Body == "Come over");
+
+            // H3 delete the (oldest, lowest) trade message from its row
+            Do(game, "click Delete");
+            game.WaitGone("Want to trade wood?");
+            Assert.DoesNotContain(game.State.Mail, m => m.Body == "Want to trade wood?");
+        }
+
+        [Fact]
+        public void ProfileBioTrophiesAndFriends()
+        {
+            using var game = new Game();
+            game.Register("eve");
+            Account eve = game.Account("eve");
+            string bob = game.OtherPlayer("bob"), cy = game.OtherPlayer("cy");
+            game.Rest(cy, "POST", "/v1/players/me/friends/requests", new { username = "eve" });
+
+            // I1 own profile
+            Do(game, "click Menu", "click Profile");
+            Assert.Contains("Crowns\n250", game.WaitFor("No bio yet — More ▸ Edit Bio."));
+            // I3 edit the bio
+            Do(game, "click More", "click Edit Bio", "type #1 Woodcutter of the north.", "click Save");
+            game.WaitFor("Woodcutter of the north.");
+            Assert.Equal("Woodcutter of the north.", eve.Bio);
+            // I4 show off a trophy, then take it down
+            Do(game, "click More", "click Add Trophy");
+            game.WaitFor("[Hunting Bow]");
+            Do(game, "click Hunting Bow");
+            game.WaitFor("[Remove]");
+            Assert.Single(eve.Trophies);
+            Do(game, "click Remove");
+            game.WaitGone("[Remove]");
+            Assert.Empty(eve.Trophies);
+
+            // I5 accept cy's request from the Friends tab
+            Do(game, "click Friends");
+            game.WaitFor("[Accept]");
+            Do(game, "click Accept");
+            game.WaitFor("[cy]");
+            Assert.Contains(game.Account("cy").Id, eve.Friends);
+            // I2 another player's profile (from a chat name), I5 add bob as a friend there
+            game.Rest(bob, "POST", "/v1/chat/messages", new { channel = "general", body = "hi all", clientMessageId = "c1" });
+            Do(game, "click < Back", "key escape");
+            game.WaitFor("bob: hi all");
+            Do(game, "click bob: hi all", "click bob:", "click Visit Profile");
+            game.WaitFor("[Add Friend]");
+            Do(game, "click Add Friend");
+            game.WaitGone("[Add Friend]");
+            Assert.Contains(eve.Id, game.Account("bob").IncomingRequests);
+            // I5 remove cy, from the friend row's profile
+            Do(game, "click < Back", "key escape", "click Menu", "click Profile", "click Friends");
+            game.WaitFor("[cy]");
+            Do(game, "click cy", "click Visit Profile", "click More", "click Remove Friend");
+            game.WaitFor("[Add Friend]");
+            Assert.Empty(eve.Friends);
+        }
+    }
+}
