@@ -233,10 +233,10 @@ namespace UnityPlayer
             return "";
         }
 
-        // The first text shown in each enclosing element (a row's title among them).
+        // The first text shown in each enclosing element that holds no other button of that caption (a row's title).
         static IEnumerable<string> RowTexts(Button b)
         {
-            for (VisualElement e = b.parent; e != null; e = e.parent)
+            for (VisualElement e = b.parent; e != null && Visible(e).OfType<Button>().Count(o => Caption(o) == Caption(b)) == 1; e = e.parent)
                 if (Visible(e).OfType<TextElement>().FirstOrDefault(t => !(t is Button) && Plain(t.text).Length > 0) is TextElement t) yield return Plain(t.text);
         }
 

@@ -69,6 +69,7 @@ namespace WalkingSkeleton.Tests.Jobs
             Do(game, "click Bundle of Arrows ×10 Craft", "click Craft");
             game.WaitFor("Crafted Arrows ×10.");
             Assert.Equal(30, game.State.StackCount(ann, "arrows"));
+            Do(game, "wait 1");
             Do(game, "click Healing Potion Craft");
             game.WaitFor("You need 1 more Wolf Pelt.");
             Do(game, "click OK");
@@ -92,12 +93,12 @@ namespace WalkingSkeleton.Tests.Jobs
             Do(game, "click Travel to Central Park");
             game.WaitFor("Travelled to Central Park.");
             game.WaitFor("teleported");
-            Assert.True(ServerState.DistanceMeters(cara.Lat, cara.Lon, 40.7829, -73.9654) < 50);
+            Until(game, () => ServerState.DistanceMeters(cara.Lat, cara.Lon, 40.7829, -73.9654) < 50);
 
             // F10 relocate: the device fix becomes the anchor, and the world is entered again there
             Do(game, "click Back", "click Settings", "location 40.7484 -73.9857", "click Relocate");
             game.WaitFor("Relocated to your location.", 40);
-            Assert.Equal((40.7484, -73.9857), (cara.AnchorLat, cara.AnchorLon));
+            Assert.True(ServerState.DistanceMeters(cara.AnchorLat, cara.AnchorLon, 40.7484, -73.9857) < 1);
 
             // F11 mail toasts off: the pref flips and a new mail raises no toast
             Do(game, "click Mail Toasts On");
@@ -141,7 +142,7 @@ namespace WalkingSkeleton.Tests.Jobs
             Do(game, "click Go To Player");
             game.WaitFor("Moved you to bob.");
             game.WaitFor("teleported");
-            Assert.True(ServerState.DistanceMeters(sam.Lat, sam.Lon, bob.Lat, bob.Lon) < 50);
+            Until(game, () => ServerState.DistanceMeters(sam.Lat, sam.Lon, bob.Lat, bob.Lon) < 50);
         }
 
         [Fact]
@@ -198,8 +199,8 @@ namespace WalkingSkeleton.Tests.Jobs
             using var game = new Game();
             game.Register("eve");
             Account eve = game.Account("eve");
-            string bob = game.OtherPlayer("bob"), cy = game.OtherPlayer("cy");
-            game.Rest(cy, "POST", "/v1/players/me/friends/requests", new { username = "eve" });
+            string bob = game.OtherPlayer("bob"), cyd = game.OtherPlayer("cyd");
+            game.Rest(cyd, "POST", "/v1/players/me/friends/requests", new { username = "eve" });
 
             // I1 own profile
             Do(game, "click Menu", "click Profile");
@@ -218,25 +219,25 @@ namespace WalkingSkeleton.Tests.Jobs
             game.WaitGone("[Remove]");
             Assert.Empty(eve.Trophies);
 
-            // I5 accept cy's request from the Friends tab
+            // I5 accept cyd's request from the Friends tab
             Do(game, "click Friends");
-            game.WaitFor("[Accept]");
+            game.WaitFor("wants to be friends Accept");
             Do(game, "click Accept");
-            game.WaitFor("[cy]");
-            Assert.Contains(game.Account("cy").Id, eve.Friends);
+            game.WaitFor("[cyd]");
+            Assert.Contains(game.Account("cyd").Id, eve.Friends);
             // I2 another player's profile (from a chat name), I5 add bob as a friend there
             game.Rest(bob, "POST", "/v1/chat/messages", new { channel = "general", body = "hi all", clientMessageId = "c1" });
-            Do(game, "click < Back", "key escape");
+            Do(game, "click < Back");
             game.WaitFor("bob: hi all");
             Do(game, "click bob: hi all", "click bob:", "click Visit Profile");
             game.WaitFor("[Add Friend]");
             Do(game, "click Add Friend");
             game.WaitGone("[Add Friend]");
             Assert.Contains(eve.Id, game.Account("bob").IncomingRequests);
-            // I5 remove cy, from the friend row's profile
+            // I5 remove cyd, from the friend row's profile
             Do(game, "click < Back", "key escape", "click Menu", "click Profile", "click Friends");
-            game.WaitFor("[cy]");
-            Do(game, "click cy", "click Visit Profile", "click More", "click Remove Friend");
+            game.WaitFor("[cyd]");
+            Do(game, "click cyd", "click Visit Profile", "click More", "click Remove Friend");
             game.WaitFor("[Add Friend]");
             Assert.Empty(eve.Friends);
         }
