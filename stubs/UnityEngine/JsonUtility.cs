@@ -71,7 +71,7 @@ namespace UnityEngine
         }
 
         static bool IsComposite(Type t) =>
-            !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t) && t != typeof(decimal)
+            !t.IsAbstract && !t.IsGenericType && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t)
             && (t.IsDefined(typeof(SerializableAttribute)) || (t.IsValueType && t.Namespace == "UnityEngine"));
 
         static void WriteObject(Utf8JsonWriter w, object obj, Type type, int depth)

@@ -29,6 +29,7 @@ namespace UnityPlayer
                 lines.Add("quit");
             }) { IsBackground = true };
 
+            Console.CancelKeyPress += (_, e) => { e.Cancel = true; lines.Add("quit"); };
             var host = new PlayerHost(data, resources);
             Console.WriteLine("Player running. Type a command (show, type, click, key, tap, location, pause, resume, wait, quit).");
             reader.Start();
