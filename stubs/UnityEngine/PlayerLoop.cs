@@ -120,8 +120,10 @@ namespace UnityEngine
             OnLoopThread(() =>
             {
                 Time.frameCount++;
-                Time.deltaTime = Time.unscaledDeltaTime = dt;
-                Time.time += dt;
+                // Like Unity's maximum delta time: a long stall advances game time by at most 1/3 s.
+                Time.deltaTime = Math.Min(dt, 1f / 3f);
+                Time.unscaledDeltaTime = dt;
+                Time.time += Time.deltaTime;
                 Time.unscaledTime += dt;
                 InputSystem.InputSystem.Update();
                 Context.Drain();

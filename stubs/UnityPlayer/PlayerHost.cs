@@ -204,20 +204,29 @@ namespace UnityPlayer
             return "";
         }
 
+        // The visible enabled button with that caption; failing that, a visible label with that text
+        // (labels such as the chat line or a name in chat take taps too).
         string Click(string text)
         {
-            Button[] buttons = VisibleElements().OfType<Button>().Where(b => b.enabledInHierarchy).ToArray();
-            Button button = buttons.FirstOrDefault(b => string.Equals(Caption(b), text, StringComparison.OrdinalIgnoreCase))
-                ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
-            if (button == null)
-            {
-                Button[] partial = buttons.Where(b => Caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
-                if (partial.Length != 1) return partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
-                button = partial[0];
-            }
-            PlayerLoopDriver.Run(() => PanelInput.Click(button));
+            VisualElement[] enabled = VisibleElements().Where(e => e.enabledInHierarchy).ToArray();
+            VisualElement target = Match(enabled.OfType<Button>().ToArray(), Caption, text, out string problem)
+                ?? Match(enabled.OfType<TextElement>().Where(t => !(t is Button)).ToArray(), t => Plain(t.text), text, out _);
+            if (target == null) return problem;
+            PlayerLoopDriver.Run(() => PanelInput.Click(target));
             RunFrames(1);
             return "";
+        }
+
+        static T Match<T>(T[] candidates, Func<T, string> caption, string text, out string problem) where T : VisualElement
+        {
+            problem = "";
+            T exact = candidates.FirstOrDefault(b => string.Equals(caption(b), text, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
+            if (exact != null) return exact;
+            T[] partial = candidates.Where(b => caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+            if (partial.Length == 1) return partial[0];
+            problem = partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
+            return null;
         }
 
         string Key(string name)
