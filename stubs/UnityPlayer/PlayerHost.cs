@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 using Spikes.TileRendering;
+using WalkingSkeleton;
 using WalkingSkeleton.Map;
 
 namespace UnityPlayer
@@ -27,6 +28,7 @@ namespace UnityPlayer
 
         public GameObject MapObject { get; }
         public TileRenderingSpike Map { get; }
+        public WalkingSkeletonController Controller { get; }
         public GameObject GameObject { get; }
         public bool HasQuit { get; private set; }
 
@@ -43,15 +45,8 @@ namespace UnityPlayer
             MapObject = new GameObject("Map");
             Map = MapObject.AddComponent<TileRenderingSpike>();
             GameObject = new GameObject("WalkingSkeleton");
-            AddByName(GameObject, "WalkingSkeleton.WalkingSkeletonController");
+            Controller = GameObject.AddComponent<WalkingSkeletonController>();
             RunFrames(1);
-        }
-
-        static void AddByName(GameObject host, string typeName)
-        {
-            Type type = Type.GetType(typeName + ", WalkingSkeleton");
-            if (type == null) Debug.LogError($"Scene: {typeName} is not in the game build.");
-            else host.AddComponent(type);
         }
 
         void OnLog(string condition, string stackTrace, LogType type)
