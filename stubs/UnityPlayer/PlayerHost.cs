@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 using Spikes.TileRendering;
+using WalkingSkeleton;
 using WalkingSkeleton.Map;
 
 namespace UnityPlayer
@@ -27,6 +28,7 @@ namespace UnityPlayer
 
         public GameObject MapObject { get; }
         public TileRenderingSpike Map { get; }
+        public WalkingSkeletonController Controller { get; }
         public GameObject GameObject { get; }
         public bool HasQuit { get; private set; }
 
@@ -43,15 +45,8 @@ namespace UnityPlayer
             MapObject = new GameObject("Map");
             Map = MapObject.AddComponent<TileRenderingSpike>();
             GameObject = new GameObject("WalkingSkeleton");
-            AddByName(GameObject, "WalkingSkeleton.WalkingSkeletonController");
+            Controller = GameObject.AddComponent<WalkingSkeletonController>();
             RunFrames(1);
-        }
-
-        static void AddByName(GameObject host, string typeName)
-        {
-            Type type = Type.GetType(typeName + ", WalkingSkeleton");
-            if (type == null) Debug.LogError($"Scene: {typeName} is not in the game build.");
-            else host.AddComponent(type);
         }
 
         void OnLog(string condition, string stackTrace, LogType type)
@@ -204,20 +199,29 @@ namespace UnityPlayer
             return "";
         }
 
+        // The visible enabled button with that caption; failing that, a visible label with that text
+        // (labels such as the chat line or a name in chat take taps too).
         string Click(string text)
         {
-            Button[] buttons = VisibleElements().OfType<Button>().Where(b => b.enabledInHierarchy).ToArray();
-            Button button = buttons.FirstOrDefault(b => string.Equals(Caption(b), text, StringComparison.OrdinalIgnoreCase))
-                ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
-            if (button == null)
-            {
-                Button[] partial = buttons.Where(b => Caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
-                if (partial.Length != 1) return partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
-                button = partial[0];
-            }
-            PlayerLoopDriver.Run(() => PanelInput.Click(button));
+            VisualElement[] enabled = VisibleElements().Where(e => e.enabledInHierarchy).ToArray();
+            VisualElement target = Match(enabled.OfType<Button>().ToArray(), Caption, text, out string problem)
+                ?? Match(enabled.OfType<TextElement>().Where(t => !(t is Button)).ToArray(), t => Plain(t.text), text, out _);
+            if (target == null) return problem;
+            PlayerLoopDriver.Run(() => PanelInput.Click(target));
             RunFrames(1);
             return "";
+        }
+
+        static T Match<T>(T[] candidates, Func<T, string> caption, string text, out string problem) where T : VisualElement
+        {
+            problem = "";
+            T exact = candidates.FirstOrDefault(b => string.Equals(caption(b), text, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
+            if (exact != null) return exact;
+            T[] partial = candidates.Where(b => caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+            if (partial.Length == 1) return partial[0];
+            problem = partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
+            return null;
         }
 
         string Key(string name)
