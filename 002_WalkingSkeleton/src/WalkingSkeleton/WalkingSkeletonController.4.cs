@@ -196,7 +196,7 @@ namespace WalkingSkeleton
         // world connection.
         private void OnApplicationPause(bool paused)
         {
-            if (!paused) { OnAppResumed(); ResumePlatformWorld(); } else _worldLifecycle.Suspend();
+            if (!paused) { OnAppResumed(); ResumePlatformWorld(); } else { _worldLifecycle.Suspend(); _ready = false; }
         }
 
         private void OnApplicationFocus(bool hasFocus)
