@@ -61,7 +61,6 @@ namespace WalkingSkeleton.UiToolkit
             Begin("Update Required");
             Body("This version of the game is too old for the realm. Install the latest update to keep playing.");
             Body($"Installed version: {Application.version}");
-            _root.style.display = DisplayStyle.Flex;
         }
 
         private async Task RestoreAsync()
