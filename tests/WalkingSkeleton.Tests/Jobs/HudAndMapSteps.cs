@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Reflection;
+using System.Threading;
+using Google.Protobuf;
+using GameServer;
+using Rallavik.Contracts.Protobuf.World.V1;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using WalkingSkeleton.Map;
+
+namespace WalkingSkeleton.Tests.Jobs
+{
+    /// <summary>Steps for the HUD and map jobs: what lies in the scene, a mouse drag, a second player's socket.</summary>
+    public static class HudAndMapSteps
+    {
+        static readonly FieldInfo LiveObjects = typeof(GameObject).GetField("Live", BindingFlags.NonPublic | BindingFlags.Static);
+
+        /// <summary>The live scene objects with that name.</summary>
+        public static GameObject[] Objects(this Game game, string name) =>
+            ((List<GameObject>)LiveObjects.GetValue(null)).ToArray().Where(o => o && o.activeInHierarchy && o.name == name).ToArray();
+
+        /// <summary>Where the map draws a coordinate.</summary>
+        public static Vector3 World(this Game game, double lat, double lon) => game.Player.Map.GeoToWorldPosition(new GeoCoordinate(lat, lon));
+
+        public static Account Account(this Game game, string username) => game.State.FindByUsername(username);
+
+        /// <summary>Drags the mouse across the map in small steps, as a hand would.</summary>
+        public static void Drag(this Game game, Vector2 from, Vector2 by, int steps = 10)
+        {
+            Mouse mouse = Mouse.current;
+            mouse.position.Set(from);
+            mouse.leftButton.QueueState(true);
+            game.Player.RunFrames(1);
+            for (int i = 1; i <= steps; i++)
+            {
+                mouse.position.Set(from + by * ((float)i / steps));
+                game.Player.RunFrames(1);
+            }
+            mouse.leftButton.QueueState(false);
+            game.Player.RunFrames(2);
+        }
+
+        /// <summary>A second player enters the world through the gateway with a fresh ticket; dispose to leave.</summary>
+        public static ClientWebSocket Join(this Game game, Account account)
+        {
+            var (ticket, _) = game.State.IssueTicket(account, "n1");
+            var socket = new ClientWebSocket();
+            socket.ConnectAsync(new Uri(game.Url.Replace("http://", "ws://") + "/ws"), CancellationToken.None).Wait();
+            var hello = new ClientFrame { Hello = new ClientHello { Ticket = ticket, Nonce = "n1" } };
+            socket.SendAsync(hello.ToByteArray(), WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
+            return socket;
+        }
+    }
+}
