@@ -25,6 +25,17 @@ namespace WalkingSkeleton.Tests.Jobs
         /// <summary>Where the map draws a coordinate.</summary>
         public static Vector3 World(this Game game, double lat, double lon) => game.Player.Map.GeoToWorldPosition(new GeoCoordinate(lat, lon));
 
+        /// <summary>Is some object of that name drawn within about 5 m of the coordinate?</summary>
+        public static bool DrawnAt(this Game game, string name, double lat, double lon) =>
+            game.Objects(name).Any(o => Vector3.Distance(o.transform.position, game.World(lat, lon)) < 0.09f);
+
+        /// <summary>Runs frames until the condition holds.</summary>
+        public static void Until(this Game game, Func<bool> condition, string what, double seconds = 15)
+        {
+            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); !condition(); game.Player.Wait(0.1))
+                if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException($"{what} never happened. Screen:\n{game.Screen()}\nLog:\n{game.Log}");
+        }
+
         public static Account Account(this Game game, string username) => game.State.FindByUsername(username);
 
         /// <summary>Drags the mouse across the map in small steps, as a hand would.</summary>

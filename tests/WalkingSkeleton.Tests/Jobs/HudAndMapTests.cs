@@ -1,4 +1,6 @@
 using System.Linq;
+using GameServer;
+using UnityEngine;
 using System.Net.WebSockets;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -47,6 +49,82 @@ namespace WalkingSkeleton.Tests.Jobs
             Assert.Single(Regex.Matches(game.Screen(), "received 1,250 gold"));
 
             game.WaitFor("bob went offline.", 25);
+        }
+    
+
+        [Fact]
+        public void MapTapsWalkActAndWorldView()
+        {
+            using var game = new Game();
+            game.Register("ann");
+            Avatar ann = game.State.Avatars[game.Account("ann").Id];
+            Being wolf, shopkeeper;
+            Thing node;
+            lock (game.State.Gate)
+            {
+                wolf = game.State.Beings.Values.First(b => b.Behavior == "wild");
+                shopkeeper = game.State.Beings.Values.First(b => b.Behavior == "shopkeeper");
+                node = game.State.Things.Values.First(t => t.Kind == ObjectKind.ResourceNode);
+            }
+
+            // D7 live world view: markers for self, a wolf, the shopkeeper and the nodes stand where the server has them.
+            Assert.True(game.DrawnAt("PlayerMarker", ann.Lat, ann.Lon), "self marker");
+            Assert.True(game.DrawnAt("PlayerMarker", wolf.Lat, wolf.Lon), "wolf marker");
+            Assert.True(game.DrawnAt("PlayerMarker", shopkeeper.Lat, shopkeeper.Lon), "shopkeeper marker");
+            lock (game.State.Gate)
+                Assert.All(game.State.Things.Values, t => Assert.True(game.DrawnAt("PlayerMarker", t.Lat, t.Lon), "node marker"));
+            Assert.Single(game.Objects("WalkRing"));
+
+            // D5 "What's here?": a single tap on a node lists it and the open land under it.
+            game.Do($"tap {node.Lat} {node.Lon}", "wait 0.8");
+            string screen = game.WaitFor("What's here?");
+            Assert.Contains("[Oak Tree (6/6)]", screen);
+            Assert.Contains("[Unclaimed Land]", screen);
+
+            // D6 walk into range, then act (D8: the gather's timer bar shows over the marker).
+            game.Do("click Oak Tree", "click Gather");
+            game.WaitFor("walking over to gather");
+            game.Until(() => game.Objects("TimerBar").Any(), "a gather timer bar");
+            Assert.True(ServerState.Meters(ann.Lat, ann.Lon, node.Lat, node.Lon) <= 30, "in reach of the node");
+            game.WaitFor("woodcutting XP");
+
+            // D4 walk by double tap: the move reaches the server and the own marker follows.
+            var (lat, lon) = ServerState.Offset(ann.RoamLat, ann.RoamLon, -50, 40);
+            game.Do($"tap {lat} {lon}", $"tap {lat} {lon}");
+            game.Until(() => ServerState.Meters(ann.Lat, ann.Lon, lat, lon) < 1 && game.DrawnAt("PlayerMarker", lat, lon), "the walk");
+
+            // D9 territory overlay: a flag planted on open ground tints the overlay under it in the own colour.
+            game.Do($"tap {lat} {lon}", "wait 0.8");
+            game.WaitFor("Open Ground");
+            game.Do("click Build Flag");
+            game.WaitFor("flag planted");
+            var overlay = game.Objects("TerritoryOverlay").Single().transform;
+            var texture = overlay.GetComponent<SpriteRenderer>().sprite.texture;
+            Vector3 flag = game.World(lat, lon), corner = overlay.position - overlay.localScale / 2;
+            game.Until(() =>
+            {
+                Color c = texture.GetPixel((int)((flag.x - corner.x) / overlay.localScale.x * texture.width), (int)((flag.y - corner.y) / overlay.localScale.y * texture.height));
+                return c.a > 0 && c.b > c.r;
+            }, "a blue claim under the flag");
+
+            // D6 + D8 + C1 combat pip: attacking the wolf walks over, swings land, numbers float, the wolf's bar shows.
+            game.Do($"tap {wolf.Lat} {wolf.Lon}", "wait 0.8", "click Wolf", "click Attack");
+            game.WaitFor("walking over to attack");
+            game.WaitFor("you hit the wolf");
+            game.WaitFor("In combat");
+            game.Until(() => game.Objects("CombatNumber").Any(), "a floating number");
+            game.Until(() => game.Objects("HealthBar").Any(), "a health bar");
+
+            // D1 pan: a mouse drag moves the camera; a long drag stops at the 600 m leash around the roam centre.
+            var camera = Camera.main.transform;
+            Vector3 before = camera.position;
+            game.Drag(new Vector2(360, 900), new Vector2(0, -256));
+            Assert.InRange(camera.position.y - before.y, 0.9f, 1.1f);
+            game.Drag(new Vector2(360, 1200), new Vector2(0, -1200));
+            game.Drag(new Vector2(360, 1200), new Vector2(0, -1200));
+            game.Drag(new Vector2(360, 1200), new Vector2(0, -1200));
+            float leash = (float)game.Player.Map.MetersToWorldUnits(600, ann.RoamLat);
+            Assert.InRange(Vector2.Distance(camera.position, game.World(ann.RoamLat, ann.RoamLon)), leash - 0.05f, leash + 0.05f);
         }
     }
 }
