@@ -30,9 +30,9 @@ namespace WalkingSkeleton.Tests.Jobs
             game.Objects(name).Any(o => Vector3.Distance(o.transform.position, game.World(lat, lon)) < 0.09f);
 
         /// <summary>Runs frames until the condition holds.</summary>
-        public static void Until(this Game game, Func<bool> condition, string what, double seconds = 15)
+        public static void Until(this Game game, Func<bool> condition, string what, double seconds = 15, UnityPlayer.PlayerHost player = null)
         {
-            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); !condition(); game.Player.Wait(0.1))
+            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); !condition(); (player ?? game.Player).Wait(0.1))
                 if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException($"{what} never happened. Screen:\n{game.Screen()}\nLog:\n{game.Log}");
         }
 

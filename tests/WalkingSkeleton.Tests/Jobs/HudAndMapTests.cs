@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using GameServer;
 using UnityEngine;
@@ -125,6 +127,36 @@ namespace WalkingSkeleton.Tests.Jobs
             game.Drag(new Vector2(360, 1200), new Vector2(0, -1200));
             float leash = (float)game.Player.Map.MetersToWorldUnits(600, ann.RoamLat);
             Assert.InRange(Vector2.Distance(camera.position, game.World(ann.RoamLat, ann.RoamLon)), leash - 0.05f, leash + 0.05f);
+        }
+    
+
+        [Fact]
+        public void MapTilesAreCachedOnDiskAndRevalidated()
+        {
+            using var game = new Game();
+            game.WaitFor("[Create Account]");
+            string data = Application.persistentDataPath, cache = Path.Combine(data, "tilecache");
+
+            // D2 map tiles: the sign-in screen's viewport settles; every tile is stored as a PNG with its metadata.
+            game.Until(() => game.Player.Map.ViewportSettled, "a settled viewport");
+            string[] metas = Directory.GetFiles(cache, "*.png.meta.json", SearchOption.AllDirectories);
+            Assert.NotEmpty(metas);
+            Assert.All(metas, m => Assert.Matches(@"tilecache/[0-9a-f]{24}/19/\d+_\d+\.png\.meta\.json$", m.Replace('\\', '/')));
+            Assert.All(metas, m => Assert.True(File.Exists(m[..^".meta.json".Length])));
+
+            // D2 revalidation: a day later (the entries expired) the restarted game asks again; the 304 renews the
+            // entries' expiry and keeps their stored time and bytes.
+            game.Player.Quit();
+            string Expiry(string m) => Regex.Match(File.ReadAllText(m), "\"expiresUtcTicks\":(\\d+)").Groups[1].Value;
+            string stored = string.Join(",", metas.Select(m => Regex.Match(File.ReadAllText(m), "\"storedUtcTicks\":\\d+").Value));
+            foreach (string m in metas) File.WriteAllText(m, File.ReadAllText(m).Replace(Expiry(m), DateTime.UtcNow.AddHours(-1).Ticks.ToString()));
+            var again = new UnityPlayer.PlayerHost(data, Path.Combine(Path.GetDirectoryName(data), "res"));
+            try
+            {
+                game.Until(() => again.Map.ViewportSettled && metas.All(m => long.Parse(Expiry(m)) > DateTime.UtcNow.AddHours(20).Ticks), "renewed tiles", player: again);
+            }
+            finally { again.Quit(); }
+            Assert.Equal(stored, string.Join(",", metas.Select(m => Regex.Match(File.ReadAllText(m), "\"storedUtcTicks\":\\d+").Value)));
         }
     }
 }
