@@ -31,15 +31,13 @@ namespace UnityEngine.InputSystem
     public class Pointer : InputDevice
     {
         public Vector2Control position { get; } = new Vector2Control();
-        static Pointer explicitCurrent;
-        public static Pointer current { get => explicitCurrent ?? Mouse.current; set => explicitCurrent = value; }
+        public static Pointer current => Mouse.current;
     }
 
     public class Mouse : Pointer
     {
         public static new Mouse current { get; set; } = new Mouse();
         public ButtonControl leftButton { get; } = new ButtonControl();
-        public ButtonControl rightButton { get; } = new ButtonControl();
         public Vector2Control scroll { get; } = new Vector2Control(true);
     }
 
@@ -47,7 +45,6 @@ namespace UnityEngine.InputSystem
     {
         public static Keyboard current { get; set; } = new Keyboard();
         public KeyControl escapeKey { get; } = new KeyControl();
-        public KeyControl enterKey { get; } = new KeyControl();
         public KeyControl equalsKey { get; } = new KeyControl();
         public KeyControl minusKey { get; } = new KeyControl();
         public KeyControl numpadPlusKey { get; } = new KeyControl();

@@ -41,10 +41,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public static class UnityWebRequestTexture
     {
@@ -69,37 +66,23 @@ namespace UnityEngine.Networking
             this.method = method;
         }
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, "DELETE");
-        public static UnityWebRequest Put(string uri, string bodyData) =>
-            new UnityWebRequest(uri, "PUT") { downloadHandler = new DownloadHandlerBuffer(), uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(bodyData ?? "")) };
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            var r = new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer(), uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) };
-            r.SetRequestHeader("Content-Type", contentType);
-            return r;
-        }
+        readonly string url, method;
+        bool isDone;
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public int timeout { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
-        public bool isDone { get; private set; }
 
         public void SetRequestHeader(string name, string value) => requestHeaders.Add(new KeyValuePair<string, string>(name, value));
 
         public string GetResponseHeader(string name) =>
             responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
 
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             op.work = Task.Run(RunAsync);
             PlayerLoopDriver.Track(op);
             return op;
@@ -118,10 +101,8 @@ namespace UnityEngine.Networking
                     message.Content.Headers.Remove(h.Key);
                     message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 }
-                using var cts = CancellationTokenSource.CreateLinkedTokenSource(abort.Token);
-                if (timeout > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeout));
-                using HttpResponseMessage response = await Client.SendAsync(message, cts.Token).ConfigureAwait(false);
-                byte[] body = await response.Content.ReadAsByteArrayAsync(cts.Token).ConfigureAwait(false);
+                using HttpResponseMessage response = await Client.SendAsync(message, abort.Token).ConfigureAwait(false);
+                byte[] body = await response.Content.ReadAsByteArrayAsync(abort.Token).ConfigureAwait(false);
                 responseHeaders = response.Headers.Concat(response.Content.Headers)
                     .GroupBy(h => h.Key, StringComparer.OrdinalIgnoreCase)
                     .ToDictionary(g => g.Key, g => string.Join(", ", g.SelectMany(h => h.Value)), StringComparer.OrdinalIgnoreCase);
@@ -135,12 +116,10 @@ namespace UnityEngine.Networking
             {
                 responseCode = 0;
                 result = Result.ConnectionError;
-                error = e is OperationCanceledException ? (abort.IsCancellationRequested ? "Request aborted" : "Request timeout") : (e.InnerException ?? e).Message;
+                error = e is OperationCanceledException ? "Request aborted" : (e.InnerException ?? e).Message;
             }
             isDone = true;
         }
-
-        public void Abort() => abort.Cancel();
 
         public void Dispose()
         {

@@ -26,7 +26,6 @@ namespace UnityEngine
 
         // Takes effect at the end of the frame, as in Unity.
         public static void Destroy(Object obj) { if (!IsNull(obj)) PlayerLoopDriver.QueueDestroy(obj); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) PlayerLoopDriver.DestroyNow(obj); }
 
         public static T FindAnyObjectByType<T>() where T : Object
         {
@@ -46,10 +45,7 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-    }
+    public class ScriptableObject : Object { }
 
     public sealed class GameObject : Object
     {
@@ -57,7 +53,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         bool active = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -67,9 +62,7 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool CompareTag(string t) => tag == t;
@@ -93,7 +86,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && c.IsAlive);
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && c.IsAlive);
         public T[] GetComponents<T>() => components.Where(c => c is T && c.IsAlive).Cast<T>().ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
@@ -120,7 +112,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject?.name; set { if (gameObject != null) gameObject.name = value; } }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         internal override bool IsAlive => !destroyed && gameObject != null && !gameObject.destroyed;
         internal virtual void OnAdded() { }
         internal virtual void OnRemoved() { }
@@ -129,21 +120,19 @@ namespace UnityEngine
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string t) => gameObject.CompareTag(t);
     }
 
     // Position and scale follow the parent chain; rotation is only stored (nothing renders).
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Quaternion rotation { get => localRotation; set => localRotation = value; }
+        public Quaternion rotation { get; set; } = new Quaternion(0f, 0f, 0f, 1f);
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {
@@ -170,10 +159,7 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-        public Transform parent { get => parentTransform; set => SetParent(value, true); }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+        public Transform parent => parentTransform;
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -203,17 +189,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoopDriver.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopAllCoroutines() => PlayerLoopDriver.StopCoroutines(this);
     }
 
     public class YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
 
     public sealed class Coroutine : YieldInstruction

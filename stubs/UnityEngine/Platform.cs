@@ -112,16 +112,14 @@ namespace UnityEngine
             Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = JsonSerializer.SerializeToElement(value);
         public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value ?? "");
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 
     public class TextAsset : Object
     {
-        public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        readonly byte[] bytes;
         internal TextAsset(byte[] data) { bytes = data; }
-        public byte[] bytes { get; }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
     }
 
@@ -178,10 +176,7 @@ namespace UnityEngine
     {
         public float latitude { get; internal set; }
         public float longitude { get; internal set; }
-        public float altitude { get; internal set; }
         public float horizontalAccuracy { get; internal set; }
-        public float verticalAccuracy { get; internal set; }
-        public double timestamp { get; internal set; }
     }
 
     // The device location service: without a fix from the host it reports itself disabled, as a desktop does.
@@ -193,8 +188,7 @@ namespace UnityEngine
         public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
         public LocationInfo lastData { get; private set; }
 
-        public void Start() => Start(10f, 10f);
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters)
+        public void Start()
         {
             started = true;
             status = hasFix ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
@@ -213,7 +207,6 @@ namespace UnityEngine
             lastData = new LocationInfo
             {
                 latitude = (float)latitude, longitude = (float)longitude, horizontalAccuracy = accuracyMeters,
-                verticalAccuracy = accuracyMeters, timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0,
             };
             if (started) status = LocationServiceStatus.Running;
         }

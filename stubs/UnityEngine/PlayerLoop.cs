@@ -20,9 +20,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup => (float)PlayerLoopDriver.Clock.Elapsed.TotalSeconds;
     }
 
     // Awaits resume through the SynchronizationContext current at the await (the loop's on the loop thread).
@@ -48,14 +46,7 @@ namespace UnityEngine
     {
         internal Task work = Task.CompletedTask;
         public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0f;
-        public event Action<AsyncOperation> completed;
-
-        internal void Finish()
-        {
-            isDone = true;
-            try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
-        }
+        internal void Finish() => isDone = true;
     }
 
     public static class AsyncOperationAwaitableExtensions
@@ -64,7 +55,7 @@ namespace UnityEngine
     }
 
     // The loop thread's SynchronizationContext: posts queue up and run when the loop drains them.
-    public sealed class MainThreadContext : SynchronizationContext
+    internal sealed class MainThreadContext : SynchronizationContext
     {
         readonly ConcurrentQueue<(SendOrPostCallback callback, object state)> queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
         internal int threadId = -1;
@@ -104,7 +95,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static double lastFrameReal;
 
-        public static MainThreadContext Context { get; } = new MainThreadContext();
+        internal static MainThreadContext Context { get; } = new MainThreadContext();
 
         static PlayerLoopDriver()
         {
@@ -122,7 +113,6 @@ namespace UnityEngine
                 Time.frameCount++;
                 // Like Unity's maximum delta time: a long stall advances game time by at most 1/3 s.
                 Time.deltaTime = Math.Min(dt, 1f / 3f);
-                Time.unscaledDeltaTime = dt;
                 Time.time += Time.deltaTime;
                 Time.unscaledTime += dt;
                 InputSystem.InputSystem.Update();
@@ -281,7 +271,7 @@ namespace UnityEngine
                 catch (Exception e) { Debug.LogException(e); break; }
                 if (!moved) { co.stack.Pop(); continue; }
                 object yielded = top.Current;
-                if (yielded is IEnumerator nested && !(yielded is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (yielded is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitingOn = yielded;
                 co.yieldFrame = Time.frameCount;
                 return;

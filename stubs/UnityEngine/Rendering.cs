@@ -68,7 +68,6 @@ namespace UnityEngine
     {
         public Material material { get; set; }
         public int sortingOrder { get; set; }
-        public bool enabled { get; set; } = true;
     }
 
     public class MeshRenderer : Renderer { }
@@ -114,10 +113,8 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
 
-        public TextureFormat format { get; }
         public static Texture2D whiteTexture => white ??= Filled(4, 4, new Color32(255, 255, 255, 255));
 
         static Texture2D Filled(int w, int h, Color32 c)
@@ -130,7 +127,6 @@ namespace UnityEngine
 
         Color32[] Pixels => pixels ??= new Color32[width * height];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) => Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixels32(Color32[] colors)
         {
             if (colors == null || colors.Length != width * height) throw new ArgumentException("Array size must match the texture size.");
@@ -185,12 +181,11 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
+        // Rect and pivot only place the image when drawn; nothing is drawn here.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name };
+            new Sprite { texture = texture, pixelsPerUnit = pixelsPerUnit, name = texture?.name };
     }
 
     public class GUIContent

@@ -33,25 +33,15 @@ namespace UnityEngine.UIElements
     public enum PanelScaleMode { ConstantPixelSize, ConstantPhysicalSize, ScaleWithScreenSize }
     public enum PanelScreenMatchMode { MatchWidthOrHeight, Shrink, Expand }
 
-    public interface IEventHandler { }
-
     public abstract class EventBase : IDisposable
     {
-        public IEventHandler target { get; internal set; }
-        public IEventHandler currentTarget { get; internal set; }
-        public bool isPropagationStopped { get; private set; }
-        internal bool immediateStopped;
+        internal bool isPropagationStopped;
         internal virtual bool Bubbles => true;
         public void StopPropagation() => isPropagationStopped = true;
-        public void StopImmediatePropagation() { isPropagationStopped = true; immediateStopped = true; }
-        public void PreventDefault() { }
         public void Dispose() { }
     }
 
-    public abstract class EventBase<T> : EventBase where T : EventBase<T>, new()
-    {
-        public static T GetPooled() => new T();
-    }
+    public abstract class EventBase<T> : EventBase where T : EventBase<T>, new() { }
 
     public sealed class ClickEvent : EventBase<ClickEvent> { }
     public sealed class PointerDownEvent : EventBase<PointerDownEvent> { }
@@ -70,12 +60,11 @@ namespace UnityEngine.UIElements
 
     public sealed class ChangeEvent<T> : EventBase<ChangeEvent<T>>
     {
-        public T previousValue { get; private set; }
         public T newValue { get; private set; }
-        public static ChangeEvent<T> GetPooled(T previousValue, T newValue) => new ChangeEvent<T> { previousValue = previousValue, newValue = newValue };
+        public static ChangeEvent<T> GetPooled(T newValue) => new ChangeEvent<T> { newValue = newValue };
     }
 
-    public abstract class CallbackEventHandler : IEventHandler
+    public abstract class CallbackEventHandler
     {
         readonly List<(Type type, Delegate original, Action<EventBase> invoke, TrickleDown phase)> callbacks = new List<(Type, Delegate, Action<EventBase>, TrickleDown)>();
 
@@ -86,16 +75,10 @@ namespace UnityEngine.UIElements
             callbacks.Add((typeof(TEventType), callback, e => callback((TEventType)e), useTrickleDown));
         }
 
-        public void UnregisterCallback<TEventType>(EventCallback<TEventType> callback, TrickleDown useTrickleDown = TrickleDown.NoTrickleDown)
-            where TEventType : EventBase<TEventType>, new() =>
-            callbacks.RemoveAll(c => c.type == typeof(TEventType) && Equals(c.original, callback) && c.phase == useTrickleDown);
-
         internal void Invoke(EventBase evt, TrickleDown phase)
         {
-            evt.currentTarget = this;
             foreach (var c in callbacks.Where(c => c.phase == phase && c.type == evt.GetType()).ToArray())
             {
-                if (evt.immediateStopped) return;
                 try { c.invoke(evt); }
                 catch (Exception e) { Debug.LogException(e); }
             }
@@ -105,9 +88,7 @@ namespace UnityEngine.UIElements
     public abstract class Focusable : CallbackEventHandler
     {
         public bool focusable { get; set; }
-        public int tabIndex { get; set; }
         public abstract void Focus();
-        public abstract void Blur();
     }
 
     public class FocusController
@@ -145,7 +126,7 @@ namespace UnityEngine.UIElements
             if (e.style.display == DisplayStyle.None) return null;
             for (int i = e.kids.Count - 1; i >= 0; i--)
                 if (Pick(e.kids[i], point) is VisualElement hit) return hit;
-            return e.pickingMode == PickingMode.Position && e.worldBound.Contains(point) ? e : null;
+            return e.pickingMode == PickingMode.Position && e.layout.Contains(point) ? e : null;
         }
     }
 
@@ -157,8 +138,8 @@ namespace UnityEngine.UIElements
 
     public struct Length
     {
-        public float value { get; set; }
-        public LengthUnit unit { get; set; }
+        readonly float value;
+        readonly LengthUnit unit;
         public Length(float value) : this(value, LengthUnit.Pixel) { }
         public Length(float value, LengthUnit unit) { this.value = value; this.unit = unit; }
         public static Length Percent(float value) => new Length(value, LengthUnit.Percent);
@@ -168,15 +149,14 @@ namespace UnityEngine.UIElements
 
     public struct Translate
     {
-        public Length x, y;
-        public float z;
-        public Translate(Length x, Length y) { this.x = x; this.y = y; z = 0f; }
+        readonly Length x, y;
+        public Translate(Length x, Length y) { this.x = x; this.y = y; }
     }
 
     public struct Background
     {
-        public Texture2D texture { get; set; }
-        public Sprite sprite { get; set; }
+        internal Texture2D texture;
+        internal Sprite sprite;
     }
 
     public struct StyleEnum<T> : IEquatable<StyleEnum<T>> where T : struct, IConvertible
@@ -391,7 +371,6 @@ namespace UnityEngine.UIElements
         // Trickle-down from the root, both phases at the target, then bubble-up unless stopped.
         internal static void Send(VisualElement target, EventBase evt)
         {
-            evt.target = target;
             var path = new List<VisualElement>();
             for (VisualElement p = target.parent; p != null; p = p.parent) path.Insert(0, p);
             if (evt.Bubbles)
@@ -413,12 +392,10 @@ namespace UnityEngine.UIElements
 
         public string name { get; set; }
         public object userData { get; set; }
-        public string tooltip { get; set; }
         public PickingMode pickingMode { get; set; }
         public IStyle style { get; } = new InlineStyle();
         public IResolvedStyle resolvedStyle => UnresolvedStyle.Instance;
         public Rect layout => new Rect(float.NaN, float.NaN, float.NaN, float.NaN);
-        public Rect worldBound => layout;
         public IVisualElementScheduler schedule => scheduler ??= new Scheduler.ForElement(this);
         public virtual VisualElement contentContainer => this;
         public VisualElement parent { get; private set; }
@@ -440,7 +417,6 @@ namespace UnityEngine.UIElements
         public int childCount => contentContainer.kids.Count;
         public VisualElement this[int key] => contentContainer.kids[key];
         public IEnumerable<VisualElement> Children() => contentContainer.kids.ToArray();
-        public int IndexOf(VisualElement element) => contentContainer.kids.IndexOf(element);
 
         public void Add(VisualElement child) => Insert(childCount, child);
         public void Insert(int index, VisualElement element) => contentContainer.HierarchyInsert(index, element);
@@ -483,7 +459,7 @@ namespace UnityEngine.UIElements
                 foreach (VisualElement e in child.SelfAndDescendants()) yield return e;
         }
 
-        public bool Contains(VisualElement child)
+        internal bool Contains(VisualElement child)
         {
             for (VisualElement p = child?.parent; p != null; p = p.parent) if (p == this) return true;
             return false;
@@ -496,24 +472,12 @@ namespace UnityEngine.UIElements
             parent.kids.Add(this);
         }
 
-        public void SendToBack()
-        {
-            if (parent == null) return;
-            parent.kids.Remove(this);
-            parent.kids.Insert(0, this);
-        }
-
         public void AddToClassList(string className) { if (!classes.Contains(className)) classes.Add(className); }
         public void RemoveFromClassList(string className) => classes.Remove(className);
         public void EnableInClassList(string className, bool enable) { if (enable) AddToClassList(className); else RemoveFromClassList(className); }
-        public void ToggleInClassList(string className) => EnableInClassList(className, !ClassListContains(className));
-        public bool ClassListContains(string className) => classes.Contains(className);
-        public IEnumerable<string> GetClasses() => classes.ToArray();
+        internal bool ClassListContains(string className) => classes.Contains(className);
 
         public override void Focus() { if (focusable && panel != null) panel.focusController.SwitchFocus(this); }
-        public override void Blur() { if (panel?.focusController.focusedElement == this) panel.focusController.SwitchFocus(null); }
-
-        public void SendEvent(EventBase e) => EventDispatch.Send(this, e);
     }
 
     public class TemplateContainer : VisualElement { }
@@ -557,13 +521,6 @@ namespace UnityEngine.UIElements
             handler.RegisterCallback(callback);
             return true;
         }
-
-        public static bool UnregisterValueChangedCallback<T>(this INotifyValueChanged<T> control, EventCallback<ChangeEvent<T>> callback)
-        {
-            if (!(control is CallbackEventHandler handler)) return false;
-            handler.UnregisterCallback(callback);
-            return true;
-        }
     }
 
     public interface ITextEdition
@@ -576,18 +533,12 @@ namespace UnityEngine.UIElements
     {
         string current = "";
 
-        public TextField() : this(null) { }
-        public TextField(string label)
-        {
-            this.label = label;
-            focusable = true;
-        }
+        public TextField() { focusable = true; }
 
         public string label { get; set; }
         public bool multiline { get; set; }
         public int maxLength { get; set; } = -1;
         public bool isPasswordField { get; set; }
-        public bool isReadOnly { get; set; }
         public ITextEdition textEdition => this;
         public string placeholder { get; set; }
         public bool hidePlaceholderOnFocus { get; set; }
@@ -600,7 +551,7 @@ namespace UnityEngine.UIElements
             {
                 string previous = current;
                 SetValueWithoutNotify(value);
-                if (previous != current) EventDispatch.Send(this, ChangeEvent<string>.GetPooled(previous, current));
+                if (previous != current) EventDispatch.Send(this, ChangeEvent<string>.GetPooled(current));
             }
         }
 
@@ -614,13 +565,11 @@ namespace UnityEngine.UIElements
         public ScrollView() : this(ScrollViewMode.Vertical) { }
         public ScrollView(ScrollViewMode scrollViewMode)
         {
-            mode = scrollViewMode;
             contentViewport = new VisualElement { name = "unity-content-viewport" };
             HierarchyInsert(0, contentViewport);
             contentViewport.HierarchyInsert(0, content);
         }
 
-        public ScrollViewMode mode { get; set; }
         public VisualElement contentViewport { get; }
         public override VisualElement contentContainer => content;
         public Vector2 scrollOffset { get; set; }
@@ -635,8 +584,6 @@ namespace UnityEngine.UIElements
             e.SelfAndDescendants().OfType<T>().FirstOrDefault(x => (name == null || x.name == name) && (className == null || x.ClassListContains(className)));
 
         public static VisualElement Q(this VisualElement e, string name = null, string className = null) => e.Q<VisualElement>(name, className);
-
-        public static List<T> QueryAll<T>(this VisualElement e) where T : VisualElement => e.SelfAndDescendants().OfType<T>().ToList();
     }
 
     public class PanelSettings : ScriptableObject
@@ -730,7 +677,7 @@ namespace UnityEngine.UIElements
         // Focuses the field and sets its text as typing would (raising ChangeEvent).
         public static bool Type(TextField field, string text)
         {
-            if (field == null || !field.enabledInHierarchy || field.isReadOnly) return false;
+            if (field == null || !field.enabledInHierarchy) return false;
             field.Focus();
             field.value = field.maxLength >= 0 && text.Length > field.maxLength ? text.Substring(0, field.maxLength) : text;
             return true;

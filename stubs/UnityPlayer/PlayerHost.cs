@@ -224,30 +224,25 @@ namespace UnityPlayer
             return null;
         }
 
+        // The key goes to the focused UI element (Enter also submits); Escape is also a keyboard press.
         string Key(string name)
         {
-            Keyboard keyboard = Keyboard.current;
             IPanel panel = Roots().FirstOrDefault()?.panel;
             switch (name.ToLowerInvariant())
             {
                 case "escape":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Escape, '\0'));
-                    Press(keyboard.escapeKey);
+                    Keyboard.current.escapeKey.QueueState(true);
+                    Keyboard.current.escapeKey.QueueState(false);
+                    RunFrames(2);
                     return "";
                 case "enter":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Return, '\n'));
-                    Press(keyboard.enterKey);
+                    RunFrames(1);
                     return "";
                 default:
                     return "usage: key escape|enter";
             }
-        }
-
-        void Press(UnityEngine.InputSystem.Controls.ButtonControl button)
-        {
-            button.QueueState(true);
-            button.QueueState(false);
-            RunFrames(2);
         }
 
         // Presses and releases the mouse where the map shows that coordinate, so the map's own input
