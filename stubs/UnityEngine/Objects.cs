@@ -26,6 +26,7 @@ namespace UnityEngine
 
         // Takes effect at the end of the frame, as in Unity.
         public static void Destroy(Object obj) { if (!IsNull(obj)) PlayerLoopDriver.QueueDestroy(obj); }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) PlayerLoopDriver.DestroyNow(obj); }
 
         public static T FindAnyObjectByType<T>() where T : Object
         {
