@@ -560,23 +560,23 @@ namespace WalkingSkeleton
             // receive path; apply the snapshots that refresh the shared markers.
             while (_pendingSnapshots.TryDequeue(out var snapshot))
             {
-                if (_worldLifecycle.IsOnline(snapshot.generation))
+                if (_worldLifecycle.IsOnline(snapshot.Generation))
                 {
-                    ApplyPlatformSnapshot(snapshot.snapshot);
+                    ApplyPlatformSnapshot(snapshot.Snapshot);
                 }
             }
             while (_pendingObjectSyncs.TryDequeue(out var sync))
             {
-                if (_worldLifecycle.IsOnline(sync.generation))
+                if (_worldLifecycle.IsOnline(sync.Generation))
                 {
-                    ApplyObjectSync(sync.sync);
+                    ApplyObjectSync(sync.Sync);
                 }
             }
             while (_pendingWorldEvents.TryDequeue(out var worldEvent))
             {
-                if (_worldLifecycle.IsOnline(worldEvent.generation))
+                if (_worldLifecycle.IsOnline(worldEvent.Generation))
                 {
-                    ApplyWorldEvent(worldEvent.frame);
+                    ApplyWorldEvent(worldEvent.Event);
                 }
             }
             DrainChatMessages();
@@ -584,11 +584,11 @@ namespace WalkingSkeleton
             DrainPresenceChanges();
             while (_pendingResults.TryDequeue(out var pending))
             {
-                if (!_worldLifecycle.IsOnline(pending.generation))
+                if (!_worldLifecycle.IsOnline(pending.Generation))
                 {
                     continue;
                 }
-                var result = pending.result;
+                var result = pending.Result;
                 // The label, collect count and waiter are removed for every result, accepted or
                 // not, so none of these dictionaries keeps entries for finished interactions.
                 _interactionLabels.Remove(result.InteractionId, out var label);
@@ -625,19 +625,19 @@ namespace WalkingSkeleton
             }
             while (_pendingMoveErrors.TryDequeue(out var moveError))
             {
-                if (_worldLifecycle.IsOnline(moveError.generation))
+                if (_worldLifecycle.IsOnline(moveError.Generation))
                 {
-                    _status = moveError.error?.Message ?? "That route is blocked.";
+                    _status = moveError.Error?.Message ?? "That route is blocked.";
                 }
             }
             while (_pendingCloses.TryDequeue(out var close))
             {
                 // Closes from an older connection generation are ignored, so one lost link
                 // triggers only one reconnect.
-                if (!_worldLifecycle.IsOnline(close.generation)) continue; // stale generation
+                if (!_worldLifecycle.IsOnline(close.Generation)) continue; // stale generation
                 // The generation is marked offline before waiters are failed. Anything queued
                 // later for it is then skipped by the IsOnline checks.
-                _worldLifecycle.MarkOffline(close.generation);
+                _worldLifecycle.MarkOffline(close.Generation);
                 _ready = false;
                 FailAllTrackedInteractions("disconnected");
                 // A silent reconnect only updates the status line. Otherwise the loading screen is
@@ -650,7 +650,7 @@ namespace WalkingSkeleton
                 else
                 {
                     _ui.ShowLoading("Connection lost — reconnecting…");
-                    SetBootStatus($"connection lost ({Short(close.reason ?? "closed")}) — reconnecting…", false);
+                    SetBootStatus($"connection lost ({Short(close.Reason ?? "closed")}) — reconnecting…", false);
                     StartReconnect();
                 }
             }
