@@ -127,11 +127,11 @@ namespace UnityEngine
     public static class Resources
     {
         public static readonly List<string> Roots = new List<string> { Path.Combine(AppContext.BaseDirectory, "Resources") };
-        static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        static readonly Dictionary<(string, Type), (Object asset, DateTime written)> loaded = new Dictionary<(string, Type), (Object, DateTime)>();
 
+        // The same file gives the same asset until it is destroyed or the file changes.
         public static T Load<T>(string path) where T : Object
         {
-            if (loaded.TryGetValue((path, typeof(T)), out Object cached) && cached != null) return (T)cached;
             foreach (string root in Roots)
             {
                 string dir = Path.GetDirectoryName(Path.Combine(root, path));
@@ -139,10 +139,12 @@ namespace UnityEngine
                 foreach (string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
                 {
                     if (Path.GetFileNameWithoutExtension(file) != Path.GetFileName(path)) continue;
+                    DateTime written = File.GetLastWriteTimeUtc(file);
+                    if (loaded.TryGetValue((file, typeof(T)), out var cached) && cached.asset != null && cached.written == written) return (T)cached.asset;
                     Object asset = Read(file, typeof(T));
                     if (asset == null) continue;
                     asset.name = Path.GetFileName(path);
-                    loaded[(path, typeof(T))] = asset;
+                    loaded[(file, typeof(T))] = (asset, written);
                     return (T)asset;
                 }
             }

@@ -139,6 +139,8 @@ namespace UnityEngine
             Context.Drain();
             coroutines.Clear();
             UIElements.Scheduler.Clear();
+            lock (timers) timers.Clear();
+            lock (operations) operations.Clear();
         });
 
         // Runs host work (UI input) as part of the loop: on its SynchronizationContext, exceptions logged.

@@ -35,10 +35,12 @@ namespace UnityPlayer
         // Sleep between frames to hold about 30 fps (tests may turn it off to run frames back to back).
         public bool Paced { get; set; } = true;
 
+        readonly string resourcesRoot;
+
         public PlayerHost(string dataDirectory = null, string resourcesDirectory = null)
         {
             if (dataDirectory != null) Application.persistentDataPath = Path.GetFullPath(dataDirectory);
-            if (resourcesDirectory != null) Resources.Roots.Insert(0, Path.GetFullPath(resourcesDirectory));
+            if (resourcesDirectory != null) Resources.Roots.Insert(0, resourcesRoot = Path.GetFullPath(resourcesDirectory));
             Application.logMessageReceived += OnLog;
 
             // The scene: the map renderer, and the controller that finds it and attaches its own UI.
@@ -104,6 +106,7 @@ namespace UnityPlayer
             if (HasQuit) return;
             PlayerLoopDriver.Quit();
             Application.logMessageReceived -= OnLog;
+            Resources.Roots.Remove(resourcesRoot);
             HasQuit = true;
         }
 
