@@ -12,8 +12,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
-        KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        None = 0, Return = 13, Escape = 27, KeypadEnter = 271,
     }
 }
 
@@ -33,12 +32,11 @@ namespace UnityEngine.UIElements
     public enum PanelScaleMode { ConstantPixelSize, ConstantPhysicalSize, ScaleWithScreenSize }
     public enum PanelScreenMatchMode { MatchWidthOrHeight, Shrink, Expand }
 
-    public abstract class EventBase : IDisposable
+    public abstract class EventBase
     {
         internal bool isPropagationStopped;
         internal virtual bool Bubbles => true;
         public void StopPropagation() => isPropagationStopped = true;
-        public void Dispose() { }
     }
 
     public abstract class EventBase<T> : EventBase where T : EventBase<T>, new() { }
@@ -55,13 +53,13 @@ namespace UnityEngine.UIElements
     {
         public KeyCode keyCode { get; private set; }
         public char character { get; private set; }
-        public static KeyDownEvent GetPooled(char character, KeyCode keyCode) => new KeyDownEvent { character = character, keyCode = keyCode };
+        internal static KeyDownEvent GetPooled(char character, KeyCode keyCode) => new KeyDownEvent { character = character, keyCode = keyCode };
     }
 
     public sealed class ChangeEvent<T> : EventBase<ChangeEvent<T>>
     {
         public T newValue { get; private set; }
-        public static ChangeEvent<T> GetPooled(T newValue) => new ChangeEvent<T> { newValue = newValue };
+        internal static ChangeEvent<T> GetPooled(T newValue) => new ChangeEvent<T> { newValue = newValue };
     }
 
     public abstract class CallbackEventHandler
@@ -307,8 +305,6 @@ namespace UnityEngine.UIElements
 
     public interface IVisualElementScheduledItem
     {
-        VisualElement element { get; }
-        bool isActive { get; }
         void Resume();
         void Pause();
         void ExecuteLater(long delayMs);
@@ -328,8 +324,8 @@ namespace UnityEngine.UIElements
             internal Action action;
             internal long delay, interval, start;
             internal Func<bool> until;
-            public VisualElement element { get; internal set; }
-            public bool isActive => items.Contains(this);
+            internal VisualElement element;
+            internal bool isActive => items.Contains(this);
             public void Resume() { if (!isActive) { start = Now; items.Add(this); } }
             public void Pause() => items.Remove(this);
             public void ExecuteLater(long delayMs) { delay = delayMs; start = Now; Resume(); }
