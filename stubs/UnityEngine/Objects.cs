@@ -31,7 +31,7 @@ namespace UnityEngine
         public static T FindAnyObjectByType<T>() where T : Object
         {
             foreach (GameObject go in GameObject.Live.ToArray())
-                if (go.IsAlive)
+                if (go.IsAlive && go.activeInHierarchy)
                     foreach (Component c in go.components)
                         if (c is T t && c.IsAlive) return t;
             return null;
@@ -104,8 +104,6 @@ namespace UnityEngine
             found.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.children) Collect(child.gameObject, found, includeInactive);
         }
-
-        internal override bool IsAlive => !destroyed;
     }
 
     public class Component : Object
