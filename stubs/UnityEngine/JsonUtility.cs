@@ -17,20 +17,18 @@ namespace UnityEngine
     {
         const int MaxDepth = 10;
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
             using var stream = new MemoryStream();
-            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                 WriteObject(w, obj, obj.GetType(), 0);
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
-        public static object FromJson(string json, Type type)
+        static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (type.IsPrimitive || type == typeof(string) || type.IsArray || IsList(type))
