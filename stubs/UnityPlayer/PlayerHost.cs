@@ -32,6 +32,9 @@ namespace UnityPlayer
         public GameObject GameObject { get; }
         public bool HasQuit { get; private set; }
 
+        // While the app is paused (in the background) no frames run; time still passes.
+        public bool Paused { get; private set; }
+
         // Sleep between frames to hold about 30 fps (tests may turn it off to run frames back to back).
         public bool Paced { get; set; } = true;
 
@@ -66,7 +69,7 @@ namespace UnityPlayer
                     if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
                     nextFrameAt = Math.Max(nextFrameAt + FrameSeconds, clock.Elapsed.TotalSeconds);
                 }
-                PlayerLoopDriver.RunFrame(Paced ? -1f : FrameSeconds);
+                if (!Paused) PlayerLoopDriver.RunFrame(Paced ? -1f : FrameSeconds);
             }
         }
 
@@ -90,8 +93,8 @@ namespace UnityPlayer
                     UnityEngine.Input.location.SetFix(lat, lon);
                     RunFrames(1);
                     return "";
-                case "pause": PlayerLoopDriver.RaisePause(true); RunFrames(1); return "";
-                case "resume": PlayerLoopDriver.RaisePause(false); RunFrames(1); return "";
+                case "pause": PlayerLoopDriver.RaisePause(Paused = true); return "";
+                case "resume": PlayerLoopDriver.RaisePause(Paused = false); RunFrames(1); return "";
                 case "wait":
                     if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds)) return "usage: wait <seconds>";
                     Wait(seconds);
