@@ -3,7 +3,6 @@
 // lines into what a player's screen, pointer, keyboard and device would deliver.
 using System;
 using System.Collections.Generic;
-
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -121,7 +120,7 @@ namespace UnityPlayer
                 && double.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
         }
 
-        // The roots of every live UI document.
+        // The root of the game's UI document (UiRoot makes one).
         static IEnumerable<VisualElement> Roots()
         {
             UIDocument document = UnityEngine.Object.FindAnyObjectByType<UIDocument>();
