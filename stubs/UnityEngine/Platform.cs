@@ -112,16 +112,14 @@ namespace UnityEngine
             Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = JsonSerializer.SerializeToElement(value);
         public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value ?? "");
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 
     public class TextAsset : Object
     {
-        public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        readonly byte[] bytes;
         internal TextAsset(byte[] data) { bytes = data; }
-        public byte[] bytes { get; }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
     }
 
@@ -129,11 +127,11 @@ namespace UnityEngine
     public static class Resources
     {
         public static readonly List<string> Roots = new List<string> { Path.Combine(AppContext.BaseDirectory, "Resources") };
-        static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        static readonly Dictionary<(string, Type), (Object asset, DateTime written)> loaded = new Dictionary<(string, Type), (Object, DateTime)>();
 
+        // The same file gives the same asset until it is destroyed or the file changes.
         public static T Load<T>(string path) where T : Object
         {
-            if (loaded.TryGetValue((path, typeof(T)), out Object cached) && cached != null) return (T)cached;
             foreach (string root in Roots)
             {
                 string dir = Path.GetDirectoryName(Path.Combine(root, path));
@@ -141,10 +139,12 @@ namespace UnityEngine
                 foreach (string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
                 {
                     if (Path.GetFileNameWithoutExtension(file) != Path.GetFileName(path)) continue;
+                    DateTime written = File.GetLastWriteTimeUtc(file);
+                    if (loaded.TryGetValue((file, typeof(T)), out var cached) && cached.asset != null && cached.written == written) return (T)cached.asset;
                     Object asset = Read(file, typeof(T));
                     if (asset == null) continue;
                     asset.name = Path.GetFileName(path);
-                    loaded[(path, typeof(T))] = asset;
+                    loaded[(file, typeof(T))] = (asset, written);
                     return (T)asset;
                 }
             }
@@ -178,10 +178,7 @@ namespace UnityEngine
     {
         public float latitude { get; internal set; }
         public float longitude { get; internal set; }
-        public float altitude { get; internal set; }
         public float horizontalAccuracy { get; internal set; }
-        public float verticalAccuracy { get; internal set; }
-        public double timestamp { get; internal set; }
     }
 
     // The device location service: without a fix from the host it reports itself disabled, as a desktop does.
@@ -193,8 +190,7 @@ namespace UnityEngine
         public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
         public LocationInfo lastData { get; private set; }
 
-        public void Start() => Start(10f, 10f);
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters)
+        public void Start()
         {
             started = true;
             status = hasFix ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
@@ -213,7 +209,6 @@ namespace UnityEngine
             lastData = new LocationInfo
             {
                 latitude = (float)latitude, longitude = (float)longitude, horizontalAccuracy = accuracyMeters,
-                verticalAccuracy = accuracyMeters, timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0,
             };
             if (started) status = LocationServiceStatus.Running;
         }

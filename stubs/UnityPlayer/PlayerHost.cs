@@ -3,7 +3,6 @@
 // lines into what a player's screen, pointer, keyboard and device would deliver.
 using System;
 using System.Collections.Generic;
-
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -32,13 +31,18 @@ namespace UnityPlayer
         public GameObject GameObject { get; }
         public bool HasQuit { get; private set; }
 
+        // While the app is paused (in the background) no frames run; time still passes.
+        public bool Paused { get; private set; }
+
         // Sleep between frames to hold about 30 fps (tests may turn it off to run frames back to back).
         public bool Paced { get; set; } = true;
+
+        readonly string resourcesRoot;
 
         public PlayerHost(string dataDirectory = null, string resourcesDirectory = null)
         {
             if (dataDirectory != null) Application.persistentDataPath = Path.GetFullPath(dataDirectory);
-            if (resourcesDirectory != null) Resources.Roots.Insert(0, Path.GetFullPath(resourcesDirectory));
+            if (resourcesDirectory != null) Resources.Roots.Insert(0, resourcesRoot = Path.GetFullPath(resourcesDirectory));
             Application.logMessageReceived += OnLog;
 
             // The scene: the map renderer, and the controller that finds it and attaches its own UI.
@@ -64,7 +68,7 @@ namespace UnityPlayer
                     if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
                     nextFrameAt = Math.Max(nextFrameAt + FrameSeconds, clock.Elapsed.TotalSeconds);
                 }
-                PlayerLoopDriver.RunFrame(Paced ? -1f : FrameSeconds);
+                if (!Paused) PlayerLoopDriver.RunFrame(Paced ? -1f : FrameSeconds);
             }
         }
 
@@ -88,8 +92,8 @@ namespace UnityPlayer
                     UnityEngine.Input.location.SetFix(lat, lon);
                     RunFrames(1);
                     return "";
-                case "pause": PlayerLoopDriver.RaisePause(true); RunFrames(1); return "";
-                case "resume": PlayerLoopDriver.RaisePause(false); RunFrames(1); return "";
+                case "pause": PlayerLoopDriver.RaisePause(Paused = true); return "";
+                case "resume": PlayerLoopDriver.RaisePause(Paused = false); RunFrames(1); return "";
                 case "wait":
                     if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds)) return "usage: wait <seconds>";
                     Wait(seconds);
@@ -104,6 +108,7 @@ namespace UnityPlayer
             if (HasQuit) return;
             PlayerLoopDriver.Quit();
             Application.logMessageReceived -= OnLog;
+            Resources.Roots.Remove(resourcesRoot);
             HasQuit = true;
         }
 
@@ -115,7 +120,7 @@ namespace UnityPlayer
                 && double.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
         }
 
-        // The roots of every live UI document.
+        // The root of the game's UI document (UiRoot makes one).
         static IEnumerable<VisualElement> Roots()
         {
             UIDocument document = UnityEngine.Object.FindAnyObjectByType<UIDocument>();
@@ -224,30 +229,25 @@ namespace UnityPlayer
             return null;
         }
 
+        // The key goes to the focused UI element (Enter also submits); Escape is also a keyboard press.
         string Key(string name)
         {
-            Keyboard keyboard = Keyboard.current;
             IPanel panel = Roots().FirstOrDefault()?.panel;
             switch (name.ToLowerInvariant())
             {
                 case "escape":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Escape, '\0'));
-                    Press(keyboard.escapeKey);
+                    Keyboard.current.escapeKey.QueueState(true);
+                    Keyboard.current.escapeKey.QueueState(false);
+                    RunFrames(2);
                     return "";
                 case "enter":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Return, '\n'));
-                    Press(keyboard.enterKey);
+                    RunFrames(1);
                     return "";
                 default:
                     return "usage: key escape|enter";
             }
-        }
-
-        void Press(UnityEngine.InputSystem.Controls.ButtonControl button)
-        {
-            button.QueueState(true);
-            button.QueueState(false);
-            RunFrames(2);
         }
 
         // Presses and releases the mouse where the map shows that coordinate, so the map's own input
