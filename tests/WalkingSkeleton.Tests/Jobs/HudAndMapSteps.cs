@@ -22,6 +22,10 @@ namespace WalkingSkeleton.Tests.Jobs
         public static GameObject[] Objects(this Game game, string name) =>
             ((List<GameObject>)LiveObjects.GetValue(null)).ToArray().Where(o => o && o.activeInHierarchy && o.name == name).ToArray();
 
+        /// <summary>The colour a texture holds at a texel (what the stand-in stores from SetPixels32).</summary>
+        public static Color32 Pixel(Texture2D texture, int x, int y) =>
+            ((Color32[])typeof(Texture2D).GetField("pixels", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(texture))[y * texture.width + x];
+
         /// <summary>Where the map draws a coordinate.</summary>
         public static Vector3 World(this Game game, double lat, double lon) => game.Player.Map.GeoToWorldPosition(new GeoCoordinate(lat, lon));
 

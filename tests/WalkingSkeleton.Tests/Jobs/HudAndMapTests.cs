@@ -105,7 +105,7 @@ namespace WalkingSkeleton.Tests.Jobs
             Vector3 flag = game.World(lat, lon), corner = overlay.position - overlay.localScale / 2;
             game.Until(() =>
             {
-                Color c = texture.GetPixel((int)((flag.x - corner.x) / overlay.localScale.x * texture.width), (int)((flag.y - corner.y) / overlay.localScale.y * texture.height));
+                Color32 c = HudAndMapSteps.Pixel(texture, (int)((flag.x - corner.x) / overlay.localScale.x * texture.width), (int)((flag.y - corner.y) / overlay.localScale.y * texture.height));
                 return c.a > 0 && c.b > c.r;
             }, "a blue claim under the flag");
 
