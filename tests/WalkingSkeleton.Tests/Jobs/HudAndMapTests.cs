@@ -1,12 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using GameServer;
-using UnityEngine;
 using System.Net.WebSockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using GameServer;
 using Rallavik.Contracts.Protobuf.World.V1;
+using UnityEngine;
 using Xunit;
 
 namespace WalkingSkeleton.Tests.Jobs
@@ -52,7 +52,6 @@ namespace WalkingSkeleton.Tests.Jobs
 
             game.WaitFor("bob went offline.", 25);
         }
-    
 
         [Fact]
         public void MapTapsWalkActAndWorldView()
@@ -128,7 +127,6 @@ namespace WalkingSkeleton.Tests.Jobs
             float leash = (float)game.Player.Map.MetersToWorldUnits(600, ann.RoamLat);
             Assert.InRange(Vector2.Distance(camera.position, game.World(ann.RoamLat, ann.RoamLon)), leash - 0.05f, leash + 0.05f);
         }
-    
 
         [Fact]
         public void MapTilesAreCachedOnDiskAndRevalidated()
@@ -144,11 +142,12 @@ namespace WalkingSkeleton.Tests.Jobs
             Assert.All(metas, m => Assert.Matches(@"tilecache/[0-9a-f]{24}/19/\d+_\d+\.png\.meta\.json$", m.Replace('\\', '/')));
             Assert.All(metas, m => Assert.True(File.Exists(m[..^".meta.json".Length])));
 
-            // D2 revalidation: a day later (the entries expired) the restarted game asks again; the 304 renews the
-            // entries' expiry and keeps their stored time and bytes.
+            // D2 revalidation: the game restarted after the entries expired asks again with their validators; the 304
+            // renews their expiry and keeps their stored time (a 200 would store them anew).
             game.Player.Quit();
             string Expiry(string m) => Regex.Match(File.ReadAllText(m), "\"expiresUtcTicks\":(\\d+)").Groups[1].Value;
-            string stored = string.Join(",", metas.Select(m => Regex.Match(File.ReadAllText(m), "\"storedUtcTicks\":\\d+").Value));
+            string Stored() => string.Join(",", metas.Select(m => Regex.Match(File.ReadAllText(m), "\"storedUtcTicks\":\\d+").Value));
+            string stored = Stored();
             foreach (string m in metas) File.WriteAllText(m, File.ReadAllText(m).Replace(Expiry(m), DateTime.UtcNow.AddHours(-1).Ticks.ToString()));
             var again = new UnityPlayer.PlayerHost(data, Path.Combine(Path.GetDirectoryName(data), "res"));
             try
@@ -156,7 +155,7 @@ namespace WalkingSkeleton.Tests.Jobs
                 game.Until(() => again.Map.ViewportSettled && metas.All(m => long.Parse(Expiry(m)) > DateTime.UtcNow.AddHours(20).Ticks), "renewed tiles", player: again);
             }
             finally { again.Quit(); }
-            Assert.Equal(stored, string.Join(",", metas.Select(m => Regex.Match(File.ReadAllText(m), "\"storedUtcTicks\":\\d+").Value)));
+            Assert.Equal(stored, Stored());
         }
     }
 }
