@@ -3,7 +3,6 @@
 // lines into what a player's screen, pointer, keyboard and device would deliver.
 using System;
 using System.Collections.Generic;
-
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -14,6 +13,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 using Spikes.TileRendering;
+using WalkingSkeleton;
 using WalkingSkeleton.Map;
 
 namespace UnityPlayer
@@ -27,31 +27,30 @@ namespace UnityPlayer
 
         public GameObject MapObject { get; }
         public TileRenderingSpike Map { get; }
+        public WalkingSkeletonController Controller { get; }
         public GameObject GameObject { get; }
         public bool HasQuit { get; private set; }
+
+        // While the app is paused (in the background) no frames run; time still passes.
+        public bool Paused { get; private set; }
 
         // Sleep between frames to hold about 30 fps (tests may turn it off to run frames back to back).
         public bool Paced { get; set; } = true;
 
+        readonly string resourcesRoot;
+
         public PlayerHost(string dataDirectory = null, string resourcesDirectory = null)
         {
             if (dataDirectory != null) Application.persistentDataPath = Path.GetFullPath(dataDirectory);
-            if (resourcesDirectory != null) Resources.Roots.Insert(0, Path.GetFullPath(resourcesDirectory));
+            if (resourcesDirectory != null) Resources.Roots.Insert(0, resourcesRoot = Path.GetFullPath(resourcesDirectory));
             Application.logMessageReceived += OnLog;
 
             // The scene: the map renderer, and the controller that finds it and attaches its own UI.
             MapObject = new GameObject("Map");
             Map = MapObject.AddComponent<TileRenderingSpike>();
             GameObject = new GameObject("WalkingSkeleton");
-            AddByName(GameObject, "WalkingSkeleton.WalkingSkeletonController");
+            Controller = GameObject.AddComponent<WalkingSkeletonController>();
             RunFrames(1);
-        }
-
-        static void AddByName(GameObject host, string typeName)
-        {
-            Type type = Type.GetType(typeName + ", WalkingSkeleton");
-            if (type == null) Debug.LogError($"Scene: {typeName} is not in the game build.");
-            else host.AddComponent(type);
         }
 
         void OnLog(string condition, string stackTrace, LogType type)
@@ -69,7 +68,7 @@ namespace UnityPlayer
                     if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
                     nextFrameAt = Math.Max(nextFrameAt + FrameSeconds, clock.Elapsed.TotalSeconds);
                 }
-                PlayerLoopDriver.RunFrame(Paced ? -1f : FrameSeconds);
+                if (!Paused) PlayerLoopDriver.RunFrame(Paced ? -1f : FrameSeconds);
             }
         }
 
@@ -93,8 +92,8 @@ namespace UnityPlayer
                     UnityEngine.Input.location.SetFix(lat, lon);
                     RunFrames(1);
                     return "";
-                case "pause": PlayerLoopDriver.RaisePause(true); RunFrames(1); return "";
-                case "resume": PlayerLoopDriver.RaisePause(false); RunFrames(1); return "";
+                case "pause": PlayerLoopDriver.RaisePause(Paused = true); return "";
+                case "resume": PlayerLoopDriver.RaisePause(Paused = false); RunFrames(1); return "";
                 case "wait":
                     if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds)) return "usage: wait <seconds>";
                     Wait(seconds);
@@ -109,6 +108,7 @@ namespace UnityPlayer
             if (HasQuit) return;
             PlayerLoopDriver.Quit();
             Application.logMessageReceived -= OnLog;
+            Resources.Roots.Remove(resourcesRoot);
             HasQuit = true;
         }
 
@@ -120,7 +120,7 @@ namespace UnityPlayer
                 && double.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
         }
 
-        // The roots of every live UI document.
+        // The root of the game's UI document (UiRoot makes one).
         static IEnumerable<VisualElement> Roots()
         {
             UIDocument document = UnityEngine.Object.FindAnyObjectByType<UIDocument>();
@@ -209,61 +209,64 @@ namespace UnityPlayer
             return "";
         }
 
+        // The visible enabled button with that caption; failing that, a visible label with that text
+        // (labels such as the chat line or a name in chat take taps too).
         string Click(string text)
         {
-            Button[] buttons = VisibleElements().OfType<Button>().Where(b => b.enabledInHierarchy).ToArray();
-            // Of equal captions the top-most (drawn last, e.g. a dialog over a list) wins; "<row text> <caption>"
-            // picks the button of one row (e.g. "Mail Toasts On"), a text above it being the first one of an enclosing element.
-            VisualElement button = buttons.LastOrDefault(b => string.Equals(Caption(b), text, StringComparison.OrdinalIgnoreCase))
-                ?? buttons.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase))
-                ?? buttons.LastOrDefault(b => RowTexts(b).Any(r => string.Equals(r + " " + Caption(b), text, StringComparison.OrdinalIgnoreCase)));
-            if (button == null)
-            {
-                Button[] partial = buttons.Where(b => Caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
-                if (partial.Length > 1) return $"'{text}' matches several buttons";
-                // No button: a tap on that text lands on the nearest element under it that takes the pointer.
-                button = partial.Length == 1 ? partial[0] : VisibleElements().OfType<TextElement>()
-                    .Where(t => !(t is Button) && string.Equals(Plain(t.text), text, StringComparison.OrdinalIgnoreCase))
-                    .Select(t => { VisualElement e = t; while (e != null && e.pickingMode == PickingMode.Ignore) e = e.parent; return e; })
-                    .LastOrDefault(e => e != null && e.enabledInHierarchy);
-                if (button == null) return $"no visible enabled button '{text}'";
-            }
-            PlayerLoopDriver.Run(() => PanelInput.Click(button));
+            VisualElement[] enabled = VisibleElements().Where(e => e.enabledInHierarchy).ToArray();
+            VisualElement target = Match(enabled.OfType<Button>().ToArray(), Caption, text, out string problem)
+                ?? Match(enabled.OfType<TextElement>().Where(t => !(t is Button)).ToArray(), t => Plain(t.text), text, out _);
+            if (target == null) return problem;
+            PlayerLoopDriver.Run(() => PanelInput.Click(target));
             RunFrames(1);
             return "";
         }
 
-        // The first text shown in each enclosing element that holds no other button of that caption (a row's title).
-        static IEnumerable<string> RowTexts(Button b)
+        static T Match<T>(T[] candidates, Func<T, string> caption, string text, out string problem) where T : VisualElement
         {
-            for (VisualElement e = b.parent; e != null && Visible(e).OfType<Button>().Count(o => Caption(o) == Caption(b)) == 1; e = e.parent)
-                if (Visible(e).OfType<TextElement>().FirstOrDefault(t => !(t is Button) && Plain(t.text).Length > 0) is TextElement t) yield return Plain(t.text);
+            problem = "";
+            // Of equal captions the top-most (drawn last, e.g. a dialog's over a list's) wins; "<row title> <caption>"
+            // picks one row's (e.g. "Mail Toasts On"), the title being the first text of an enclosing element.
+            T exact = candidates.LastOrDefault(b => string.Equals(caption(b), text, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.LastOrDefault(b => RowTitles(b, caption(b), candidates, caption).Any(r => string.Equals(r + " " + caption(b), text, StringComparison.OrdinalIgnoreCase)));
+            if (exact != null) return exact;
+            T[] partial = candidates.Where(b => caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+            if (partial.Length == 1) return partial[0];
+            problem = partial.Length == 0 ? $"no visible enabled button '{text}'" : $"'{text}' matches several buttons";
+            return null;
         }
 
+        // The first text shown in each enclosing element that holds no other candidate of that caption.
+        static IEnumerable<string> RowTitles<T>(T b, string own, T[] candidates, Func<T, string> caption) where T : VisualElement
+        {
+            for (VisualElement e = b.parent; e != null; e = e.parent)
+            {
+                var inside = new HashSet<VisualElement>(Visible(e));
+                if (candidates.Count(o => caption(o) == own && inside.Contains(o)) != 1) yield break;
+                if (Visible(e).OfType<TextElement>().FirstOrDefault(t => !(t is Button) && Plain(t.text).Length > 0) is TextElement t) yield return Plain(t.text);
+            }
+        }
+
+        // The key goes to the focused UI element (Enter also submits); Escape is also a keyboard press.
         string Key(string name)
         {
-            Keyboard keyboard = Keyboard.current;
             IPanel panel = Roots().FirstOrDefault()?.panel;
             switch (name.ToLowerInvariant())
             {
                 case "escape":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Escape, '\0'));
-                    Press(keyboard.escapeKey);
+                    Keyboard.current.escapeKey.QueueState(true);
+                    Keyboard.current.escapeKey.QueueState(false);
+                    RunFrames(2);
                     return "";
                 case "enter":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Return, '\n'));
-                    Press(keyboard.enterKey);
+                    RunFrames(1);
                     return "";
                 default:
                     return "usage: key escape|enter";
             }
-        }
-
-        void Press(UnityEngine.InputSystem.Controls.ButtonControl button)
-        {
-            button.QueueState(true);
-            button.QueueState(false);
-            RunFrames(2);
         }
 
         // Presses and releases the mouse where the map shows that coordinate, so the map's own input
