@@ -2,7 +2,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
-using GameServer;
 
 namespace WalkingSkeleton.Tests.Jobs
 {
@@ -29,7 +28,5 @@ namespace WalkingSkeleton.Tests.Jobs
             string text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             return response.IsSuccessStatusCode ? text : throw new Xunit.Sdk.XunitException($"{method} {path}: {(int)response.StatusCode} {text}");
         }
-
-        public static Account Account(this Game game, string username) => game.State.FindByUsername(username);
     }
 }
