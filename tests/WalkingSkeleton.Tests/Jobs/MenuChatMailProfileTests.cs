@@ -50,13 +50,13 @@ namespace WalkingSkeleton.Tests.Jobs
             Do(game, "click Iron Sword +0", "click Unequip");
             game.WaitFor("unequipped Iron Sword");
             Assert.Equal("", sword.EquippedSlot);
-            game.WaitFor("[Equip]");
+            game.WaitFor("[Equip]\n");
             Do(game, "click Equip");
             game.WaitFor("\nequipped Iron Sword");
             Assert.Equal("weapon", sword.EquippedSlot);
 
             // F4 enhance the equipped sword: wood is spent, the next cost shows
-            game.WaitFor("[Enhance (10w, 100%)]");
+            game.WaitFor("[Enhance (10w, 100%)]\n");
             Do(game, "click Enhance (10w, 100%)");
             game.WaitFor("enhancement SUCCESS — now +1 (-10 wood)");
             game.WaitFor("[Enhance (20w, 90%)]");
@@ -207,7 +207,7 @@ namespace WalkingSkeleton.Tests.Jobs
             Assert.Contains("Crowns\n250", game.WaitFor("No bio yet — More ▸ Edit Bio."));
             // I3 edit the bio
             Do(game, "click More", "click Edit Bio", "type #1 Woodcutter of the north.", "click Save");
-            game.WaitFor("Woodcutter of the north.");
+            game.WaitFor("[More]\nWoodcutter of the north.");
             Assert.Equal("Woodcutter of the north.", eve.Bio);
             // I4 show off a trophy, then take it down
             Do(game, "click More", "click Add Trophy");
@@ -237,7 +237,9 @@ namespace WalkingSkeleton.Tests.Jobs
             // I5 remove cyd, from the friend row's profile
             Do(game, "click < Back", "key escape", "click Menu", "click Profile", "click Friends");
             game.WaitFor("[cyd]");
-            Do(game, "click cyd", "click Visit Profile", "click More", "click Remove Friend");
+            Do(game, "click cyd", "click Visit Profile");
+            game.WaitGone("Loading…");
+            Do(game, "click More", "click Remove Friend");
             game.WaitFor("[Add Friend]");
             Assert.Empty(eve.Friends);
         }
