@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop (not Unity's code): the host calls PlayerLoopDriver.RunFrame once per
-// frame. It raises the MonoBehaviour messages (private methods found by reflection), steps coroutines,
+// frame. It raises the MonoBehaviour messages (private methods found by reflection, OnGUI once), steps coroutines,
 // drains a single-threaded SynchronizationContext so awaits resume on the loop thread, runs the UI
 // scheduler and applies Destroy at the end of the frame. Also Time, Awaitable and AsyncOperation.
 using System;
@@ -124,6 +124,8 @@ namespace UnityEngine
                 Context.Drain();
                 UIElements.Scheduler.Tick((long)(Time.unscaledTime * 1000));
                 foreach (MonoBehaviour b in Running()) Send(b, "LateUpdate");
+                IMGUIInput.BeginPass();
+                foreach (MonoBehaviour b in Running()) Send(b, "OnGUI");
                 FlushDestroyed();
             });
         }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's scene-graphics components (not Unity's code): Camera with orthographic screen/world
 // math, renderers, TextMesh (brings its MeshRenderer), Sprite, Texture2D (size read from PNG/JPEG headers,
-// pixels kept as set) and the IMGUI calls the map's credit overlay makes. Nothing is drawn.
+// pixels kept as set) and the IMGUI calls the map's credit overlay makes (recorded for the host). Nothing is drawn.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -228,13 +229,36 @@ namespace UnityEngine
         public GUIStyle button { get; } = new GUIStyle();
     }
 
-    // IMGUI is never drawn headless: nothing is clicked, nothing is shown.
+    // IMGUI is not drawn: each OnGUI pass records its buttons and labels for the host (IMGUIInput), and a
+    // button the host asked to click returns true once in the next pass.
     public class GUI
     {
         public static Color color { get; set; } = Color.white;
         public static GUISkin skin { get; } = new GUISkin();
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => false;
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style)
+        {
+            IMGUIInput.Drawn.Add((content?.text ?? "", position, true));
+            return IMGUIInput.armed.Remove(content?.text ?? "");
+        }
+        public static void Label(Rect position, string text, GUIStyle style) => IMGUIInput.Drawn.Add((text ?? "", position, false));
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+    }
+
+    // Stand-in hooks for the host: what the last OnGUI pass drew, and clicks on its buttons by caption.
+    public static class IMGUIInput
+    {
+        public static readonly List<(string text, Rect rect, bool button)> Drawn = new List<(string, Rect, bool)>();
+        static readonly HashSet<string> requested = new HashSet<string>();
+        internal static HashSet<string> armed = new HashSet<string>();
+
+        public static void Click(string caption) => requested.Add(caption);
+
+        // Called by the player loop before the frame's OnGUI calls.
+        internal static void BeginPass()
+        {
+            Drawn.Clear();
+            armed = new HashSet<string>(requested);
+            requested.Clear();
+        }
     }
 }

@@ -150,11 +150,12 @@ namespace UnityPlayer
             : string.Join(" ", Visible(b).OfType<TextElement>().Select(t => Plain(t.text)).Where(t => t.Length > 0)) is { Length: > 0 } inner ? inner
             : b.name ?? "";
 
-        // The visible UI in tree order, then the log lines since the last show.
+        // The visible UI in tree order, then what OnGUI drew, then the log lines since the last show.
         public string Show()
         {
             var output = new StringBuilder();
             foreach (VisualElement root in Roots()) Describe(root, output);
+            foreach (var d in IMGUIInput.Drawn) output.AppendLine(d.button ? $"[{d.text}]" : d.text);
             lock (log)
             {
                 foreach (string line in log) output.AppendLine("log: " + line);
@@ -205,13 +206,24 @@ namespace UnityPlayer
         }
 
         // The visible enabled button with that caption; failing that, a visible label with that text
-        // (labels such as the chat line or a name in chat take taps too).
+        // (labels such as the chat line or a name in chat take taps too), then an OnGUI button.
         string Click(string text)
         {
             VisualElement[] enabled = VisibleElements().Where(e => e.enabledInHierarchy).ToArray();
             VisualElement target = Match(enabled.OfType<Button>().ToArray(), Caption, text, out string problem)
                 ?? Match(enabled.OfType<TextElement>().Where(t => !(t is Button)).ToArray(), t => Plain(t.text), text, out _);
-            if (target == null) return problem;
+            if (target == null)
+            {
+                // Then the buttons the last OnGUI pass drew (the map credits).
+                string[] drawn = IMGUIInput.Drawn.Where(d => d.button).Select(d => d.text).ToArray();
+                string hit = drawn.FirstOrDefault(c => string.Equals(c, text, StringComparison.OrdinalIgnoreCase))
+                    ?? (drawn.Count(c => c.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0) == 1
+                        ? drawn.First(c => c.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0) : null);
+                if (hit == null) return problem;
+                IMGUIInput.Click(hit);
+                RunFrames(1);
+                return "";
+            }
             PlayerLoopDriver.Run(() => PanelInput.Click(target));
             RunFrames(1);
             return "";
