@@ -29,6 +29,12 @@ public static class GameServerHost
                     $"This version ({version}) is too old for the realm. Update the game to {options.MinClientVersion} or newer.").ExecuteAsync(ctx);
                 return;
             }
+            if (version.Length > 0 && options.ShedNext > 0 && Interlocked.Decrement(ref options.ShedNext) >= 0)
+            {
+                ctx.Response.Headers.RetryAfter = "1";
+                await Http.Problem(429, "busy", "The realm is busy.").ExecuteAsync(ctx);
+                return;
+            }
             await next();
         });
         app.UseWebSockets();

@@ -114,6 +114,11 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value ?? "");
         public static void DeleteKey(string key) => Values.Remove(key);
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+        internal static void Unload()
+        {
+            if (values != null && Directory.Exists(Path.GetDirectoryName(loadedFrom))) File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
+            values = null;
+        }
     }
 
     public class TextAsset : Object
@@ -195,6 +200,8 @@ namespace UnityEngine
             started = true;
             status = hasFix ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
         }
+
+        internal void ClearFix() { hasFix = false; status = LocationServiceStatus.Stopped; }
 
         public void Stop()
         {

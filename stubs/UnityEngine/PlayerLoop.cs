@@ -131,7 +131,7 @@ namespace UnityEngine
         public static void RaisePause(bool paused) => OnLoopThread(() => Broadcast("OnApplicationPause", paused));
         public static void RaiseFocus(bool focused) => OnLoopThread(() => Broadcast("OnApplicationFocus", focused));
 
-        // OnApplicationQuit on every behaviour, then every object is destroyed (OnDestroy).
+        // OnApplicationQuit on every behaviour, then every object is destroyed (OnDestroy); prefs are written.
         public static void Quit() => OnLoopThread(() =>
         {
             Broadcast("OnApplicationQuit");
@@ -141,6 +141,9 @@ namespace UnityEngine
             UIElements.Scheduler.Clear();
             lock (timers) timers.Clear();
             lock (operations) operations.Clear();
+            // The next run in this process starts as a fresh player: prefs read again from disk, no location fix.
+            PlayerPrefs.Unload();
+            Input.location.ClearFix();
         });
 
         // Runs host work (UI input) as part of the loop: on its SynchronizationContext, exceptions logged.

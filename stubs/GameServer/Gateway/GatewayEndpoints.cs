@@ -34,6 +34,10 @@ public sealed class GatewaySession
     public readonly HashSet<string> KnownCells = new();
     public string AccountId;
     public Avatar Avatar;
+    public int Pings;
+
+    // The gateway ends the connection with a Close frame (as on a deploy restart); the client then reconnects.
+    public void Close() => _outbox.Writer.TryWrite(null);
 
     public GatewaySession(ServerState state, WebSocket socket) { _state = state; _socket = socket; }
 
@@ -82,6 +86,7 @@ public sealed class GatewaySession
     {
         await foreach (ServerFrame frame in _outbox.Reader.ReadAllAsync(aborted))
         {
+            if (frame == null) { await _socket.CloseOutputAsync(WebSocketCloseStatus.EndpointUnavailable, "closed by the server", aborted); return; }
             frame.Sequence = ++_sequence;
             await _socket.SendAsync(frame.ToByteArray(), WebSocketMessageType.Binary, true, aborted);
         }
@@ -159,6 +164,7 @@ public sealed partial class ServerState
         switch (frame.FrameCase)
         {
             case ClientFrame.FrameOneofCase.Ping:
+                s.Pings++;
                 s.Send(new ServerFrame { Pong = new ServerPong { UnixMs = NowMs() } });
                 break;
             case ClientFrame.FrameOneofCase.Move:
