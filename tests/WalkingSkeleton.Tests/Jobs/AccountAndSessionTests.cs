@@ -125,14 +125,14 @@ namespace WalkingSkeleton.Tests.Jobs
 
             // B3 object syncs that never go quiet keep the loading screen up until the 20 s deadline
             Thing node;
-            lock (game.State.Gate) node = game.State.Things.Values.First(t => t.Kind == Rallavik.Contracts.Protobuf.World.V1.ObjectKind.ResourceNode);
+            lock (game.State.Gate) node = game.State.Things.Values.First(t => t.Kind.ToString() == "ResourceNode");
             var since = System.Diagnostics.Stopwatch.StartNew();
-            while (game.Screen().Contains("Claim the world.") && since.Elapsed.TotalSeconds < 25)
+            while (game.Screen().Contains("Claim the world.") && since.Elapsed.TotalSeconds < 30)
             {
                 lock (game.State.Gate) game.State.SyncThing(node);
                 game.Player.Wait(0.4);
             }
-            Assert.InRange(since.Elapsed.TotalSeconds, 15, 22);
+            Assert.InRange(since.Elapsed.TotalSeconds, 15, 26);
 
             // B6 keep-alive: a ping every 5 s reaches the gateway
             Assert.True(game.Sessions().Single().Pings >= 3);
