@@ -1,0 +1,71 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using GameServer;
+
+namespace WalkingSkeleton.Tests.Jobs
+{
+    /// <summary>Steps of the being, item and shop jobs: taps at what the server holds, and reads of its state.</summary>
+    public static class BeingsAndItemsSteps
+    {
+        public static T Read<T>(this Game game, Func<ServerState, T> read)
+        {
+            lock (game.State.Gate) return read(game.State);
+        }
+
+        public static Account Account(this Game game, string username) => game.State.FindByUsername(username);
+
+        public static Avatar Self(this Game game, string username) => game.Read(s => s.Avatars[game.Account(username).Id]);
+
+        /// <summary>Taps the map where the server holds the thing, waits out the tap window, and returns the screen.</summary>
+        public static string TapAt(this Game game, double lat, double lon)
+        {
+            game.Do(string.Format(CultureInfo.InvariantCulture, "tap {0:R} {1:R}", lat, lon), "wait 1");
+            return game.Screen();
+        }
+
+        /// <summary>Taps a being and opens its menu from the "What's here?" list (or its own menu when it is alone there).</summary>
+        public static string OpenBeing(this Game game, Being being, string title)
+        {
+            var (lat, lon) = game.Read(_ => (being.Lat, being.Lon));
+            if (game.TapAt(lat, lon).Contains("What's here?")) game.Do("click " + title);
+            return game.WaitFor(title);
+        }
+
+        /// <summary>Menu ▸ Items, then taps the row open.</summary>
+        public static string OpenItemRow(this Game game, string row)
+        {
+            if (!game.Screen().Contains("Inventory Weight")) game.Do("click Menu", "click Items");
+            game.WaitFor(row);
+            game.Do("click " + row);
+            return game.Screen();
+        }
+
+        /// <summary>Items ▸ row ▸ Deploy, then taps a spot a few metres from the player; returns the new being.</summary>
+        public static Being Deploy(this Game game, string username, string row)
+        {
+            game.OpenItemRow(row);
+            game.Do("click Deploy");
+            game.WaitFor("tap a spot to deploy " + row);
+            var self = game.Self(username);
+            var (lat, lon) = game.Read(_ => ServerState.Offset(self.Lat, self.Lon, -4, 4));
+            string owner = game.Account(username).Id;
+            var before = game.Read(s => s.Beings.Keys.ToHashSet());
+            game.TapAt(lat, lon);
+            for (DateTime end = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < end; game.Do("wait 0.25"))
+            {
+                var added = game.Read(s => s.Beings.Values.FirstOrDefault(b => b.Owner == owner && !before.Contains(b.Id)));
+                if (added != null) return added;
+            }
+            throw new Xunit.Sdk.XunitException($"{row} was never deployed. Screen:\n{game.Screen()}");
+        }
+
+        /// <summary>Runs frames until the server state satisfies the condition.</summary>
+        public static void Until(this Game game, Func<ServerState, bool> condition, string what, double seconds = 15)
+        {
+            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; game.Do("wait 0.25"))
+                if (game.Read(condition)) return;
+            throw new Xunit.Sdk.XunitException($"{what} never reached the server. Screen:\n{game.Screen()}\nLog:\n{game.Log}");
+        }
+    }
+}
