@@ -35,10 +35,12 @@ namespace UnityPlayer
         // Sleep between frames to hold about 30 fps (tests may turn it off to run frames back to back).
         public bool Paced { get; set; } = true;
 
+        readonly string resourcesRoot;
+
         public PlayerHost(string dataDirectory = null, string resourcesDirectory = null)
         {
             if (dataDirectory != null) Application.persistentDataPath = Path.GetFullPath(dataDirectory);
-            if (resourcesDirectory != null) Resources.Roots.Insert(0, Path.GetFullPath(resourcesDirectory));
+            if (resourcesDirectory != null) Resources.Roots.Insert(0, resourcesRoot = Path.GetFullPath(resourcesDirectory));
             Application.logMessageReceived += OnLog;
 
             // The scene: the map renderer, and the controller that finds it and attaches its own UI.
@@ -104,6 +106,7 @@ namespace UnityPlayer
             if (HasQuit) return;
             PlayerLoopDriver.Quit();
             Application.logMessageReceived -= OnLog;
+            Resources.Roots.Remove(resourcesRoot);
             HasQuit = true;
         }
 
@@ -224,30 +227,25 @@ namespace UnityPlayer
             return null;
         }
 
+        // The key goes to the focused UI element (Enter also submits); Escape is also a keyboard press.
         string Key(string name)
         {
-            Keyboard keyboard = Keyboard.current;
             IPanel panel = Roots().FirstOrDefault()?.panel;
             switch (name.ToLowerInvariant())
             {
                 case "escape":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Escape, '\0'));
-                    Press(keyboard.escapeKey);
+                    Keyboard.current.escapeKey.QueueState(true);
+                    Keyboard.current.escapeKey.QueueState(false);
+                    RunFrames(2);
                     return "";
                 case "enter":
                     PlayerLoopDriver.Run(() => PanelInput.Key(panel, KeyCode.Return, '\n'));
-                    Press(keyboard.enterKey);
+                    RunFrames(1);
                     return "";
                 default:
                     return "usage: key escape|enter";
             }
-        }
-
-        void Press(UnityEngine.InputSystem.Controls.ButtonControl button)
-        {
-            button.QueueState(true);
-            button.QueueState(false);
-            RunFrames(2);
         }
 
         // Presses and releases the mouse where the map shows that coordinate, so the map's own input
