@@ -208,6 +208,9 @@ namespace UnityPlayer
         {
             VisualElement[] enabled = VisibleElements().Where(e => e.enabledInHierarchy).ToArray();
             VisualElement target = Match(enabled.OfType<Button>().ToArray(), Caption, text, out string problem)
+                // "<row text> <caption>" picks the button of one row (e.g. "Arrows Drop"), a row's text being the
+                // first text shown in an element enclosing the button.
+                ?? enabled.OfType<Button>().FirstOrDefault(b => RowTexts(b).Any(r => string.Equals(r + " " + Caption(b), text, StringComparison.OrdinalIgnoreCase)))
                 ?? Match(enabled.OfType<TextElement>().Where(t => !(t is Button)).ToArray(), t => Plain(t.text), text, out _);
             if (target == null) return problem;
             PlayerLoopDriver.Run(() => PanelInput.Click(target));
@@ -215,10 +218,17 @@ namespace UnityPlayer
             return "";
         }
 
+        static IEnumerable<string> RowTexts(Button b)
+        {
+            for (VisualElement e = b.parent; e != null; e = e.parent)
+                if (Visible(e).OfType<TextElement>().FirstOrDefault(t => !(t is Button) && Plain(t.text).Length > 0) is TextElement t) yield return Plain(t.text);
+        }
+
         static T Match<T>(T[] candidates, Func<T, string> caption, string text, out string problem) where T : VisualElement
         {
             problem = "";
-            T exact = candidates.FirstOrDefault(b => string.Equals(caption(b), text, StringComparison.OrdinalIgnoreCase))
+            // Of equal captions the top-most (drawn last, e.g. a dialog over a list) wins.
+            T exact = candidates.LastOrDefault(b => string.Equals(caption(b), text, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(b => string.Equals(b.name, text, StringComparison.OrdinalIgnoreCase));
             if (exact != null) return exact;
             T[] partial = candidates.Where(b => caption(b).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();

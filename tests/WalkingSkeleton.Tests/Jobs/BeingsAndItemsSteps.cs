@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using GameServer;
+using Xunit;
 
 namespace WalkingSkeleton.Tests.Jobs
 {
@@ -25,28 +26,26 @@ namespace WalkingSkeleton.Tests.Jobs
         }
 
         /// <summary>Taps a being and opens its menu from the "What's here?" list (or its own menu when it is alone there).</summary>
-        public static string OpenBeing(this Game game, Being being, string title)
+        public static string OpenBeing(this Game game, Being being, string entry, string title = null)
         {
             var (lat, lon) = game.Read(_ => (being.Lat, being.Lon));
-            if (game.TapAt(lat, lon).Contains("What's here?")) game.Do("click " + title);
-            return game.WaitFor(title);
+            if (game.TapAt(lat, lon).Contains("What's here?")) game.Do("click " + entry);
+            return game.WaitFor(title ?? entry);
         }
 
-        /// <summary>Menu ▸ Items, then taps the row open.</summary>
-        public static string OpenItemRow(this Game game, string row)
+        /// <summary>Menu ▸ Items ▸ the row (tapped open unless it is) ▸ the row's action button.</summary>
+        public static void ItemAction(this Game game, string row, string action)
         {
             if (!game.Screen().Contains("Inventory Weight")) game.Do("click Menu", "click Items");
             game.WaitFor(row);
-            game.Do("click " + row);
-            return game.Screen();
+            if (game.Do($"click {row} {action}") != "") Assert.Equal("", game.Do("click " + row, $"click {row} {action}"));
         }
 
         /// <summary>Items ▸ row ▸ Deploy, then taps a spot a few metres from the player; returns the new being.</summary>
-        public static Being Deploy(this Game game, string username, string row)
+        public static Being Deploy(this Game game, string username, string item)
         {
-            game.OpenItemRow(row);
-            game.Do("click Deploy");
-            game.WaitFor("tap a spot to deploy " + row);
+            game.ItemAction(item + " +0", "Deploy");
+            game.WaitFor("tap a spot to deploy " + item);
             var self = game.Self(username);
             var (lat, lon) = game.Read(_ => ServerState.Offset(self.Lat, self.Lon, -4, 4));
             string owner = game.Account(username).Id;
@@ -55,9 +54,11 @@ namespace WalkingSkeleton.Tests.Jobs
             for (DateTime end = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < end; game.Do("wait 0.25"))
             {
                 var added = game.Read(s => s.Beings.Values.FirstOrDefault(b => b.Owner == owner && !before.Contains(b.Id)));
-                if (added != null) return added;
+                if (added == null) continue;
+                game.Do("wait 1");
+                return added;
             }
-            throw new Xunit.Sdk.XunitException($"{row} was never deployed. Screen:\n{game.Screen()}");
+            throw new Xunit.Sdk.XunitException($"{item} was never deployed. Screen:\n{game.Screen()}");
         }
 
         /// <summary>Runs frames until the server state satisfies the condition.</summary>

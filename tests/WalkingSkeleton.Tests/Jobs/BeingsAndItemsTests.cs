@@ -17,10 +17,8 @@ namespace WalkingSkeleton.Tests.Jobs
             // E19 deploy: Items ▸ Guard Contract ▸ Deploy ▸ tap a spot → a guard of mine on the map
             var guard = game.Deploy("dee", "Guard Contract");
             Assert.Equal("guard", guard.Behavior);
-            game.OpenBeing(guard, "Your Guard");
-            Assert.Contains("[Follow Me]", game.Screen());
 
-            // E11 command the guard: the three stances, then equip and unequip a weapon
+            // E11 command the guard (its "Your Guard" marker shows E19's result): the three stances, then equip and unequip a weapon
             foreach (var (button, stance) in new[] { ("Follow Me", "defensive"), ("Assist Me", "assist"), ("Guard Here", "guard") })
             {
                 game.OpenBeing(guard, "Your Guard");
@@ -74,19 +72,20 @@ namespace WalkingSkeleton.Tests.Jobs
 
             // F5 use a consumable: a hurt player drinks a potion
             game.Read(s => s.Avatars[me.Id].Hp = 50);
-            game.OpenItemRow("Healing Potion");
-            game.Do("click Use");
+            game.ItemAction("Healing Potion", "Use");
             game.WaitFor("restored 30 HP");
             Assert.Equal(2, game.Read(s => s.StackCount(me, "healing_potion")));
 
             // F6 drop: gear, part of a stack through the quantity dialog, and currency (the pinned header's Drop)
-            game.Do("type Search items… Hunting Bow", "wait 0.5", "click Hunting Bow", "click Drop #2");
+            game.ItemAction("Hunting Bow +0", "Drop");
             game.WaitFor("dropped Hunting Bow");
-            game.Do("type Search items… Arrows", "wait 0.5", "click Arrows", "click Drop #2");
+            game.ItemAction("Arrows", "Drop");
             game.WaitFor("Drop Arrows");
             game.Do("click Half", "click Confirm");
+            game.WaitFor("Drop 10 Arrows?");
+            game.Do("click Drop");
             game.WaitFor("dropped 10 Arrows");
-            game.Do("click Drop", "click Half", "click Confirm");
+            game.Do("click 250 Crowns Drop", "click Half", "click Confirm");
             game.WaitFor("dropped 125 Crowns");
             Assert.Equal(125, game.Read(s => s.Balance(me, "crowns")));
             game.Do("click Map");
@@ -136,7 +135,7 @@ namespace WalkingSkeleton.Tests.Jobs
             game.Until(s => s.Balance(me, "crowns") == 226 && s.StackCount(me, "arrows") == 19, "Sell Arrows");
 
             // E17 player shop: Browse Wares lists sam's bow; buying it moves the bow and the crowns
-            game.OpenBeing(samShop, "Shopkeeper");
+            game.OpenBeing(samShop, "Shopkeeper", "Player Shop");
             game.Do("click Browse Wares");
             game.WaitFor("Buy Hunting Bow (40 cr)");
             game.Do("click Buy Hunting Bow (40 cr)");
