@@ -51,14 +51,9 @@ namespace WalkingSkeleton.Tests.Jobs
             string owner = game.Account(username).Id;
             var before = game.Read(s => s.Beings.Keys.ToHashSet());
             game.TapAt(lat, lon);
-            for (DateTime end = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < end; game.Do("wait 0.25"))
-            {
-                var added = game.Read(s => s.Beings.Values.FirstOrDefault(b => b.Owner == owner && !before.Contains(b.Id)));
-                if (added == null) continue;
-                game.Do("wait 1");
-                return added;
-            }
-            throw new Xunit.Sdk.XunitException($"{item} was never deployed. Screen:\n{game.Screen()}");
+            game.Until(s => s.Beings.Values.Any(b => b.Owner == owner && !before.Contains(b.Id)), item + " deployed");
+            game.Do("wait 1");
+            return game.Read(s => s.Beings.Values.First(b => b.Owner == owner && !before.Contains(b.Id)));
         }
 
         /// <summary>Runs frames until the server state satisfies the condition.</summary>
