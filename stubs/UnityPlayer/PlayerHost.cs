@@ -137,7 +137,12 @@ namespace UnityPlayer
         static string Plain(string text) => Regex.Replace(text ?? "", "<[^>]*>", "").Trim();
 
         static string FieldKey(TextField f) =>
-            !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder : f.name ?? "";
+            !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder
+            : !string.IsNullOrEmpty(f.name) ? f.name : CardTitle(f);
+
+        // A field with no label, placeholder or name (a dialog's lone input) goes by the first text of its card.
+        static string CardTitle(TextField f) =>
+            f.parent?.Children().OfType<TextElement>().Where(t => !(t is Button)).Select(t => Plain(t.text)).FirstOrDefault(t => t.Length > 0) ?? "";
 
         // A button's caption: its text, else the text of the labels inside it, else its name.
         static string Caption(Button b) =>
@@ -183,7 +188,7 @@ namespace UnityPlayer
             string bestKey = null;
             foreach (TextField f in VisibleElements().OfType<TextField>())
             {
-                foreach (string key in new[] { f.label, f.textEdition.placeholder, f.name })
+                foreach (string key in new[] { f.label, f.textEdition.placeholder, f.name, FieldKey(f) })
                     if (!string.IsNullOrEmpty(key) && (bestKey == null || key.Length > bestKey.Length)
                         && rest.StartsWith(key, StringComparison.OrdinalIgnoreCase) && (rest.Length == key.Length || rest[key.Length] == ' '))
                     {
