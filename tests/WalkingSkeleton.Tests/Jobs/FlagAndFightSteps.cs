@@ -13,11 +13,9 @@ namespace WalkingSkeleton.Tests.Jobs
         public static (double Lat, double Lon) At(double north, double east) => ServerState.Offset(SpawnLat, SpawnLon, north, east);
 
         /// <summary>The typed line that taps the map <paramref name="north"/> / <paramref name="east"/> metres from the spawn.</summary>
-        public static string Tap(double north, double east)
-        {
-            var (lat, lon) = At(north, east);
-            return FormattableString.Invariant($"tap {lat} {lon}");
-        }
+        public static string Tap(double north, double east) => TapAt(At(north, east));
+
+        public static string TapAt((double Lat, double Lon) p) => FormattableString.Invariant($"tap {p.Lat} {p.Lon}");
 
         /// <summary>Runs the lines, then taps the spot and returns the screen with the menu it opens.</summary>
         public static string Menu(this Game g, string tap, params string[] first)
@@ -26,10 +24,10 @@ namespace WalkingSkeleton.Tests.Jobs
             return g.Screen();
         }
 
-        /// <summary>Runs frames until the condition holds (10 s at most).</summary>
-        public static void Until(this Game g, Func<bool> condition)
+        /// <summary>Runs frames until the condition holds.</summary>
+        public static void Until(this Game g, Func<bool> condition, double seconds = 10)
         {
-            for (DateTime end = DateTime.UtcNow.AddSeconds(10); !condition(); g.Player.Wait(0.25))
+            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); !condition(); g.Player.Wait(0.25))
                 if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException("never came true. Screen:\n" + g.Screen());
         }
 

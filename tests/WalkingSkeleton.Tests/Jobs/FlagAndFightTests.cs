@@ -20,7 +20,8 @@ namespace WalkingSkeleton.Tests.Jobs
             Assert.Contains("Requires 100 Wood · 60s build", game.Do(fort, "wait 1", "show"));
             game.Do("click Build Flag");
             game.WaitFor("flag planted — claimed 40 m");
-            Thing flag = game.State.Things.Values.Single(t => t.Kind == ObjectKind.Flag);
+            Thing flag;
+            lock (game.State.Gate) flag = game.State.Things.Values.Single(t => t.Kind == ObjectKind.Flag);
             Assert.Equal("ann", flag.OwnerName);
             Assert.Contains("Your Flag", game.Menu(fort));
 
@@ -65,6 +66,53 @@ namespace WalkingSkeleton.Tests.Jobs
             game.Do("click Cancel", "wait 0.5", "click Menu", "wait 0.5", "click Messages", "wait 1");
             game.Do("click near 40.7760", "wait 0.5", "click Teleport to Flag");
             game.Until(() => Meters(game.Self().RoamLat, game.Self().RoamLon, outpost) < 10);
+        }
+
+        [Fact]
+        public void OthersFlagsCreaturesAndPlayers()
+        {
+            using var game = new Game();
+            var bob = game.AddPlayer("bob", -15, 30);
+            Thing toll = game.AddFlag("bob", 0, -40, "public", 100), keep = game.AddFlag("bob", -60, 0, health: 50);
+            game.Register("ann");
+            string atBob = Tap(-15, 30), atToll = Tap(0, -40), atKeep = Tap(-60, 0);
+
+            // E10 tap another player: Attack Target only says PvP is not open; View Profile opens the profile.
+            game.Do(atBob, "wait 1", "click bob", "wait 0.5", "click Attack Target");
+            game.WaitFor("PvP isn't open yet — coming soon.");
+            game.Do(atBob, "wait 1", "click bob", "wait 0.5", "click View Profile");
+            Assert.Contains("bob\n[More]\n[Add Friend]", game.WaitFor("Last Active"));
+            game.Do("click < Back", "wait 0.5");
+
+            // E3 a normal flag: Request Access mails its owner.
+            game.Do(atKeep, "wait 1", "click Request Access");
+            game.WaitFor("Passage requested — bob has been asked.");
+            Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "passage_request" && m.SenderUsername == "ann");
+
+            // E3 a public flag with a toll: confirmed, the toll is paid and the player travels there.
+            game.Do(atToll, "wait 1", "click Travel - 100 Crowns", "wait 0.5");
+            game.WaitFor("Travel here?");
+            game.Do("click Pay & Travel");
+            game.Until(() => Meters(game.Self().RoamLat, game.Self().RoamLon, toll) < 10);
+            game.WaitFor("150\n");
+
+            // E8 attack, then burn, a weakened enemy flag: its owner is mailed each time.
+            game.Do(atKeep, "wait 1", "click Attack");
+            game.Until(() => keep.Health == 40);
+            Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "flag_attacked");
+            game.Do(atKeep, "wait 1", "click Burn");
+            game.Until(() => keep.BurnEnd > 0);
+            Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "flag_burning");
+            Assert.DoesNotContain("[Burn]", game.Menu(atKeep));
+
+            // E9 fight a wolf: hits are reported, the wolf falls and pays its reward.
+            Being wolf;
+            lock (game.State.Gate) wolf = game.State.Beings.Values.Single(b => b.Code == "wolf" && ServerState.Meters(b.Lat, b.Lon, At(45, 20).Lat, At(45, 20).Lon) < 1);
+            game.Do("click Cancel", "wait 1", Tap(45, 20), "wait 1", "click Wolf L2", "wait 0.5", "click Attack");
+            game.WaitFor("you hit the wolf for");
+            game.Until(() => wolf.Dead, 40);
+            Assert.Contains("\n161\n", game.WaitFor("combat XP"));
+            Assert.DoesNotContain("Wolf", game.Menu(TapAt((wolf.Lat, wolf.Lon))));
         }
     }
 }
