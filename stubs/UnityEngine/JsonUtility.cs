@@ -17,20 +17,18 @@ namespace UnityEngine
     {
         const int MaxDepth = 10;
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
             using var stream = new MemoryStream();
-            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                 WriteObject(w, obj, obj.GetType(), 0);
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
-        public static object FromJson(string json, Type type)
+        static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (type.IsPrimitive || type == typeof(string) || type.IsArray || IsList(type))
@@ -53,7 +51,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType) chain.Push(t);
             foreach (Type t in chain)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Supported(f.FieldType))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Supported(f.FieldType))
                         yield return f;
         }
 
