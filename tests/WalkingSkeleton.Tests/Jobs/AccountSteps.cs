@@ -18,7 +18,6 @@ namespace WalkingSkeleton.Tests.Jobs
             typeof(Game).GetField(nameof(Game.Player))!.SetValue(game, new PlayerHost(data, resources));
         }
 
-        public static Account Account(this Game game, string username) => game.State.FindByUsername(username);
 
         /// <summary>The live world connections the gateway holds.</summary>
         public static GatewaySession[] Sessions(this Game game)

@@ -14,7 +14,6 @@ namespace WalkingSkeleton.Tests.Jobs
             lock (game.State.Gate) return read(game.State);
         }
 
-        public static Account Account(this Game game, string username) => game.State.FindByUsername(username);
 
         public static Avatar Self(this Game game, string username) => game.Read(s => s.Avatars[game.Account(username).Id]);
 

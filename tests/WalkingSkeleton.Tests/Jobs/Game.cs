@@ -38,6 +38,8 @@ namespace WalkingSkeleton.Tests.Jobs
             Player = new PlayerHost(Path.Combine(_dir, "data"), Path.Combine(_dir, "res"));
         }
 
+        public Account Account(string username) => State.FindByUsername(username);
+
         /// <summary>Runs typed lines; returns what they printed.</summary>
         public string Do(params string[] lines) => string.Join("\n", lines.Select(Player.Execute).Where(o => o.Length > 0));
 

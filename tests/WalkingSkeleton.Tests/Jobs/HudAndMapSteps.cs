@@ -40,7 +40,6 @@ namespace WalkingSkeleton.Tests.Jobs
                 if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException($"{what} never happened. Screen:\n{game.Screen()}\nLog:\n{game.Log}");
         }
 
-        public static Account Account(this Game game, string username) => game.State.FindByUsername(username);
 
         /// <summary>Drags the mouse across the map in small steps, as a hand would.</summary>
         public static void Drag(this Game game, Vector2 from, Vector2 by, int steps = 10)
