@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop (not Unity's code): the host calls PlayerLoopDriver.RunFrame once per
-// frame. It raises the MonoBehaviour messages (private methods found by reflection), steps coroutines,
+// frame. It raises the MonoBehaviour messages (private methods found by reflection, OnGUI once), steps coroutines,
 // drains a single-threaded SynchronizationContext so awaits resume on the loop thread, runs the UI
 // scheduler and applies Destroy at the end of the frame. Also Time, Awaitable and AsyncOperation.
 using System;
@@ -124,6 +124,8 @@ namespace UnityEngine
                 Context.Drain();
                 UIElements.Scheduler.Tick((long)(Time.unscaledTime * 1000));
                 foreach (MonoBehaviour b in Running()) Send(b, "LateUpdate");
+                IMGUIInput.BeginPass();
+                foreach (MonoBehaviour b in Running()) Send(b, "OnGUI");
                 FlushDestroyed();
             });
         }
@@ -131,7 +133,7 @@ namespace UnityEngine
         public static void RaisePause(bool paused) => OnLoopThread(() => Broadcast("OnApplicationPause", paused));
         public static void RaiseFocus(bool focused) => OnLoopThread(() => Broadcast("OnApplicationFocus", focused));
 
-        // OnApplicationQuit on every behaviour, then every object is destroyed (OnDestroy).
+        // OnApplicationQuit on every behaviour, then every object is destroyed (OnDestroy); prefs are written.
         public static void Quit() => OnLoopThread(() =>
         {
             Broadcast("OnApplicationQuit");
@@ -141,6 +143,9 @@ namespace UnityEngine
             UIElements.Scheduler.Clear();
             lock (timers) timers.Clear();
             lock (operations) operations.Clear();
+            // The next run in this process starts as a fresh player: prefs read again from disk, no location fix.
+            PlayerPrefs.Unload();
+            Input.location.ClearFix();
         });
 
         // Runs host work (UI input) as part of the loop: on its SynchronizationContext, exceptions logged.

@@ -143,11 +143,16 @@ namespace UnityPlayer
 
         static string FieldKey(TextField f) =>
             !string.IsNullOrEmpty(f.label) ? f.label : !string.IsNullOrEmpty(f.textEdition.placeholder) ? f.textEdition.placeholder
-            : !string.IsNullOrEmpty(f.name) ? f.name : Unnamed(f);
+            : !string.IsNullOrEmpty(f.name) ? f.name : CardTitle(f) is { Length: > 0 } title && Unnamed().Count(t => CardTitle(t) == title) == 1 ? title
+            : "#" + (Unnamed().ToList().IndexOf(f) + 1);
 
-        // A field with no label, placeholder or name is known by its place among such fields on screen: #1, #2…
-        static string Unnamed(TextField f) => "#" + (VisibleElements().OfType<TextField>()
-            .Where(t => string.IsNullOrEmpty(t.label) && string.IsNullOrEmpty(t.textEdition.placeholder) && string.IsNullOrEmpty(t.name)).ToList().IndexOf(f) + 1);
+        // A field with no label, placeholder or name (a dialog's lone input) goes by the first text of its card;
+        // where a card holds several, by its place among such fields on screen: #1, #2…
+        static string CardTitle(TextField f) =>
+            f.parent?.Children().OfType<TextElement>().Where(t => !(t is Button)).Select(t => Plain(t.text)).FirstOrDefault(t => t.Length > 0) ?? "";
+
+        static IEnumerable<TextField> Unnamed() => VisibleElements().OfType<TextField>()
+            .Where(t => string.IsNullOrEmpty(t.label) && string.IsNullOrEmpty(t.textEdition.placeholder) && string.IsNullOrEmpty(t.name));
 
         // A button's caption: its text, else the text of the labels inside it, else its name.
         static string Caption(Button b) =>
@@ -155,11 +160,12 @@ namespace UnityPlayer
             : string.Join(" ", Visible(b).OfType<TextElement>().Select(t => Plain(t.text)).Where(t => t.Length > 0)) is { Length: > 0 } inner ? inner
             : b.name ?? "";
 
-        // The visible UI in tree order, then the log lines since the last show.
+        // The visible UI in tree order, then what OnGUI drew, then the log lines since the last show.
         public string Show()
         {
             var output = new StringBuilder();
             foreach (VisualElement root in Roots()) Describe(root, output);
+            foreach (var d in IMGUIInput.Drawn) output.AppendLine(d.button ? $"[{d.text}]" : d.text);
             lock (log)
             {
                 foreach (string line in log) output.AppendLine("log: " + line);
@@ -210,16 +216,36 @@ namespace UnityPlayer
         }
 
         // The visible enabled button with that caption; failing that, a visible label with that text
-        // (labels such as the chat line or a name in chat take taps too).
+        // (labels such as the chat line or a name in chat take taps too), then an OnGUI button.
         string Click(string text)
         {
             VisualElement[] enabled = VisibleElements().Where(e => e.enabledInHierarchy).ToArray();
             VisualElement target = Match(enabled.OfType<Button>().ToArray(), Caption, text, out string problem)
+                // "<row text> <caption>" picks the button of one row (e.g. "Arrows Drop"), a row's text being the
+                // first text shown in an element enclosing the button.
+                ?? enabled.OfType<Button>().FirstOrDefault(b => RowTexts(b).Any(r => string.Equals(r + " " + Caption(b), text, StringComparison.OrdinalIgnoreCase)))
                 ?? Match(enabled.OfType<TextElement>().Where(t => !(t is Button)).ToArray(), t => Plain(t.text), text, out _);
-            if (target == null) return problem;
+            if (target == null)
+            {
+                // Then the buttons the last OnGUI pass drew (the map credits).
+                string[] drawn = IMGUIInput.Drawn.Where(d => d.button).Select(d => d.text).ToArray();
+                string hit = drawn.FirstOrDefault(c => string.Equals(c, text, StringComparison.OrdinalIgnoreCase))
+                    ?? (drawn.Count(c => c.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0) == 1
+                        ? drawn.First(c => c.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0) : null);
+                if (hit == null) return problem;
+                IMGUIInput.Click(hit);
+                RunFrames(1);
+                return "";
+            }
             PlayerLoopDriver.Run(() => PanelInput.Click(target));
             RunFrames(1);
             return "";
+        }
+
+        static IEnumerable<string> RowTexts(Button b)
+        {
+            for (VisualElement e = b.parent; e != null; e = e.parent)
+                if (Visible(e).OfType<TextElement>().FirstOrDefault(t => !(t is Button) && Plain(t.text).Length > 0) is TextElement t) yield return Plain(t.text);
         }
 
         static T Match<T>(T[] candidates, Func<T, string> caption, string text, out string problem) where T : VisualElement

@@ -206,7 +206,7 @@ namespace WalkingSkeleton.Tests.Jobs
             Do(game, "click Menu", "click Profile");
             Assert.Contains("Crowns\n250", game.WaitFor("No bio yet — More ▸ Edit Bio."));
             // I3 edit the bio
-            Do(game, "click More", "click Edit Bio", "type #1 Woodcutter of the north.", "click Save");
+            Do(game, "click More", "click Edit Bio", "type Edit Bio Woodcutter of the north.", "click Save");
             game.WaitFor("[More]\nWoodcutter of the north.");
             Assert.Equal("Woodcutter of the north.", eve.Bio);
             // I4 show off a trophy, then take it down
