@@ -160,14 +160,14 @@ namespace WalkingSkeleton.Tests.Jobs
             GatewaySession first = game.Sessions().Single();
             first.Close();
             Assert.Contains("Claim the world.", game.WaitFor("connection lost (The gateway closed the connection.) — reconnecting…", 5));
-            game.WaitUntil(() => game.Sessions().Any(s => s != first));
+            game.Until(() => game.Sessions().Any(s => s != first));
             GatewaySession second = game.Sessions().Single();
             game.WaitGone("Claim the world.");
 
             // B5 pause suspends the world; resume returns to it on a new connection
             game.Do("pause", "wait 1", "resume");
             Assert.Contains("Claim the world.", game.WaitFor("Reconnecting…", 5));
-            game.WaitUntil(() => game.Sessions().Any(s => s != second));
+            game.Until(() => game.Sessions().Any(s => s != second));
             game.WaitGone("Claim the world.");
 
             // B5 quit closes the socket

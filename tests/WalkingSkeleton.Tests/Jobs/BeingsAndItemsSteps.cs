@@ -56,11 +56,7 @@ namespace WalkingSkeleton.Tests.Jobs
         }
 
         /// <summary>Runs frames until the server state satisfies the condition.</summary>
-        public static void Until(this Game game, Func<ServerState, bool> condition, string what, double seconds = 15)
-        {
-            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; game.Do("wait 0.25"))
-                if (game.Read(condition)) return;
-            throw new Xunit.Sdk.XunitException($"{what} never reached the server. Screen:\n{game.Screen()}\nLog:\n{game.Log}");
-        }
+        public static void Until(this Game game, Func<ServerState, bool> condition, string what, double seconds = 15) =>
+            game.Until(() => game.Read(condition), what + " on the server", seconds);
     }
 }

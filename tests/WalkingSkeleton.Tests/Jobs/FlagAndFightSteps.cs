@@ -24,12 +24,6 @@ namespace WalkingSkeleton.Tests.Jobs
             return g.Screen();
         }
 
-        /// <summary>Runs frames until the condition holds.</summary>
-        public static void Until(this Game g, Func<bool> condition, double seconds = 10)
-        {
-            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); !condition(); g.Player.Wait(0.25))
-                if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException("never came true. Screen:\n" + g.Screen());
-        }
 
         public static Avatar Self(this Game g) => g.State.Avatars.Values.First(a => a.Name == "ann");
 

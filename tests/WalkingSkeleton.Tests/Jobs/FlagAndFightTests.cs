@@ -110,7 +110,7 @@ namespace WalkingSkeleton.Tests.Jobs
             lock (game.State.Gate) wolf = game.State.Beings.Values.Single(b => b.Code == "wolf" && ServerState.Meters(b.Lat, b.Lon, At(45, 20).Lat, At(45, 20).Lon) < 1);
             game.Do("click Cancel", "wait 1", Tap(45, 20), "wait 1", "click Wolf L2", "wait 0.5", "click Attack");
             game.WaitFor("you hit the wolf for");
-            game.Until(() => wolf.Dead, 40);
+            game.Until(() => wolf.Dead, seconds: 40);
             Assert.Contains("\n161\n", game.WaitFor("combat XP"));
             Assert.DoesNotContain("Wolf", game.Menu(TapAt((wolf.Lat, wolf.Lon))));
         }

@@ -22,7 +22,7 @@ namespace WalkingSkeleton.Tests.Jobs
         public readonly WebApplication Server;
         public readonly ServerState State;
         public readonly string Url;
-        public readonly PlayerHost Player;
+        public PlayerHost Player { get; private set; }
         public readonly StringBuilder Log = new StringBuilder();
         readonly string _dir = Path.Combine(Path.GetTempPath(), "ws-job-" + Guid.NewGuid().ToString("N"));
 
@@ -35,6 +35,13 @@ namespace WalkingSkeleton.Tests.Jobs
             string shipped = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "EnvironmentConfig.json"));
             Directory.CreateDirectory(Path.Combine(_dir, "res"));
             File.WriteAllText(Path.Combine(_dir, "res", "EnvironmentConfig.json"), shipped.Replace("127.0.0.1:5080", new Uri(Url).Authority));
+            Player = new PlayerHost(Path.Combine(_dir, "data"), Path.Combine(_dir, "res"));
+        }
+
+        /// <summary>Quits the player and starts it again on the same data folder (its PlayerPrefs are read anew).</summary>
+        public void Restart()
+        {
+            Player.Quit();
             Player = new PlayerHost(Path.Combine(_dir, "data"), Path.Combine(_dir, "res"));
         }
 
@@ -63,6 +70,13 @@ namespace WalkingSkeleton.Tests.Jobs
                 Player.Wait(0.25);
             }
             throw new Xunit.Sdk.XunitException($"'{text}' never showed. Screen:\n{screen}\nLog:\n{Log}");
+        }
+
+        /// <summary>Runs frames until the condition holds (else fails, showing the screen and the log).</summary>
+        public void Until(Func<bool> condition, string what = "the condition", double seconds = 15, PlayerHost player = null)
+        {
+            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); !condition(); (player ?? Player).Wait(0.1))
+                if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException($"{what} never happened. Screen:\n{Screen()}\nLog:\n{Log}");
         }
 
         /// <summary>Runs frames until the text is gone from the screen.</summary>

@@ -33,12 +33,6 @@ namespace WalkingSkeleton.Tests.Jobs
         public static bool DrawnAt(this Game game, string name, double lat, double lon) =>
             game.Objects(name).Any(o => Vector3.Distance(o.transform.position, game.World(lat, lon)) < 0.09f);
 
-        /// <summary>Runs frames until the condition holds.</summary>
-        public static void Until(this Game game, Func<bool> condition, string what, double seconds = 15, UnityPlayer.PlayerHost player = null)
-        {
-            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); !condition(); (player ?? game.Player).Wait(0.1))
-                if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException($"{what} never happened. Screen:\n{game.Screen()}\nLog:\n{game.Log}");
-        }
 
 
         /// <summary>Drags the mouse across the map in small steps, as a hand would.</summary>
