@@ -111,7 +111,8 @@ namespace WalkingSkeleton.Tests.Jobs
             game.Do("click Cancel", "wait 1", Tap(45, 20), "wait 1", "click Wolf L2", "wait 0.5", "click Attack");
             game.WaitFor("you hit the wolf for");
             game.Until(() => wolf.Dead, seconds: 40);
-            Assert.Contains("\n161\n", game.WaitFor("combat XP"));
+            game.WaitFor("combat XP");
+            game.WaitFor("\n161\n");
             Assert.DoesNotContain("Wolf", game.Menu(TapAt((wolf.Lat, wolf.Lon))));
         }
     }
