@@ -105,11 +105,11 @@ namespace WalkingSkeleton.Tests.Jobs
             Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "flag_burning");
             Assert.DoesNotContain("[Burn]", game.Menu(atKeep));
 
-            // E9 fight a wolf: hits are reported, the wolf falls and pays its reward.
+            // E9 fight a wolf: its swings are reported, the wolf falls and pays its reward.
             Being wolf;
             lock (game.State.Gate) wolf = game.State.Beings.Values.Single(b => b.Code == "wolf" && ServerState.Meters(b.Lat, b.Lon, At(45, 20).Lat, At(45, 20).Lon) < 1);
             game.Do("click Cancel", "wait 1", Tap(45, 20), "wait 1", "click Wolf L2", "wait 0.5", "click Attack");
-            game.WaitFor("you hit the wolf for");
+            game.WaitFor(Game.OwnSwingAtWolf);
             game.Until(() => wolf.Dead, seconds: 40);
             game.WaitFor("combat XP");
             game.WaitFor("\n161\n");

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using GameServer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -60,17 +61,26 @@ namespace WalkingSkeleton.Tests.Jobs
         }
 
         /// <summary>Runs frames until the screen (or the log) shows the text.</summary>
-        public string WaitFor(string text, double seconds = 30)
+        public string WaitFor(string text, double seconds = 30) => WaitFor(new Regex(Regex.Escape(text)), seconds);
+
+        /// <summary>Runs frames until the screen (or the log) matches the pattern.</summary>
+        public string WaitFor(Regex pattern, double seconds = 30)
         {
             string screen = "";
             for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end;)
             {
                 screen = Screen();
-                if (screen.Contains(text) || Log.ToString().Contains(text)) return screen;
+                if (pattern.IsMatch(screen) || pattern.IsMatch(Log.ToString())) return screen;
                 Player.Wait(0.25);
             }
-            throw new Xunit.Sdk.XunitException($"'{text}' never showed. Screen:\n{screen}\nLog:\n{Log}");
+            throw new Xunit.Sdk.XunitException($"'{Regex.Unescape(pattern.ToString())}' never showed. Screen:\n{screen}\nLog:\n{Log}");
         }
+
+        /// <summary>
+        /// A feed line of the player's own swing at the wolf, whatever the dice gave. The HUD shows the last line of a frame,
+        /// so the killing blow's line gives way to its reward: a fight can end without a plain hit ever showing.
+        /// </summary>
+        public static readonly Regex OwnSwingAtWolf = new Regex("you (hit|graze|miss) the wolf|the wolf dodges you's attack");
 
         /// <summary>Runs frames until the condition holds (else fails, showing the screen and the log).</summary>
         public void Until(Func<bool> condition, string what = "the condition", double seconds = 15, PlayerHost player = null)

@@ -111,7 +111,7 @@ namespace WalkingSkeleton.Tests.Jobs
             // D6 + D8 + C1 combat pip: attacking the wolf walks over, swings land, numbers float, the wolf's bar shows.
             game.Do($"tap {wolf.Lat} {wolf.Lon}", "wait 0.8", "click Wolf", "click Attack");
             game.WaitFor("walking over to attack");
-            game.WaitFor("you hit the wolf");
+            game.WaitFor(Game.OwnSwingAtWolf);
             game.WaitFor("In combat");
             game.Until(() => game.Objects("CombatNumber").Any(), "a floating number");
             game.Until(() => game.Objects("HealthBar").Any(), "a health bar");
