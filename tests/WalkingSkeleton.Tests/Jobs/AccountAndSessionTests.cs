@@ -126,12 +126,11 @@ namespace WalkingSkeleton.Tests.Jobs
             // B3 object syncs that never go quiet keep the loading screen up until the 20 s deadline
             Thing node;
             lock (game.State.Gate) node = game.State.Things.Values.First(t => t.Kind.ToString() == "ResourceNode");
+            // The syncs come from a timer, as a server's would: a stalled test thread can't make them go quiet.
             var since = System.Diagnostics.Stopwatch.StartNew();
-            while (game.Screen().Contains("Claim the world.") && since.Elapsed.TotalSeconds < 30)
-            {
-                lock (game.State.Gate) game.State.SyncThing(node);
-                game.Player.Wait(0.4);
-            }
+            using (new System.Threading.Timer(_ => { lock (game.State.Gate) game.State.SyncThing(node); }, null, 0, 200))
+                while (game.Screen().Contains("Claim the world.") && since.Elapsed.TotalSeconds < 30)
+                    game.Player.Wait(0.4);
             Assert.InRange(since.Elapsed.TotalSeconds, 15, 26);
 
             // B6 keep-alive: a ping every 5 s reaches the gateway
