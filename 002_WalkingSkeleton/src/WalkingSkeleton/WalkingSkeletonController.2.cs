@@ -485,7 +485,12 @@ namespace WalkingSkeleton
                     _capacityGrams = inventory.weight.capacityGrams;
                 }
                 // If several items report the weapon slot, the last one wins. If none do, the
-                // previous weapon fields stay as they were.
+                // weapon fields go back to their initial values: unarmed, nothing to enhance.
+                _weaponLabel = "unarmed";
+                _equippedInstanceId = null;
+                _equippedDefinitionId = null;
+                _nextEnhanceCost = 0;
+                _nextEnhanceChance = 0;
                 foreach (var item in inventory.items ?? Array.Empty<Net.PlatformItemDto>())
                 {
                     if (item.equippedSlot != "weapon") continue;

@@ -320,6 +320,8 @@ namespace WalkingSkeleton
             // world origin right after the map re-roots.
             _cameraLeashResumeAfterFrame = Time.frameCount + 1;
             map.CenterOn(latitude, longitude);
+            // The claims are painted in world units, which the new origin moves.
+            _territoryDirty = true;
         }
 
         /// <summary>Moves a marker toward its geo position; it jumps straight there while

@@ -101,12 +101,22 @@ namespace WalkingSkeleton.Tests.Jobs
             game.WaitFor("flag planted");
             var overlay = game.Objects("TerritoryOverlay").Single().transform;
             var texture = overlay.GetComponent<SpriteRenderer>().sprite.texture;
-            Vector3 flag = game.World(lat, lon), corner = overlay.position - overlay.localScale / 2;
-            game.Until(() =>
+            Vector3 flag = game.World(lat, lon);
+            Color32 Overlay(Vector3 at)
             {
-                Color32 c = HudAndMapSteps.Pixel(texture, (int)((flag.x - corner.x) / overlay.localScale.x * texture.width), (int)((flag.y - corner.y) / overlay.localScale.y * texture.height));
-                return c.a > 0 && c.b > c.r;
-            }, "a blue claim under the flag");
+                Vector3 corner = overlay.position - overlay.localScale / 2;
+                int x = (int)((at.x - corner.x) / overlay.localScale.x * texture.width), y = (int)((at.y - corner.y) / overlay.localScale.y * texture.height);
+                return x < 0 || y < 0 || x >= texture.width || y >= texture.height ? default : HudAndMapSteps.Pixel(texture, x, y);
+            }
+            game.Until(() => Overlay(flag).a > 0 && Overlay(flag).b > Overlay(flag).r, "a blue claim under the flag");
+
+            // D9 after a teleport far away (F9) the map re-roots under the player: the claim is no longer painted there.
+            game.Do("click Menu", "click Travel", "wait 1", "click Travel to Central Park");
+            game.WaitFor("teleported");
+            game.Until(() => Overlay(flag).a == 0, "the old claim gone from around the player");
+            game.Do("click Travel to Times Square");
+            game.Until(() => ServerState.Meters(ann.Lat, ann.Lon, 40.758, -73.9855) < 1, "the trip back");
+            game.Do("key escape", "wait 2");
 
             // D6 + D8 + C1 combat pip: attacking the wolf walks over, swings land, numbers float, the wolf's bar shows.
             game.Do($"tap {wolf.Lat} {wolf.Lon}", "wait 0.8", "click Wolf", "click Attack");

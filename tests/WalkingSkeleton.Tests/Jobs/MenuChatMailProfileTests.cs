@@ -49,6 +49,7 @@ namespace WalkingSkeleton.Tests.Jobs
             // F3 unequip and equip the sword from its row
             Do(game, "click Iron Sword +0", "click Unequip");
             game.WaitFor("unequipped Iron Sword");
+            game.WaitFor("unarmed");
             Assert.Equal("", sword.EquippedSlot);
             game.WaitFor("[Equip]\n");
             Do(game, "click Equip");

@@ -125,7 +125,7 @@ namespace WalkingSkeleton.UiToolkit
                 var fare = TravelMath.Cost(meters, knobs.FreeRadius, knobs.Min, knobs.Max, knobs.MaxAt);
                 var row = PanelUi.Row();
                 row.Add(PanelUi.Title(location.name, true));
-                row.Add(PanelUi.Sub($"{DistanceText(meters)} · {(fare == 0 ? "free" : $"{fare} wayfeathers")}"));
+                row.Add(PanelUi.Sub($"{DistanceText(meters)} · {(fare == 0 ? "free" : $"{fare} wayfeather{(fare == 1 ? "" : "s")}")}"));
                 var actions = PanelUi.Actions();
                 var captured = location;
                 actions.Add(PanelUi.AsyncRowButton($"Travel to {location.name}", true, () => TravelAsync(captured)));
