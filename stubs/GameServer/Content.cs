@@ -41,7 +41,7 @@ public sealed class RecipeDef
 
 public static class Catalog
 {
-    public static int Version = 1; // a content deploy bumps it (tests may)
+    public static int Version = 1; // a content deploy (the operator's `deploy`) bumps it
     public const long CapacityGrams = 50000;
     public const int MaxEnhanceStep = 10;
 

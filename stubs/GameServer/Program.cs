@@ -1,6 +1,7 @@
 // Stand-in for the game's backend (not the real server): builds the whole server (REST API, content art, map
 // tiles, realtime gateway) on 127.0.0.1, in memory. `dotnet run --project stubs/GameServer -- [--urls URL]
 // [--staff NAME]... [--min-client-version V] [--access-token-seconds N]`. Tests call GameServerHost.Build(args).
+// Operator lines on its console (standard input): `deploy` (a content deploy), `busy N` (shed the next N requests).
 using Microsoft.Extensions.DependencyInjection;
 
 namespace GameServer;
@@ -66,6 +67,20 @@ public static class GameServerHost
         return o;
     }
 
+    // One operator line: "deploy" raises the content version by one (a running game's poll fetches the catalog again);
+    // "busy N" answers the next N game-client requests 429 with Retry-After 1. Returns what to print.
+    public static string Operate(string line, ServerOptions options)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 1 && words[0] == "deploy") return $"content deployed: v{Interlocked.Increment(ref Catalog.Version)}";
+        if (words.Length == 2 && words[0] == "busy" && int.TryParse(words[1], out int n) && n >= 0)
+        {
+            options.ShedNext = n;
+            return $"the next {n} game-client requests are answered 429";
+        }
+        return words.Length == 0 ? "" : "operator lines: deploy, busy <N>";
+    }
+
     // Dotted numeric compare ("0.9.1" < "0.10"); a non-numeric part compares as 0.
     public static int CompareVersions(string a, string b)
     {
@@ -89,6 +104,13 @@ public static class Program
         var options = app.Services.GetRequiredService<ServerOptions>();
         Console.WriteLine($"Game server stand-in (not the real server). Staff: {(options.Staff.Count == 0 ? "none" : string.Join(", ", options.Staff))}; " +
             $"minimum client version: {(options.MinClientVersion.Length == 0 ? "none" : options.MinClientVersion)}");
+        // With standard input closed the reader ends at once and the server runs on.
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+                if (GameServerHost.Operate(line, options) is { Length: > 0 } said) Console.WriteLine(said);
+        }) { IsBackground = true }.Start();
         app.Run();
     }
 }

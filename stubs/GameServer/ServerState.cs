@@ -12,7 +12,7 @@ public sealed class ServerOptions
     public readonly HashSet<string> Staff = new(StringComparer.OrdinalIgnoreCase);
     public int AccessTokenSeconds = 3600;
     public int TicketSeconds = 60;
-    // Overload shed: the next N game-client requests get 429 with Retry-After: 1 (tests set it).
+    // Overload shed: the next N game-client requests get 429 with Retry-After: 1 (the operator's `busy N`).
     public int ShedNext;
 }
 

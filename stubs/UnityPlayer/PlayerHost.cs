@@ -87,6 +87,10 @@ namespace UnityPlayer
                 case "click": return Click(rest);
                 case "key": return Key(rest);
                 case "tap": return TryCoordinate(rest, out double lat, out double lon) ? Tap(lat, lon) : "usage: tap <lat> <lon>";
+                case "drag":
+                    string[] p = rest.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    return p.Length == 4 && TryCoordinate(p[0] + " " + p[1], out lat, out lon) && TryCoordinate(p[2] + " " + p[3], out double toLat, out double toLon)
+                        ? Drag(lat, lon, toLat, toLon) : "usage: drag <lat> <lon> <lat> <lon>";
                 case "location":
                     if (!TryCoordinate(rest, out lat, out lon)) return "usage: location <lat> <lon>";
                     UnityEngine.Input.location.SetFix(lat, lon);
@@ -99,7 +103,7 @@ namespace UnityPlayer
                     Wait(seconds);
                     return "";
                 case "quit": Quit(); return "";
-                default: return "commands: show, type <field> <text>, click <button>, key escape|enter, tap <lat> <lon>, location <lat> <lon>, pause, resume, wait <seconds>, quit";
+                default: return "commands: show, type <field> <text>, click <button>, key escape|enter, tap <lat> <lon>, drag <lat> <lon> <lat> <lon>, location <lat> <lon>, pause, resume, wait <seconds>, quit";
             }
         }
 
@@ -299,16 +303,45 @@ namespace UnityPlayer
         // code sees the tap.
         string Tap(double latitude, double longitude)
         {
-            Camera camera = Camera.main;
-            if (camera == null) return "the map is not ready";
-            Vector3 screen = camera.WorldToScreenPoint(Map.GeoToWorldPosition(new GeoCoordinate(latitude, longitude)));
-            if (screen.x < 0 || screen.y < 0 || screen.x >= Screen.width || screen.y >= Screen.height) return "that point is off the screen";
+            if (ScreenPoint(latitude, longitude, out Vector2 point) is string refused) return refused;
             Mouse mouse = Mouse.current;
-            mouse.position.Set(new Vector2(screen.x, screen.y));
+            mouse.position.Set(point);
             mouse.leftButton.QueueState(true);
             mouse.leftButton.QueueState(false);
             RunFrames(2);
             return "";
+        }
+
+        // Presses the mouse where the map shows the first point, moves it in small steps over several frames to where
+        // the map showed the second, and releases, as a hand would: the map's own input code sees a pan.
+        string Drag(double fromLatitude, double fromLongitude, double toLatitude, double toLongitude)
+        {
+            if (ScreenPoint(fromLatitude, fromLongitude, out Vector2 from) is string refused) return refused;
+            if (ScreenPoint(toLatitude, toLongitude, out Vector2 to) is string refusedTo) return refusedTo;
+            Mouse mouse = Mouse.current;
+            mouse.position.Set(from);
+            mouse.leftButton.QueueState(true);
+            RunFrames(1);
+            for (int i = 1; i <= 10; i++)
+            {
+                mouse.position.Set(from + (to - from) * (i / 10f));
+                RunFrames(1);
+            }
+            mouse.leftButton.QueueState(false);
+            RunFrames(2);
+            return "";
+        }
+
+        // Where the map shows the coordinate on the screen; null, or why there is no such point.
+        string ScreenPoint(double latitude, double longitude, out Vector2 point)
+        {
+            point = default;
+            Camera camera = Camera.main;
+            if (camera == null) return "the map is not ready";
+            Vector3 screen = camera.WorldToScreenPoint(Map.GeoToWorldPosition(new GeoCoordinate(latitude, longitude)));
+            if (screen.x < 0 || screen.y < 0 || screen.x >= Screen.width || screen.y >= Screen.height) return "that point is off the screen";
+            point = new Vector2(screen.x, screen.y);
+            return null;
         }
     }
 }

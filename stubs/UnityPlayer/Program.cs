@@ -31,7 +31,7 @@ namespace UnityPlayer
 
             Console.CancelKeyPress += (_, e) => { e.Cancel = true; lines.Add("quit"); };
             var host = new PlayerHost(data, resources);
-            Console.WriteLine("Player running. Type a command (show, type, click, key, tap, location, pause, resume, wait, quit).");
+            Console.WriteLine("Player running. Type a command (show, type, click, key, tap, drag, location, pause, resume, wait, quit).");
             reader.Start();
             while (!host.HasQuit)
             {

@@ -118,15 +118,16 @@ public sealed partial class ServerState
         if (!TakeTicket(hello.Ticket, hello.Nonce, out string accountId))
             return Error("invalid_ticket", "Your session ticket is unknown, expired or already used — sign in again.");
         double lat = hello.SpawnPosition?.Latitude ?? 40.758, lon = hello.SpawnPosition?.Longitude ?? -73.9855;
-        if (AnchorOf(accountId, out double alat, out double alon)) { lat = alat; lon = alon; }
+        if (AnchorOf(accountId, out double alat, out double alon, out long revision)) { lat = alat; lon = alon; }
         if (!Avatars.TryGetValue(accountId, out Avatar a))
             Avatars[accountId] = a = new Avatar { AccountId = accountId, Lat = lat, Lon = lon, RoamLat = lat, RoamLon = lon };
-        // A new anchor (first entry, or a relocation) puts the player there; a plain reconnect keeps its spot.
-        if (Meters(a.AnchorLat, a.AnchorLon, lat, lon) > 1)
+        // An anchor set since the last entry (the first one, or a relocation, even to the same spot) puts the player
+        // there; a plain reconnect keeps its spot.
+        if (a.AnchorRevision != revision)
         {
             a.Lat = a.RoamLat = lat; a.Lon = a.RoamLon = lon; a.ToLat = a.ToLon = null;
         }
-        a.AnchorLat = lat; a.AnchorLon = lon;
+        a.AnchorRevision = revision;
         a.Name = UsernameOf(accountId);
         s.AccountId = accountId;
         s.Avatar = a;

@@ -10,7 +10,8 @@ namespace GameServer;
 public sealed class Avatar
 {
     public string AccountId, Name;
-    public double Lat, Lon, RoamLat, RoamLon, AnchorLat, AnchorLon;
+    public double Lat, Lon, RoamLat, RoamLon;
+    public long AnchorRevision;                 // the account's anchor revision at the last entry
     public double? ToLat, ToLon;
     public int Hp = 100, MaxHp = 100;
     public string Target;                       // the being this player is fighting

@@ -44,10 +44,10 @@ public sealed partial class ServerState
 
     string UsernameOf(string accountId) => FindAccount(accountId)?.Username ?? "";
 
-    bool AnchorOf(string accountId, out double lat, out double lon)
+    bool AnchorOf(string accountId, out double lat, out double lon, out long revision)
     {
         var a = FindAccount(accountId);
-        lat = a?.AnchorLat ?? 0; lon = a?.AnchorLon ?? 0;
+        lat = a?.AnchorLat ?? 0; lon = a?.AnchorLon ?? 0; revision = a?.AnchorRevision ?? 0;
         return a != null && a.HasAnchor;
     }
 

@@ -46,7 +46,7 @@ public static class SocialRoutes
             var a = Http.Caller(ctx, state);
             if (a == null) return Http.Unauthorized();
             var bio = (await Http.Body(ctx)).Str("bio").Trim();
-            if (bio.Length > 300) return Http.Bad("bio_too_long", "Keep your bio under 300 characters.");
+            if (bio.Length > 1000) return Http.Bad("bio_too_long", "Keep your bio to 1,000 characters.");
             lock (state.Gate) a.Bio = bio;
             return Results.NoContent();
         });

@@ -80,13 +80,13 @@ namespace WalkingSkeleton.Tests.Jobs
             game.WaitFor("A username or email and a password are required.");
 
             // A7 a 429 on every attempt: given up after three with the busy sentence
-            game.State.Options.ShedNext = 3;
+            GameServerHost.Operate("busy 3", game.State.Options);
             game.Do("type Username or email bob", "type Password wrong12", "click Sign In");
             game.WaitFor("The realm is busy — try again in a moment (about 1s).");
             Assert.Equal(0, game.State.Options.ShedNext);
 
             // A7 a 429 once is retried; the answer then shows the server's own message (wrong password)
-            game.State.Options.ShedNext = 1;
+            GameServerHost.Operate("busy 1", game.State.Options);
             game.Do("click Sign In");
             game.WaitFor("Wrong username or password.");
             Assert.Equal(0, game.State.Options.ShedNext);
@@ -144,7 +144,7 @@ namespace WalkingSkeleton.Tests.Jobs
             // B7 a content deploy (new version) is picked up by the 20 s poll
             try
             {
-                Catalog.Version = 2;
+                GameServerHost.Operate("deploy", game.State.Options);
                 game.WaitFor("content updated to v2", 25);
             }
             finally { Catalog.Version = 1; }

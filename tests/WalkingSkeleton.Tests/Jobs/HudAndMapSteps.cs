@@ -8,12 +8,11 @@ using Google.Protobuf;
 using GameServer;
 using Rallavik.Contracts.Protobuf.World.V1;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using WalkingSkeleton.Map;
 
 namespace WalkingSkeleton.Tests.Jobs
 {
-    /// <summary>Steps for the HUD and map jobs: what lies in the scene, a mouse drag, a second player's socket.</summary>
+    /// <summary>Steps for the HUD and map jobs: what lies in the scene, a second player's socket.</summary>
     public static class HudAndMapSteps
     {
         static readonly FieldInfo LiveObjects = typeof(GameObject).GetField("Live", BindingFlags.NonPublic | BindingFlags.Static);
@@ -33,23 +32,6 @@ namespace WalkingSkeleton.Tests.Jobs
         public static bool DrawnAt(this Game game, string name, double lat, double lon) =>
             game.Objects(name).Any(o => Vector3.Distance(o.transform.position, game.World(lat, lon)) < 0.09f);
 
-
-
-        /// <summary>Drags the mouse across the map in small steps, as a hand would.</summary>
-        public static void Drag(this Game game, Vector2 from, Vector2 by, int steps = 10)
-        {
-            Mouse mouse = Mouse.current;
-            mouse.position.Set(from);
-            mouse.leftButton.QueueState(true);
-            game.Player.RunFrames(1);
-            for (int i = 1; i <= steps; i++)
-            {
-                mouse.position.Set(from + by * ((float)i / steps));
-                game.Player.RunFrames(1);
-            }
-            mouse.leftButton.QueueState(false);
-            game.Player.RunFrames(2);
-        }
 
         /// <summary>A second player enters the world through the gateway with a fresh ticket; dispose to leave.</summary>
         public static ClientWebSocket Join(this Game game, Account account)

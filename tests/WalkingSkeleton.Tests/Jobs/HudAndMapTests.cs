@@ -7,6 +7,7 @@ using System.Threading;
 using GameServer;
 using Rallavik.Contracts.Protobuf.World.V1;
 using UnityEngine;
+using WalkingSkeleton.Map;
 using Xunit;
 
 namespace WalkingSkeleton.Tests.Jobs
@@ -126,14 +127,20 @@ namespace WalkingSkeleton.Tests.Jobs
             game.Until(() => game.Objects("CombatNumber").Any(), "a floating number");
             game.Until(() => game.Objects("HealthBar").Any(), "a health bar");
 
-            // D1 pan: a mouse drag moves the camera; a long drag stops at the 600 m leash around the roam centre.
+            // D1 pan: a drag line moves the camera; long drags stop at the 600 m leash around the roam centre.
             var camera = Camera.main.transform;
+            string DragSouth(double meters)
+            {
+                GeoCoordinate c = game.Player.Map.WorldToGeoCoordinate(camera.position);
+                var (fromLat, fromLon) = ServerState.Offset(c.Latitude, c.Longitude, meters / 2, 0);
+                var (toLat, toLon) = ServerState.Offset(c.Latitude, c.Longitude, -meters / 2, 0);
+                return game.Do(FormattableString.Invariant($"drag {fromLat} {fromLon} {toLat} {toLon}"));
+            }
             Vector3 before = camera.position;
-            game.Drag(new Vector2(360, 900), new Vector2(0, -256));
-            Assert.InRange(camera.position.y - before.y, 0.9f, 1.1f);
-            game.Drag(new Vector2(360, 1200), new Vector2(0, -1200));
-            game.Drag(new Vector2(360, 1200), new Vector2(0, -1200));
-            game.Drag(new Vector2(360, 1200), new Vector2(0, -1200));
+            Assert.Equal("", DragSouth(60));
+            float sixty = (float)game.Player.Map.MetersToWorldUnits(60, ann.RoamLat);
+            Assert.InRange(camera.position.y - before.y, sixty * 0.9f, sixty * 1.1f);
+            for (int i = 0; i < 3; i++) Assert.Equal("", DragSouth(260));
             float leash = (float)game.Player.Map.MetersToWorldUnits(600, ann.RoamLat);
             Assert.InRange(Vector2.Distance(camera.position, game.World(ann.RoamLat, ann.RoamLon)), leash - 0.05f, leash + 0.05f);
         }

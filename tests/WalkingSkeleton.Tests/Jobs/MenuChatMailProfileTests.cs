@@ -96,9 +96,15 @@ namespace WalkingSkeleton.Tests.Jobs
             game.WaitFor("teleported");
             Until(game, () => ServerState.DistanceMeters(cara.Lat, cara.Lon, 40.7829, -73.9654) < 50);
 
-            // F10 relocate: the device fix becomes the anchor, and the world is entered again there
-            Do(game, "click Back", "click Settings", "location 40.7484 -73.9857", "click Relocate");
+            // F10 relocate: with no device fix the desktop falls back to the default spot, the old anchor here, and the
+            // world is entered again there
+            Do(game, "click Back", "click Settings", "click Relocate");
             game.WaitFor("Relocated to your location.", 40);
+            Avatar avatar = game.State.Avatars[cara.Id];
+            Until(game, () => ServerState.DistanceMeters(avatar.Lat, avatar.Lon, 40.758, -73.9855) < 1);
+            // F10 the device fix becomes the anchor
+            Do(game, "location 40.7484 -73.9857", "click Relocate");
+            Until(game, () => ServerState.DistanceMeters(avatar.Lat, avatar.Lon, 40.7484, -73.9857) < 1);
             Assert.True(ServerState.DistanceMeters(cara.AnchorLat, cara.AnchorLon, 40.7484, -73.9857) < 1);
 
             // F11 mail toasts off: the pref flips and a new mail raises no toast
@@ -206,10 +212,11 @@ namespace WalkingSkeleton.Tests.Jobs
             // I1 own profile
             Do(game, "click Menu", "click Profile");
             Assert.Contains("Crowns\n250", game.WaitFor("No bio yet — More ▸ Edit Bio."));
-            // I3 edit the bio
-            Do(game, "click More", "click Edit Bio", "type Edit Bio Woodcutter of the north.", "click Save");
-            game.WaitFor("[More]\nWoodcutter of the north.");
-            Assert.Equal("Woodcutter of the north.", eve.Bio);
+            // I3 edit the bio (the dialog takes up to 1,000 characters)
+            string bio = string.Join(" ", Enumerable.Repeat("Woodcutter of the north.", 20));
+            Do(game, "click More", "click Edit Bio", "type Edit Bio " + bio, "click Save");
+            game.WaitFor("[More]\n" + bio);
+            Assert.Equal(bio, eve.Bio);
             // I4 show off a trophy, then take it down
             Do(game, "click More", "click Add Trophy");
             game.WaitFor("[Hunting Bow]");
