@@ -63,6 +63,13 @@ namespace WalkingSkeleton
             for (int i = _active.Count - 1; i >= 0; i--)
             {
                 Effect effect = _active[i];
+                // The GameObject may already be gone with its parent; its entry is dropped before
+                // the transform is touched.
+                if (effect.Transform == null)
+                {
+                    _active.RemoveAt(i);
+                    continue;
+                }
                 effect.Elapsed += deltaTime;
                 // Elapsed accumulates frame deltas; dividing by Duration and clamping keeps
                 // progress in 0..1, so a long frame ends the effect at its end pose.

@@ -39,11 +39,13 @@ namespace WalkingSkeleton
 
         private IMapRenderer _map;
         private SpriteRenderer _renderer;
+        private Sprite _sprite;
         private Texture2D _texture;
         private Color32[] _pixels;
         private byte[] _owners;
         private bool _dirty;
         private Vector2 _builtCenter;
+        private Vector2 _builtHalfSize;
         private float _nextRebuildAt;
 
         private readonly List<Claim> _claims = new List<Claim>();
@@ -99,7 +101,7 @@ namespace WalkingSkeleton
             _renderer = gameObject.AddComponent<SpriteRenderer>();
             // Pixels-per-unit equal to Res makes the sprite one unit square, so localScale in
             // Rebuild sets its world size directly.
-            _renderer.sprite = Sprite.Create(_texture, new Rect(0f, 0f, Res, Res), new Vector2(0.5f, 0.5f), Res);
+            _renderer.sprite = _sprite = Sprite.Create(_texture, new Rect(0f, 0f, Res, Res), new Vector2(0.5f, 0.5f), Res);
             _renderer.sortingOrder = 1;
             _dirty = true;
         }
@@ -130,12 +132,13 @@ namespace WalkingSkeleton
             // Only orthographic cameras fit this; orthographicSize is taken as the half height in
             // world units.
             Vector2 center = cam.transform.position;
-            // The texture covers more than the view, so only a real pan needs a repaint.
+            // The texture covers more than the view, so only a real pan or a zoom needs a repaint.
             bool panned = Mathf.Abs(center.x - _builtCenter.x) > halfWidth * RebuildPanFraction
                 || Mathf.Abs(center.y - _builtCenter.y) > halfHeight * RebuildPanFraction;
+            bool zoomed = new Vector2(halfWidth, halfHeight) != _builtHalfSize;
             // Dirty changes wait for the throttle too; they are not lost, because _dirty stays set
             // until Rebuild runs.
-            if ((_dirty || panned) && Time.unscaledTime >= _nextRebuildAt)
+            if ((_dirty || panned || zoomed) && Time.unscaledTime >= _nextRebuildAt)
             {
                 Rebuild(center, halfWidth, halfHeight);
             }
@@ -145,6 +148,7 @@ namespace WalkingSkeleton
         {
             _dirty = false;
             _builtCenter = center;
+            _builtHalfSize = new Vector2(halfW, halfH);
             _nextRebuildAt = Time.unscaledTime + MinRebuildInterval;
 
             float width = 2f * halfW * ViewMargin;
@@ -296,6 +300,10 @@ namespace WalkingSkeleton
             if (_texture != null)
             {
                 Object.Destroy(_texture);
+            }
+            if (_sprite != null)
+            {
+                Object.Destroy(_sprite);
             }
         }
     }

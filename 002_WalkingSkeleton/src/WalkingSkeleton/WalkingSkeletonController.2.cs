@@ -216,11 +216,12 @@ namespace WalkingSkeleton
         /// recorded against the interaction id so the result can report it.</summary>
         private Task CollectBeingAsync(string beingId, int expectedUnits)
         {
-            return SendInteractionAsync("collect", async id =>
+            return SendInteractionAsync("collect", id =>
             {
-                await _platform.CollectYieldAsync(id, beingId);
-                // Recorded so DrainPlatformEvents can say what was collected.
+                // Recorded before sending, like the label, so DrainPlatformEvents can say what was
+                // collected even when the result arrives quickly.
                 _pendingCollects[id] = expectedUnits;
+                return _platform.CollectYieldAsync(id, beingId);
             });
         }
 
@@ -314,9 +315,10 @@ namespace WalkingSkeleton
             }
             catch (Exception ex)
             {
-                // The label is removed when sending fails, since no result will ever arrive for
-                // it.
+                // The label (and a collect's count) is removed when sending fails, since no result
+                // will ever arrive for it.
                 _interactionLabels.Remove(interactionId);
+                _pendingCollects.Remove(interactionId);
                 _status = $"could not {label}: {Short(PlayerText(ex))}";
             }
         }

@@ -23,12 +23,13 @@ namespace WalkingSkeleton
                     // The verb is left unsuffixed for "you" ("you miss") and takes a third-person
                     // -s or -es for a named attacker ("Bob misses").
                     return $"{attacker} miss{(attacker == "you" ? "" : "es")} {target}";
+                // The attacker's possessive is "your" for "you" ("the wolf dodges your attack").
                 case "dodge":
-                    return $"{target} dodge{(target == "you" ? "" : "s")} {attacker}'s attack";
+                    return $"{target} dodge{(target == "you" ? "" : "s")} {(attacker == "you" ? "your" : attacker + "'s")} attack";
                 case "parry":
-                    return $"{target} parries {attacker}'s attack";
+                    return $"{target} parr{(target == "you" ? "y" : "ies")} {(attacker == "you" ? "your" : attacker + "'s")} attack";
                 case "block":
-                    return $"{target} blocks {attacker}'s attack";
+                    return $"{target} block{(target == "you" ? "" : "s")} {(attacker == "you" ? "your" : attacker + "'s")} attack";
                 case "glancing":
                     return string.Format("{0} graze{1} {2} for {3}", attacker, attacker == "you" ? "" : "s", target, swing.Damage);
                 case "crit":

@@ -80,7 +80,7 @@ namespace WalkingSkeleton.Tests.Jobs
         /// A feed line of the player's own swing at the wolf, whatever the dice gave. The HUD shows the last line of a frame,
         /// so the killing blow's line gives way to its reward: a fight can end without a plain hit ever showing.
         /// </summary>
-        public static readonly Regex OwnSwingAtWolf = new Regex("you (hit|graze|miss) the wolf|the wolf dodges you's attack");
+        public static readonly Regex OwnSwingAtWolf = new Regex("you (hit|graze|miss) the wolf|the wolf dodges your attack");
 
         /// <summary>Runs frames until the condition holds (else fails, showing the screen and the log).</summary>
         public void Until(Func<bool> condition, string what = "the condition", double seconds = 15, PlayerHost player = null)

@@ -75,9 +75,12 @@ namespace WalkingSkeleton.Tests.Jobs
             game.WaitFor("You need 1 more Wolf Pelt.");
             Do(game, "click OK");
 
-            // F8 skills
-            Do(game, "click Back", "click Skills");
+            // F8 skills, opened while the Items panel just left is still loading: its late listing stays out of it
+            Do(game, "click Back");
+            lock (game.State.Gate) Do(game, "click Items", "click Back", "click Skills");
             Assert.Contains("Woodcutting\nLevel 1 of 99 · 0 / 50 XP", game.WaitFor("Woodcutting"));
+            game.Player.Wait(1);
+            Assert.DoesNotContain("Inventory Weight", game.Screen());
         }
 
         [Fact]
@@ -242,6 +245,20 @@ namespace WalkingSkeleton.Tests.Jobs
             Do(game, "click Add Friend");
             game.WaitGone("[Add Friend]");
             Assert.Contains(eve.Id, game.Account("bob").IncomingRequests);
+            // I2 cyd's profile, asked for while bob's is still loading (his public profile is answered 429 once), is the one shown
+            game.Rest(cyd, "POST", "/v1/chat/messages", new { channel = "general", body = "me too", clientMessageId = "c2" });
+            Do(game, "click < Back");
+            game.WaitFor("[cyd:]");
+            lock (game.State.Gate)
+            {
+                Do(game, "click bob:", "click Visit Profile");
+                System.Threading.Thread.Sleep(300);
+                GameServerHost.Operate("busy 1", game.State.Options);
+            }
+            System.Threading.Thread.Sleep(300);
+            Do(game, "click < Back", "click cyd:", "click Visit Profile");
+            game.Player.Wait(3);
+            Assert.Contains("[< Back]\ncyd\n[More]\nInfo", game.Screen());
             // I5 remove cyd, from the friend row's profile
             Do(game, "click < Back", "key escape", "click Menu", "click Profile", "click Friends");
             game.WaitFor("[cyd]");

@@ -608,6 +608,7 @@ namespace Spikes.TileRendering
             {
                 foreach (long key in stale)
                 {
+                    Destroy(liveTiles[key].sprite);
                     Destroy(liveTiles[key].gameObject);
                     liveTiles.Remove(key);
                 }
@@ -656,6 +657,7 @@ namespace Spikes.TileRendering
             {
                 if (sr != null)
                 {
+                    Destroy(sr.sprite);
                     Destroy(sr.gameObject);
                 }
             }
@@ -835,8 +837,11 @@ namespace Spikes.TileRendering
             // first.
             cacheEvictionOrder.Enqueue(key);
 
-            // Bounded RAM cap: evict the oldest un-displayed raster.
-            while (textureCache.Count > textureCacheCap && cacheEvictionOrder.Count > 0)
+            // Bounded RAM cap: evict the oldest un-displayed raster. A key that is on screen goes
+            // back to the end of the queue, so it can be evicted once it is culled; each key is
+            // looked at once per pass.
+            int checks = cacheEvictionOrder.Count;
+            while (textureCache.Count > textureCacheCap && cacheEvictionOrder.Count > 0 && checks-- > 0)
             {
                 long victim = cacheEvictionOrder.Dequeue();
                 if (victim != key && !liveTiles.ContainsKey(victim) && textureCache.TryGetValue(victim, out Texture2D t))
@@ -844,12 +849,17 @@ namespace Spikes.TileRendering
                     textureCache.Remove(victim);
                     UnityEngine.Object.Destroy(t);
                 }
+                else if (textureCache.ContainsKey(victim))
+                {
+                    cacheEvictionOrder.Enqueue(victim);
+                }
             }
 
             // A tile culled before its fetch finished has no sprite. Its texture is only cached,
             // for the next time it scrolls into view.
             if (liveTiles.TryGetValue(key, out SpriteRenderer sr) && sr != null)
             {
+                Destroy(sr.sprite);
                 sr.sprite = MakeTileSprite(tex);
             }
         }

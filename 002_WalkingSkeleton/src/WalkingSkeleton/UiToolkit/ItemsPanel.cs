@@ -53,7 +53,7 @@ namespace WalkingSkeleton.UiToolkit
         }
 
         // Fetches the player's own platform inventory and renders it. A fetch that has been
-        // superseded by a newer one is discarded.
+        // superseded by a newer one, or whose panel was left, is discarded.
         async Task RefreshAsync(bool initial)
         {
             // Each fetch takes a new version number. An awaited result is applied only if no later
@@ -75,13 +75,15 @@ namespace WalkingSkeleton.UiToolkit
             }
             catch (Exception ex)
             {
-                // A failure from a superseded fetch is dropped silently, so it cannot replace a
-                // newer list with the error view.
-                if (version != _buildVersion) return;
+                // A failure from a superseded fetch, or one for a panel that was left, is dropped
+                // silently, so it cannot replace a newer list or another panel with the error view.
+                if (version != _buildVersion || _content.panel == null) return;
                 RenderLoadFailure(ex);
                 return;
             }
-            if (version != _buildVersion) return;
+            // A result for a panel that was left is dropped too: the pinned header belongs to
+            // whichever panel is open now.
+            if (version != _buildVersion || _content.panel == null) return;
             // _input is kept so that filter edits can recompose without another fetch.
             _input = MapListing(listing);
             _view = InventoryComposer.Compose(_input, _filter);

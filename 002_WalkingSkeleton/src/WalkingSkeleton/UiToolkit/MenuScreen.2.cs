@@ -253,6 +253,7 @@ namespace WalkingSkeleton.UiToolkit
             error.enableRichText = false;
             error.AddToClassList("cf-dialog-qty-error");
             card.Add(error);
+            var sending = false;
             var actions = new VisualElement { pickingMode = PickingMode.Ignore };
             actions.AddToClassList("cf-dialog-actions");
             actions.Add(PanelUi.RowButton("Cancel", false, _dialogs.Close));
@@ -263,6 +264,9 @@ namespace WalkingSkeleton.UiToolkit
 
             async Task SendAsync()
             {
+                // A second tap while the first send is running is ignored, so the message goes once.
+                if (sending)
+                    return;
                 // The recipient is trimmed and checked for emptiness. The body is only checked for
                 // being non-blank and is sent untrimmed.
                 var to = (recipient.value ?? "").Trim();
@@ -274,7 +278,9 @@ namespace WalkingSkeleton.UiToolkit
                 error.text = "Sending…";
                 // SendMailAsync returns null on success and a message to show on failure. The
                 // dialog stays open on failure so the text the player typed is not lost.
+                sending = true;
                 var failure = await _controller.SendMailAsync(to, body.value);
+                sending = false;
                 if (failure == null)
                 {
                     _dialogs.Close();
@@ -514,13 +520,20 @@ namespace WalkingSkeleton.UiToolkit
                     ? $"Crafted {result.displayName} ×{result.quantityGranted}."
                     : $"Crafted {result.displayName}.");
                 // Counts are refreshed only after a successful craft, so the next shortfall check
-                // sees the materials that were consumed.
-                RefreshStacks(await _api.GetPlatformItemsAsync());
+                // sees the materials that were consumed. A failed refresh keeps the old counts and
+                // the craft's success; the server still decides the next craft.
+                try
+                {
+                    RefreshStacks(await _api.GetPlatformItemsAsync());
+                }
+                catch (System.Exception)
+                {
+                }
             }
             catch (GameApiException ex)
             {
                 _menu.SetStatus("");
-                InfoDialog.Show(_menu.Dialogs, "Can't craft that", ex.PlayerMessage);
+                InfoDialog.Show(_menu.Dialogs, "Can't craft that", ex.PlayerMessage ?? "Something went wrong. Please try again.");
             }
             catch (System.Exception)
             {

@@ -140,8 +140,11 @@ namespace WalkingSkeleton.UiToolkit
             _panelTitle.text = title;
             SetStatus("");
             _panelPinned.Clear();
-            var content = _panelScroll.contentContainer;
-            content.Clear();
+            _panelScroll.contentContainer.Clear();
+            // Each build gets its own content element, so a build still loading when the panel is
+            // left fills an element that is no longer shown.
+            var content = new VisualElement();
+            _panelScroll.contentContainer.Add(content);
             // This is not awaited. Only GameApiException is turned into a status message. Any
             // other exception stays on the discarded task.
             _ = RunBuildAsync(build, content);

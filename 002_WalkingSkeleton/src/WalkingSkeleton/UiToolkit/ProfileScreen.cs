@@ -46,7 +46,8 @@ namespace WalkingSkeleton.UiToolkit
         private PublicProfileDto _theirs;
         private VisualElement _relationRow;
 
-        private bool _loading;
+        /// Raised by every load; a load whose number is no longer current drops its result.
+        private int _loadVersion;
 
         /// True while the screen fills the sheet area.
         public bool IsVisible => _root.style.display != DisplayStyle.None;
@@ -172,7 +173,7 @@ namespace WalkingSkeleton.UiToolkit
         // ---------------------------------------------------------------- render
 
         /// Reset to a blank and take over the sheet area, before either entry
-        /// point's load flips `_loading`.
+        /// point's load starts.
         private void Open(string title)
         {
             _title.text = title;
@@ -187,23 +188,24 @@ namespace WalkingSkeleton.UiToolkit
         }
 
         /// <summary>
-        /// Only one load runs at a time. A call that arrives while another is in flight returns at
-        /// once and does not queue, so the screen shows whatever the running load fetches.
+        /// The latest load wins. A call that arrives while another is in flight starts its own
+        /// load, and the older one drops whatever it fetches, so the screen shows what was asked
+        /// for last.
         /// </summary>
         private async Task LoadAsync()
         {
-            if (_loading)
-            {
-                return;
-            }
-
-            _loading = true;
+            var version = ++_loadVersion;
             try
             {
                 // The viewer's own profile is always fetched first, even when showing someone
                 // else. It supplies `_selfUsername` for the self-redirect in ShowPlayer and the
                 // friend and request lists that drive the relation row and the More menu.
-                _mine = await _api.GetMyProfileAsync();
+                var mine = await _api.GetMyProfileAsync();
+                if (version != _loadVersion)
+                {
+                    return;
+                }
+                _mine = mine;
                 _selfUsername = _mine.username ?? "";
 
                 // Cleared before the fetch so a failed fetch for another player never leaves the
@@ -211,7 +213,12 @@ namespace WalkingSkeleton.UiToolkit
                 _theirs = null;
                 if (!_viewingSelf)
                 {
-                    _theirs = await _api.GetPublicProfileAsync(_viewedUsername);
+                    var theirs = await _api.GetPublicProfileAsync(_viewedUsername);
+                    if (version != _loadVersion)
+                    {
+                        return;
+                    }
+                    _theirs = theirs;
                 }
 
                 _status.text = "";
@@ -219,6 +226,11 @@ namespace WalkingSkeleton.UiToolkit
             }
             catch (GameApiException ex)
             {
+                // A superseded load fails silently; the newer one owns the status line.
+                if (version != _loadVersion)
+                {
+                    return;
+                }
                 // A 404 for a public profile is shown as a private profile rather than a generic
                 // error.
                 _status.text = ex.StatusCode == 404
@@ -227,13 +239,12 @@ namespace WalkingSkeleton.UiToolkit
             }
             catch (Exception ex)
             {
+                if (version != _loadVersion)
+                {
+                    return;
+                }
                 Debug.LogException(ex);
                 _status.text = "Couldn't load the profile — try again.";
-            }
-            finally
-            {
-                // Reset in finally so a failed fetch never leaves later loads blocked.
-                _loading = false;
             }
         }
 
@@ -773,7 +784,13 @@ namespace WalkingSkeleton.UiToolkit
                 _status.text = "That didn't work — try again.";
             }
 
+            // A successful reload clears the status line, so a failure's text is put back after it.
+            var failure = _status.text;
             await LoadAsync();
+            if (failure.Length > 0)
+            {
+                _status.text = failure;
+            }
         }
 
         /// <summary>

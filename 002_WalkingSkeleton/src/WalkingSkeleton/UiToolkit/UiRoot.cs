@@ -283,8 +283,14 @@ namespace WalkingSkeleton.UiToolkit
                 return;
             }
 
-            // Escape closes the top open surface first: messages, profile, chat, context menu.
-            // Only when none is open does it toggle the menu.
+            // Escape closes the top open surface first: the context menu (on the modal layer, above
+            // the rest), then messages, profile, chat. Only when none is open does it toggle the menu.
+            if (_contextMenu is { IsOpen: true })
+            {
+                _contextMenu.Hide();
+                return;
+            }
+
             if (_messages is { IsVisible: true })
             {
                 _messages.Hide();
@@ -300,12 +306,6 @@ namespace WalkingSkeleton.UiToolkit
             if (_chat is { IsVisible: true })
             {
                 _chat.Hide();
-                return;
-            }
-
-            if (_contextMenu is { IsOpen: true })
-            {
-                _contextMenu.Hide();
                 return;
             }
 
