@@ -87,7 +87,7 @@ namespace WalkingSkeleton.Tests.Jobs
             // E3 a normal flag: Request Access mails its owner.
             game.Do(atKeep, "wait 1", "click Request Access");
             game.WaitFor("Passage requested — bob has been asked.");
-            Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "passage_request" && m.SenderUsername == "ann");
+            lock (game.State.Gate) Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "passage_request" && m.SenderUsername == "ann");
 
             // E3 a public flag with a toll: confirmed, the toll is paid and the player travels there.
             game.Do(atToll, "wait 1", "click Travel - 100 Crowns", "wait 0.5");
@@ -99,10 +99,10 @@ namespace WalkingSkeleton.Tests.Jobs
             // E8 attack, then burn, a weakened enemy flag: its owner is mailed each time.
             game.Do(atKeep, "wait 1", "click Attack");
             game.Until(() => keep.Health == 40);
-            Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "flag_attacked");
+            lock (game.State.Gate) Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "flag_attacked");
             game.Do(atKeep, "wait 1", "click Burn");
             game.Until(() => keep.BurnEnd > 0);
-            Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "flag_burning");
+            lock (game.State.Gate) Assert.Contains(game.State.Mail, m => m.ToAccountId == bob.AccountId && m.Kind == "flag_burning");
             Assert.DoesNotContain("[Burn]", game.Menu(atKeep));
 
             // E9 fight a wolf: its swings are reported, the wolf falls and pays its reward.
