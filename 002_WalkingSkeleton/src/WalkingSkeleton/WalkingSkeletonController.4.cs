@@ -17,19 +17,20 @@ namespace WalkingSkeleton
         // are already either "you" or a display name.
         private static string PlatformFeedLine(string attacker, string target, Rallavik.Contracts.Protobuf.World.V1.AttackResolvedEvent swing)
         {
+            // The attacker's possessive is "your" for "you" ("the wolf dodges your attack").
+            string possessive = attacker == "you" ? "your" : attacker + "'s";
             switch (swing.Outcome)
             {
                 case "miss":
                     // The verb is left unsuffixed for "you" ("you miss") and takes a third-person
                     // -s or -es for a named attacker ("Bob misses").
                     return $"{attacker} miss{(attacker == "you" ? "" : "es")} {target}";
-                // The attacker's possessive is "your" for "you" ("the wolf dodges your attack").
                 case "dodge":
-                    return $"{target} dodge{(target == "you" ? "" : "s")} {(attacker == "you" ? "your" : attacker + "'s")} attack";
+                    return $"{target} dodge{(target == "you" ? "" : "s")} {possessive} attack";
                 case "parry":
-                    return $"{target} parr{(target == "you" ? "y" : "ies")} {(attacker == "you" ? "your" : attacker + "'s")} attack";
+                    return $"{target} parr{(target == "you" ? "y" : "ies")} {possessive} attack";
                 case "block":
-                    return $"{target} block{(target == "you" ? "" : "s")} {(attacker == "you" ? "your" : attacker + "'s")} attack";
+                    return $"{target} block{(target == "you" ? "" : "s")} {possessive} attack";
                 case "glancing":
                     return string.Format("{0} graze{1} {2} for {3}", attacker, attacker == "you" ? "" : "s", target, swing.Damage);
                 case "crit":
