@@ -29,6 +29,9 @@ namespace WalkingSkeleton.Tests.Jobs
 
         public Game(params string[] serverArgs)
         {
+            // The server, the player's requests and the test's own timers share the thread pool; on two cores its few
+            // threads can all be busy for a second, and a timer that should tick every 200 ms then goes quiet.
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
             Server = GameServerHost.Build(new[] { "--urls", "http://127.0.0.1:0" }.Concat(serverArgs).ToArray());
             Server.StartAsync().GetAwaiter().GetResult();
             Url = Server.Urls.First();
