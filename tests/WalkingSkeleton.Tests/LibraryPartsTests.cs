@@ -87,7 +87,7 @@ namespace WalkingSkeleton.Tests
             Assert.Equal(WeightState.Normal, State(8499, 10000));
             Assert.Equal(WeightState.Near, State(8500, 10000));
             Assert.Equal(WeightState.Full, State(10000, 10000));
-            Assert.Equal(WeightState.Overloaded, State(12000, 10000));
+            Assert.Equal(WeightState.Full, State(12000, 10000));
             Assert.Equal(WeightState.Unknown, State(100, 0));
         }
 
@@ -114,13 +114,13 @@ namespace WalkingSkeleton.Tests
             Assert.Equal(new[] { InventoryCategory.Weapons, InventoryCategory.Consumables, InventoryCategory.Materials, InventoryCategory.Currencies },
                 view.Sections.Select(s => s.Category));
             Assert.Equal(new[] { "i1", "i2" }, view.Sections[0].Entries.Select(e => e.Id));
-            Assert.Equal(EntryKind.Item, view.Sections[0].Entries[0].Kind);
+            Assert.Equal(EntryKind.Gear, view.Sections[0].Entries[0].Kind);
             Assert.Equal(EntryActions.None, view.Sections[3].Entries[0].Actions);
             Assert.True(view.Sections[1].Entries[0].Actions.HasFlag(EntryActions.Use));
             var searched = InventoryComposer.Compose(input, new InventoryFilter { SearchText = " logs " });
             Assert.Equal(5, searched.TotalEntries);
             Assert.Equal(1, searched.VisibleEntries);
-            Assert.Equal(EntryKind.StackableItem, searched.Sections[0].Entries[0].Kind);
+            Assert.Equal(EntryKind.Stack, searched.Sections[0].Entries[0].Kind);
         }
 
         [Fact]

@@ -77,7 +77,7 @@ namespace WalkingSkeleton.Inventory
     // -- Output shapes (what the screen binds) --
 
     /// <summary>Unknown = no capacity known (bar vanishes).</summary>
-    public enum WeightState { Normal, Near, Full, Unknown, Overloaded = Full }
+    public enum WeightState { Normal, Near, Full, Unknown }
 
     /// <summary>Card action set the screen wires by object type.</summary>
     [Flags]
@@ -92,7 +92,7 @@ namespace WalkingSkeleton.Inventory
         Enhance = 32     // gear, worn, cost > 0
     }
 
-    public enum EntryKind { Gear, Stack, Item = Gear, StackableItem = Stack }
+    public enum EntryKind { Gear, Stack }
 
     public sealed class InventoryView
     {

@@ -109,7 +109,7 @@ namespace WalkingSkeleton.UiToolkit
         {
             // The count shows only for stacks above one; weight is always the stack total, e.g.
             // "×3 (1.5 kg)".
-            return entry.Kind == EntryKind.StackableItem && entry.Quantity > 1
+            return entry.Kind == EntryKind.Stack && entry.Quantity > 1
                 ? $"×{entry.Quantity} ({PanelUi.KgText(entry.TotalWeightGrams)} kg)"
                 : PanelUi.KgText(entry.TotalWeightGrams) + " kg";
         }
@@ -126,7 +126,7 @@ namespace WalkingSkeleton.UiToolkit
 
             block.Add(PanelUi.Sub(entry.FactsLine));
             // Per-unit weight shows only for stackables with a positive unit weight.
-            if (entry.Kind == EntryKind.StackableItem && entry.UnitWeightGrams > 0)
+            if (entry.Kind == EntryKind.Stack && entry.UnitWeightGrams > 0)
             {
                 block.Add(PanelUi.Sub(PanelUi.KgText(entry.UnitWeightGrams) + " kg each"));
             }

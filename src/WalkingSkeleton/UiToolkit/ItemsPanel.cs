@@ -341,7 +341,7 @@ namespace WalkingSkeleton.UiToolkit
 
         void RequestDrop(InventoryEntry entry)
         {
-            if (entry.Kind == EntryKind.Item)
+            if (entry.Kind == EntryKind.Gear)
             {
                 if (entry.NeedsDropConfirm)
                     ConfirmDialog.Show(_menu.Dialogs, "Drop " + entry.Name + "?",

@@ -46,7 +46,7 @@ namespace WalkingSkeleton.UiToolkit
         private static string LabelText(WeightView weight)
         {
             // When overloaded, the capacity is left out and only the carried weight is shown.
-            if (weight.State == WeightState.Overloaded)
+            if (weight.State == WeightState.Full)
             {
                 return $"Inventory Weight: {PanelUi.KgText(weight.CarriedGrams)} kg";
             }
