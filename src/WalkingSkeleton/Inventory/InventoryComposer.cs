@@ -300,7 +300,7 @@ namespace WalkingSkeleton.Inventory
         }
 
         private static void Bucket(Dictionary<InventoryCategory, List<InventoryEntry>> buckets,
-            System.ValueTuple<InventoryCategory, InventoryEntry> composed)
+            (InventoryCategory, InventoryEntry) composed)
         {
             List<InventoryEntry> bucket;
             if (!buckets.TryGetValue(composed.Item1, out bucket))
@@ -308,7 +308,7 @@ namespace WalkingSkeleton.Inventory
             bucket.Add(composed.Item2);
         }
 
-        private static System.ValueTuple<InventoryCategory, InventoryEntry> ComposeGear(
+        private static (InventoryCategory, InventoryEntry) ComposeGear(
             GearInput gear)
         {
             ItemFacts facts = gear.Facts;
@@ -363,10 +363,10 @@ namespace WalkingSkeleton.Inventory
                 NeedsDropConfirm = RarityRank(rarity) >= RarityRank("rare") || equipped
             };
             // The category travels with the entry because InventoryEntry has no category field.
-            return new System.ValueTuple<InventoryCategory, InventoryEntry>(category, entry);
+            return (category, entry);
         }
 
-        private static System.ValueTuple<InventoryCategory, InventoryEntry> ComposeStack(
+        private static (InventoryCategory, InventoryEntry) ComposeStack(
             StackInput s)
         {
             ItemFacts facts = s.Facts;
@@ -406,7 +406,7 @@ namespace WalkingSkeleton.Inventory
                 EnhanceChancePercent = 0,
                 NeedsDropConfirm = RarityRank(rarity) >= RarityRank("rare")
             };
-            return new System.ValueTuple<InventoryCategory, InventoryEntry>(category, entry);
+            return (category, entry);
         }
 
         // Sort law: equipped first (gear), rarity desc, name, id.
