@@ -452,7 +452,7 @@ namespace WalkingSkeleton.Map
             return value.Kind == DateTimeKind.Utc ? value : value.ToUniversalTime();
         }
 
-        // Decision: a deterministic namespace prevents different tile endpoints from sharing
+        // A deterministic namespace prevents different tile endpoints from sharing
         // coordinates without exposing provider URLs or contact information in local paths.
         private static string HashNamespace(string value)
         {
