@@ -241,7 +241,7 @@ namespace WalkingSkeleton
                 _deployPlacementLabel = null;
                 // The deploy spot is fixed, so the target delegate returns constants. It must be
                 // reached within 5 m.
-                ApproachThenAsync(() => (latitude, longitude), 5d, "deploy " + deployPlacementLabel, () => PlatformDeployAsync(deployPlacementId));
+                ApproachThenAsync(() => (latitude, longitude), DeployPlacementRangeMeters, "deploy " + deployPlacementLabel, () => PlatformDeployAsync(deployPlacementId));
                 return;
             }
 
@@ -252,9 +252,9 @@ namespace WalkingSkeleton
             // The && binds tighter than ||, so any tap within 0.4 s of the last walk counts as a
             // second tap, wherever it lands. A tap that follows a walk therefore keeps walking
             // instead of opening a menu.
-            bool secondTap = (Time.unscaledTime - _lastTapAt) <= 0.4f
+            bool secondTap = (Time.unscaledTime - _lastTapAt) <= DoubleTapWindowSeconds
                              && MetersBetween(latitude, longitude, _lastTapLat, _lastTapLon) <= tapThreshold * 2
-                             || (Time.unscaledTime - _lastWalkAt) <= 0.4f;
+                             || (Time.unscaledTime - _lastWalkAt) <= DoubleTapWindowSeconds;
             _lastTapAt = Time.unscaledTime;
             _lastTapLat = latitude;
             _lastTapLon = longitude;
@@ -278,7 +278,7 @@ namespace WalkingSkeleton
         {
             // Realtime wait, so it matches the unscaled-time double-tap check and is not stretched
             // by time scale.
-            yield return new WaitForSecondsRealtime(0.4f);
+            yield return new WaitForSecondsRealtime(DoubleTapWindowSeconds);
             // Cleared before `_ready` is checked, so a stale handle is never later passed to
             // StopCoroutine.
             _pendingMenu = null;
@@ -569,7 +569,7 @@ namespace WalkingSkeleton
         {
             ShowWorldMenu(latitude, longitude, "Open Ground", _contentCatalog?.PlayerFlagBuildRequirement(), new[]
             {
-                new WorldContextMenu.Entry("Build Flag", true, () => ApproachThenAsync(() => (latitude, longitude), 8d, "build the flag", () => PlaceFlagAsync(latitude, longitude))),
+                new WorldContextMenu.Entry("Build Flag", true, () => ApproachThenAsync(() => (latitude, longitude), FlagBuildApproachMeters, "build the flag", () => PlaceFlagAsync(latitude, longitude))),
             });
         }
 

@@ -187,7 +187,7 @@ namespace WalkingSkeleton
             // Overlapping numbers stay individually readable when they jitter a little.
             var jitter = UnityEngine.Random.Range(-0.06f, 0.06f);
             var go = new GameObject("CombatNumber");
-            go.transform.position = worldPos + new Vector3(jitter, 0.5f, 0f);
+            go.transform.position = worldPos + new Vector3(jitter, CombatNumberHeadOffset, 0f);
             // Drawn as a dark shadow text behind the coloured one (TextMesh has no
             // outline) so the number reads at a glance over busy map art.
             var shadowRenderer = MakeNumberText(go.transform, text,
@@ -234,7 +234,7 @@ namespace WalkingSkeleton
                 var floater = _floatingNumbers[i];
                 // Elapsed time over a one-second lifetime, so t runs 0..1; it uses unscaled time
                 // so numbers still expire while game time is paused or slowed.
-                float t = (now - floater.SpawnedAt) / 1f;
+                float t = (now - floater.SpawnedAt) / CombatNumberLifetime;
                 // Also drops entries whose object was destroyed elsewhere.
                 if (t >= 1f || floater.Go == null)
                 {
@@ -242,7 +242,7 @@ namespace WalkingSkeleton
                     _floatingNumbers.RemoveAt(i);
                     continue;
                 }
-                floater.Go.transform.position += Vector3.up * (0.4f * Time.deltaTime);
+                floater.Go.transform.position += Vector3.up * (CombatNumberRise * Time.deltaTime);
                 // Hold full opacity for the first half, then fade out.
                 float alpha = t < 0.5f ? 1f : Mathf.InverseLerp(1f, 0.5f, t);
                 SetTextAlpha(floater.Main, floater.BaseColor, alpha);
@@ -405,7 +405,7 @@ namespace WalkingSkeleton
                 ? Screen.height / (2f * camera.orthographicSize)
                 : 160f;
             // Band width in texels that keeps the ring about six screen pixels thick.
-            float bandTexels = Mathf.Max(3.5f, 12288f / Mathf.Max(1f, diameterUnits * pixelsPerUnit));
+            float bandTexels = Mathf.Max(3.5f, RingBandScreenPx * RingTextureSize / Mathf.Max(1f, diameterUnits * pixelsPerUnit));
             // One dash plus one gap per period along the real circumference, clamped to 16–96
             // dashes so tiny rings still look dashed and huge rings stay affordable. The count
             // doubles into slots below, so there are always an even number and the pattern closes

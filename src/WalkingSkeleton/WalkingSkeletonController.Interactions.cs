@@ -361,7 +361,7 @@ namespace WalkingSkeleton
             // The wait is capped at 10 seconds. After a timeout the label and the waiter are both
             // removed, so a result that arrives later finds no waiter. If that late result is a
             // refusal, it is reported with the generic "do that" label.
-            var finished = await Task.WhenAny(waiter.Task, Task.Delay(TimeSpan.FromSeconds(10)));
+            var finished = await Task.WhenAny(waiter.Task, Task.Delay(TimeSpan.FromSeconds(TrackedInteractionTimeoutSeconds)));
             if (finished != waiter.Task)
             {
                 _interactionLabels.Remove(interactionId);
@@ -677,7 +677,7 @@ namespace WalkingSkeleton
             if (_ready && _contentCatalog != null && Time.unscaledTime >= _contentPollAt)
             {
                 // Content is polled every 20 seconds, again scheduled before the request starts.
-                _contentPollAt = Time.unscaledTime + 20f;
+                _contentPollAt = Time.unscaledTime + ContentPollSeconds;
                 _ = PollContentAsync(_worldLifecycle.CurrentGeneration);
             }
         }

@@ -160,7 +160,7 @@ namespace WalkingSkeleton
             // frame, and the close is tagged with the current world generation so a stale close
             // can be told apart later.
             if (_ready && _platform is { IsConnected: true }
-                && Time.unscaledTime - _lastSnapshotAt > 10f)
+                && Time.unscaledTime - _lastSnapshotAt > StaleStreamSeconds)
             {
                 _lastSnapshotAt = Time.unscaledTime;
                 // The close reason is enqueued before Dispose, so whatever drains _pendingCloses
@@ -393,7 +393,7 @@ namespace WalkingSkeleton
                 // lower, and 0.2 m is raised to 0.4 s.
                 float durationSeconds = Mathf.Clamp(
                     (float)(remainingDistance / map.MetersToWorldUnits(1d, latitude)) / walkPresentationMetersPerSecond,
-                    0.4f,
+                    WalkGlideMinSeconds,
                     WalkGlideMaxSeconds);
                 // Speed is fixed per target, so the glide is linear and lands at the end of the
                 // chosen duration.

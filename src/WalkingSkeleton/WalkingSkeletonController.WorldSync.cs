@@ -314,7 +314,7 @@ namespace WalkingSkeleton
             List<string> staleEnemies = null;
             foreach (var pair in _enemies)
             {
-                if (now - pair.Value.LastSeenAt > 3f)
+                if (now - pair.Value.LastSeenAt > PlatformEntityGraceSeconds)
                     (staleEnemies ??= new List<string>()).Add(pair.Key);
             }
             if (staleEnemies != null)
@@ -329,7 +329,7 @@ namespace WalkingSkeleton
             List<string> stale = null;
             foreach (var pair in _others)
             {
-                if (now - pair.Value.LastSeenAt > 3f) // a missed snapshot window, not one missed packet
+                if (now - pair.Value.LastSeenAt > PlatformEntityGraceSeconds) // a missed snapshot window, not one missed packet
                     (stale ??= new List<string>()).Add(pair.Key);
             }
             if (stale != null)
@@ -344,7 +344,7 @@ namespace WalkingSkeleton
             List<string> staleWorkers = null;
             foreach (var pair in _workers)
             {
-                if (now - pair.Value.LastSeenAt > 3f)
+                if (now - pair.Value.LastSeenAt > PlatformEntityGraceSeconds)
                     (staleWorkers ??= new List<string>()).Add(pair.Key);
             }
             if (staleWorkers != null)
