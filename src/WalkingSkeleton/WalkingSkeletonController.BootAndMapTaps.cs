@@ -107,7 +107,7 @@ namespace WalkingSkeleton
         // Resolve the build environment and configure the map before showing
         // the auth screen. Outside Development, an unconfigured map source
         // stops the boot.
-        private async System.Threading.Tasks.Task BootAsync()
+        private async Task BootAsync()
         {
             try
             {
@@ -445,8 +445,7 @@ namespace WalkingSkeleton
             options.Add(new WorldContextMenu.Entry("Attack Target", true, () => SetStatus("PvP isn't open yet — coming soon.")));
             options.Add(new WorldContextMenu.Entry("View Profile", canProfile, () => ShowPlayerProfileAsync(player.Name)));
             options.Add(new WorldContextMenu.Entry("Cancel", true, () => { }));
-            var entries = options;
-            ShowWorldMenu(player.Latitude, player.Longitude, canProfile ? player.Name : "Player", entries.ToArray());
+            ShowWorldMenu(player.Latitude, player.Longitude, canProfile ? player.Name : "Player", options.ToArray());
         }
 
         private string EnemyMenuTitle(EnemyVisual enemy)
@@ -627,11 +626,9 @@ namespace WalkingSkeleton
         // while the player walks over.
         private async Task ApproachThenAsync(Func<(double lat, double lon)> target, double rangeMeters, string verb, Func<Task> interact)
         {
-            (double lat, double lon) = target();
+            (double fromLat, double fromLon) = target();
             // The target is sampled once here to plan the walk. The loop below samples it again on
             // every poll.
-            double fromLat = lat;
-            double fromLon = lon;
             if (MetersBetween(_selfLat, _selfLon, fromLat, fromLon) > rangeMeters)
             {
                 // Aim at 50% of range rather than its edge, leaving headroom for

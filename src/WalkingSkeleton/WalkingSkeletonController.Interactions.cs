@@ -701,7 +701,7 @@ namespace WalkingSkeleton
                 {
                     return;
                 }
-                UnityEngine.Debug.LogWarning($"[content] poll failed: {Short(ex.Message)}");
+                Debug.LogWarning($"[content] poll failed: {Short(ex.Message)}");
             }
         }
 

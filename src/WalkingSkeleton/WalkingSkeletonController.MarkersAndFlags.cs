@@ -180,11 +180,7 @@ namespace WalkingSkeleton
                 // Markers outside the visible territory are hidden.
                 other.Marker.gameObject.SetActive(IsInsideVisibleTerritory(other.Latitude, other.Longitude));
                 UpdatePlayerMarker(other.Marker, other.Motion, other.Latitude, other.Longitude);
-                TimerBarVisual otherBar = other.TimerBar;
-                RenderTimerBar(ref otherBar, other.Marker, other.Busy);
-                // TimerBar is copied out and written back because a property can't be passed by
-                // ref; without the write-back, bar changes would be lost.
-                other.TimerBar = otherBar;
+                RenderTimerBar(ref other.TimerBar, other.Marker, other.Busy);
             }
 
             foreach (NodeVisual node in _nodes.Values)
@@ -574,7 +570,7 @@ namespace WalkingSkeleton
 
         private static string FlagMenuSubtitle(FlagVisual flag)
         {
-            string access = flag.AccessPolicy switch
+            return flag.AccessPolicy switch
             {
                 "public" => flag.FeeCrowns > 0
                     ? $"Public - {flag.FeeCrowns:N0} Crowns"
@@ -582,7 +578,6 @@ namespace WalkingSkeleton
                 "private" => "Private",
                 _ => "Normal",
             };
-            return access;
         }
 
         private void BuildOwnerFlagMenu(FlagVisual flag, List<WorldContextMenu.Entry> entries)

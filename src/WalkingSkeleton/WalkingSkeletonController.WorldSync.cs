@@ -178,8 +178,8 @@ namespace WalkingSkeleton
                             || MetersBetween(
                                 _selfLat,
                                 _selfLon,
-                                ((IMapCameraController)map).Center.Latitude,
-                                ((IMapCameraController)map).Center.Longitude) > 1.0;
+                                map.Center.Latitude,
+                                map.Center.Longitude) > 1.0;
                         if (needsCameraRecenter)
                         {
                             RecenterMap(_selfLat, _selfLon);
