@@ -161,9 +161,9 @@ namespace WalkingSkeleton
                     access.CacheMegabytes * 1024L * 1024L));
                 return true;
             }
-            catch (Exception error_) when (error_ is ArgumentException || error_ is InvalidOperationException)
+            catch (Exception ex) when (ex is ArgumentException || ex is InvalidOperationException)
             {
-                error = "Map configuration was rejected: " + error_.Message;
+                error = "Map configuration was rejected: " + ex.Message;
                 return false;
             }
         }

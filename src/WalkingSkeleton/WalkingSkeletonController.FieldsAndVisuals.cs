@@ -163,14 +163,14 @@ namespace WalkingSkeleton
         {
             _combatVisuals ??= new CombatVisuals(transform);
             var isProjectile = false;
-            Sprite sword = null;
+            Sprite weaponSprite = null;
             if (selfAttacking && !string.IsNullOrEmpty(_equippedDefinitionId))
             {
                 var definition = _contentCatalog?.ItemDetail(_equippedDefinitionId);
                 isProjectile = definition?.behaviorType == "projectile_weapon";
-                sword = ItemSpriteFor(_equippedDefinitionId, definition?.artHash);
+                weaponSprite = ItemSpriteFor(_equippedDefinitionId, definition?.artHash);
             }
-            _combatVisuals.Play(isProjectile, attacker, defender, sword, SolidRectSprite());
+            _combatVisuals.Play(isProjectile, attacker, defender, weaponSprite, SolidRectSprite());
         }
 
         private void SpawnCombatNumber(string text, Color color, Vector3 worldPos)

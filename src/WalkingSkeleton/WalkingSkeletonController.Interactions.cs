@@ -91,7 +91,7 @@ namespace WalkingSkeleton
 
             var character = _contentCatalog?.Character(shop.DefinitionCode);
             var wares = character?.shopEntries ?? Array.Empty<Net.ContentShopEntryDto>();
-            var buying = new List<UiToolkit.WorldContextMenu.Entry>();
+            var trades = new List<UiToolkit.WorldContextMenu.Entry>();
             // At most four stock lines are read. A line with both prices yields two entries, so
             // the menu can hold up to eight.
             for (var i = 0; i < wares.Length && i < 4; i++)
@@ -100,7 +100,7 @@ namespace WalkingSkeleton
                 var line = wares[i];
                 if (line.buyPriceCrowns > 0)
                 {
-                    buying.Add(new UiToolkit.WorldContextMenu.Entry(
+                    trades.Add(new UiToolkit.WorldContextMenu.Entry(
                         $"Buy {ContentItemName(line.itemCode)} ({line.buyPriceCrowns} cr)", true,
                         () => { _ = ShopBuyAsync(shop.EnemyId, line.itemCode); }));
                 }
@@ -109,7 +109,7 @@ namespace WalkingSkeleton
                 // offers what the shop would refuse.
                 if (line.sellPriceCrowns > 0)
                 {
-                    buying.Add(new UiToolkit.WorldContextMenu.Entry(
+                    trades.Add(new UiToolkit.WorldContextMenu.Entry(
                         $"Sell {ContentItemName(line.itemCode)} ({line.sellPriceCrowns} cr)", true,
                         () => { _ = ShopSellAsync(shop.EnemyId, line.itemCode); }));
                 }
@@ -117,7 +117,7 @@ namespace WalkingSkeleton
 
             // When no line has a positive price, a status message is shown instead of an empty
             // menu.
-            if (buying.Count == 0)
+            if (trades.Count == 0)
             {
                 _status = "this shop has nothing to trade";
                 return;
@@ -125,7 +125,7 @@ namespace WalkingSkeleton
 
             // Falls back to "Shop" when the catalog entry or its name is missing.
             var title = string.IsNullOrEmpty(character?.displayName) ? "Shop" : character.displayName;
-            ShowWorldMenu(shop.Latitude, shop.Longitude, title, buying.ToArray());
+            ShowWorldMenu(shop.Latitude, shop.Longitude, title, trades.ToArray());
         }
 
         /// <summary>A player shop's wares, browsed: each listing's own asking price, with
@@ -712,14 +712,14 @@ namespace WalkingSkeleton
             {
                 return;
             }
-            var generation = _worldLifecycle.ActiveToken;
+            var token = _worldLifecycle.ActiveToken;
             // A reconnect that is still running for the same token is not started twice.
-            if (_reconnectTask is { IsCompleted: false } && _reconnectToken == generation)
+            if (_reconnectTask is { IsCompleted: false } && _reconnectToken == token)
             {
                 return;
             }
-            _reconnectToken = generation;
-            _reconnectTask = ReconnectAsync(immediate, generation);
+            _reconnectToken = token;
+            _reconnectTask = ReconnectAsync(immediate, token);
         }
 
         private async Task ReconnectAsync(bool immediate, CancellationToken cancellationToken)

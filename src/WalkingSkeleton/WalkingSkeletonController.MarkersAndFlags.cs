@@ -586,10 +586,10 @@ namespace WalkingSkeleton
                 IsInCombatNow ? "Teleport (in combat)" : "Teleport",
                 !IsInCombatNow,
                 () => TravelAsync(flag)));
-            long nowMsOwner = ServerClock.NowUnixMs;
+            long nowMs = ServerClock.NowUnixMs;
             // Repair is offered while burning even at full health, so the fire can still be put
             // out.
-            if (flag.IsBurning || (flag.MaxHealth > 0 && flag.CurrentHealth(nowMsOwner) < flag.MaxHealth))
+            if (flag.IsBurning || (flag.MaxHealth > 0 && flag.CurrentHealth(nowMs) < flag.MaxHealth))
             {
                 entries.Add(new WorldContextMenu.Entry(
                     flag.IsBurning ? "Repair (put out fire)" : "Repair",

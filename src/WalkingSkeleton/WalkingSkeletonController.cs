@@ -568,7 +568,7 @@ namespace WalkingSkeleton
                 self = await _api.GetPlatformMeAsync();
             }
             EnsureCurrent(lease);
-            string name = self.username!;
+            string username = self.username!;
             _selfAccountId = self.accountId ?? "";
             // Reward receipts belong to one account; they are cleared only when the account
             // actually changes, so a reconnect as the same player keeps them.
@@ -688,7 +688,7 @@ namespace WalkingSkeleton
                 _revealPending = true;
                 _revealDeadline = Time.unscaledTime + RevealDeadlineSeconds;
                 _objectSyncGraceAt = Time.unscaledTime + ObjectSyncGraceSeconds;
-                SetBootStatus($"in world as {name} — LIVE on the Rallavik platform");
+                SetBootStatus($"in world as {username} — LIVE on the Rallavik platform");
                 // Menu wiring survives across sessions and is hooked only once; the HUD, chat bar
                 // and mail are re-attached on every entry.
                 if (!_uiHooked)
