@@ -160,7 +160,7 @@ namespace WalkingSkeleton
             // frame, and the close is tagged with the current world generation so a stale close
             // can be told apart later.
             if (_ready && _platform is { IsConnected: true }
-                && Time.unscaledTime - _lastSnapshotAt > 10f)
+                && Time.unscaledTime - _lastSnapshotAt > StaleStreamSeconds)
             {
                 _lastSnapshotAt = Time.unscaledTime;
                 // The close reason is enqueued before Dispose, so whatever drains _pendingCloses
@@ -180,11 +180,7 @@ namespace WalkingSkeleton
                 // Markers outside the visible territory are hidden.
                 other.Marker.gameObject.SetActive(IsInsideVisibleTerritory(other.Latitude, other.Longitude));
                 UpdatePlayerMarker(other.Marker, other.Motion, other.Latitude, other.Longitude);
-                TimerBarVisual otherBar = other.TimerBar;
-                RenderTimerBar(ref otherBar, other.Marker, other.Busy);
-                // TimerBar is copied out and written back because a property can't be passed by
-                // ref; without the write-back, bar changes would be lost.
-                other.TimerBar = otherBar;
+                RenderTimerBar(ref other.TimerBar, other.Marker, other.Busy);
             }
 
             foreach (NodeVisual node in _nodes.Values)
@@ -393,7 +389,7 @@ namespace WalkingSkeleton
                 // lower, and 0.2 m is raised to 0.4 s.
                 float durationSeconds = Mathf.Clamp(
                     (float)(remainingDistance / map.MetersToWorldUnits(1d, latitude)) / walkPresentationMetersPerSecond,
-                    0.4f,
+                    WalkGlideMinSeconds,
                     WalkGlideMaxSeconds);
                 // Speed is fixed per target, so the glide is linear and lands at the end of the
                 // chosen duration.
@@ -574,7 +570,7 @@ namespace WalkingSkeleton
 
         private static string FlagMenuSubtitle(FlagVisual flag)
         {
-            string access = flag.AccessPolicy switch
+            return flag.AccessPolicy switch
             {
                 "public" => flag.FeeCrowns > 0
                     ? $"Public - {flag.FeeCrowns:N0} Crowns"
@@ -582,7 +578,6 @@ namespace WalkingSkeleton
                 "private" => "Private",
                 _ => "Normal",
             };
-            return access;
         }
 
         private void BuildOwnerFlagMenu(FlagVisual flag, List<WorldContextMenu.Entry> entries)
@@ -591,10 +586,10 @@ namespace WalkingSkeleton
                 IsInCombatNow ? "Teleport (in combat)" : "Teleport",
                 !IsInCombatNow,
                 () => TravelAsync(flag)));
-            long nowMsOwner = ServerClock.NowUnixMs;
+            long nowMs = ServerClock.NowUnixMs;
             // Repair is offered while burning even at full health, so the fire can still be put
             // out.
-            if (flag.IsBurning || (flag.MaxHealth > 0 && flag.CurrentHealth(nowMsOwner) < flag.MaxHealth))
+            if (flag.IsBurning || (flag.MaxHealth > 0 && flag.CurrentHealth(nowMs) < flag.MaxHealth))
             {
                 entries.Add(new WorldContextMenu.Entry(
                     flag.IsBurning ? "Repair (put out fire)" : "Repair",

@@ -107,7 +107,7 @@ namespace WalkingSkeleton
         // Resolve the build environment and configure the map before showing
         // the auth screen. Outside Development, an unconfigured map source
         // stops the boot.
-        private async System.Threading.Tasks.Task BootAsync()
+        private async Task BootAsync()
         {
             try
             {
@@ -161,9 +161,9 @@ namespace WalkingSkeleton
                     access.CacheMegabytes * 1024L * 1024L));
                 return true;
             }
-            catch (Exception error_) when (error_ is ArgumentException || error_ is InvalidOperationException)
+            catch (Exception ex) when (ex is ArgumentException || ex is InvalidOperationException)
             {
-                error = "Map configuration was rejected: " + error_.Message;
+                error = "Map configuration was rejected: " + ex.Message;
                 return false;
             }
         }
@@ -241,7 +241,7 @@ namespace WalkingSkeleton
                 _deployPlacementLabel = null;
                 // The deploy spot is fixed, so the target delegate returns constants. It must be
                 // reached within 5 m.
-                ApproachThenAsync(() => (latitude, longitude), 5d, "deploy " + deployPlacementLabel, () => PlatformDeployAsync(deployPlacementId));
+                ApproachThenAsync(() => (latitude, longitude), DeployPlacementRangeMeters, "deploy " + deployPlacementLabel, () => PlatformDeployAsync(deployPlacementId));
                 return;
             }
 
@@ -252,9 +252,9 @@ namespace WalkingSkeleton
             // The && binds tighter than ||, so any tap within 0.4 s of the last walk counts as a
             // second tap, wherever it lands. A tap that follows a walk therefore keeps walking
             // instead of opening a menu.
-            bool secondTap = (Time.unscaledTime - _lastTapAt) <= 0.4f
+            bool secondTap = (Time.unscaledTime - _lastTapAt) <= DoubleTapWindowSeconds
                              && MetersBetween(latitude, longitude, _lastTapLat, _lastTapLon) <= tapThreshold * 2
-                             || (Time.unscaledTime - _lastWalkAt) <= 0.4f;
+                             || (Time.unscaledTime - _lastWalkAt) <= DoubleTapWindowSeconds;
             _lastTapAt = Time.unscaledTime;
             _lastTapLat = latitude;
             _lastTapLon = longitude;
@@ -278,7 +278,7 @@ namespace WalkingSkeleton
         {
             // Realtime wait, so it matches the unscaled-time double-tap check and is not stretched
             // by time scale.
-            yield return new WaitForSecondsRealtime(0.4f);
+            yield return new WaitForSecondsRealtime(DoubleTapWindowSeconds);
             // Cleared before `_ready` is checked, so a stale handle is never later passed to
             // StopCoroutine.
             _pendingMenu = null;
@@ -445,8 +445,7 @@ namespace WalkingSkeleton
             options.Add(new WorldContextMenu.Entry("Attack Target", true, () => SetStatus("PvP isn't open yet — coming soon.")));
             options.Add(new WorldContextMenu.Entry("View Profile", canProfile, () => ShowPlayerProfileAsync(player.Name)));
             options.Add(new WorldContextMenu.Entry("Cancel", true, () => { }));
-            var entries = options;
-            ShowWorldMenu(player.Latitude, player.Longitude, canProfile ? player.Name : "Player", entries.ToArray());
+            ShowWorldMenu(player.Latitude, player.Longitude, canProfile ? player.Name : "Player", options.ToArray());
         }
 
         private string EnemyMenuTitle(EnemyVisual enemy)
@@ -569,7 +568,7 @@ namespace WalkingSkeleton
         {
             ShowWorldMenu(latitude, longitude, "Open Ground", _contentCatalog?.PlayerFlagBuildRequirement(), new[]
             {
-                new WorldContextMenu.Entry("Build Flag", true, () => ApproachThenAsync(() => (latitude, longitude), 8d, "build the flag", () => PlaceFlagAsync(latitude, longitude))),
+                new WorldContextMenu.Entry("Build Flag", true, () => ApproachThenAsync(() => (latitude, longitude), FlagBuildApproachMeters, "build the flag", () => PlaceFlagAsync(latitude, longitude))),
             });
         }
 
@@ -627,11 +626,9 @@ namespace WalkingSkeleton
         // while the player walks over.
         private async Task ApproachThenAsync(Func<(double lat, double lon)> target, double rangeMeters, string verb, Func<Task> interact)
         {
-            (double lat, double lon) = target();
+            (double fromLat, double fromLon) = target();
             // The target is sampled once here to plan the walk. The loop below samples it again on
             // every poll.
-            double fromLat = lat;
-            double fromLon = lon;
             if (MetersBetween(_selfLat, _selfLon, fromLat, fromLon) > rangeMeters)
             {
                 // Aim at 50% of range rather than its edge, leaving headroom for
