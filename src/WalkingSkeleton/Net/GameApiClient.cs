@@ -1,549 +1,610 @@
 using System;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Networking;
+using WalkingSkeleton.Security;
 
 namespace WalkingSkeleton.Net
 {
     /// <summary>
-    /// [Serializable] with public fields lets Unity's JsonUtility read and write these shapes.
-    /// Field names must match the JSON keys exactly.
+    /// Wraps every backend call. It attaches the bearer token and the client version, refreshes the
+    /// session once after a 401, retries transient statuses, and turns failures into a
+    /// GameApiException that carries a player-facing message.
     /// </summary>
-    [Serializable]
-    public class TokenResponse
+    public sealed class GameApiClient : IDisposable
     {
-        public string accessToken;
+        private readonly string _baseUrl;
+        private readonly SessionState _session;
+        // Cached: Application.version can only be read on the main
+        // thread, but this is submitted from SendAsync's continuation,
+        // where Awaitable may resume on the thread pool.
+        private static string _clientVersion;
+        public string BaseUrl => _baseUrl;
+
+        public GameApiClient(string baseUrl, ITokenStore tokenStore)
+        {
+            _baseUrl = baseUrl.TrimEnd('/');
+            _session = new SessionState(tokenStore);
+        }
+
+        public bool IsAuthenticated => _session.IsAuthenticated;
+        public string AccessToken => _session.AccessToken;
+        public string RefreshToken => _session.RefreshToken;
+
+        public Task<string> LoadStoredSessionAsync() =>
+            _session.LoadStoredAsync(CancellationToken.None);
+
+        public Task<string> MigrateLegacySessionAsync(string refreshToken) =>
+            _session.MigrateLegacyAsync(refreshToken, CancellationToken.None);
+
+        public async Task ClearSessionAsync() =>
+            await _session.ClearAsync(CancellationToken.None);
+
         /// <summary>
-        /// Timestamps are kept as strings; callers parse them when needed.
+        /// Adopting persists the new tokens. If that fails, the server session is revoked and local
+        /// storage is cleared before the original exception is rethrown, so a caller never holds a
+        /// live server session with no local record of it. Failures during this cleanup are
+        /// swallowed so they cannot hide the original error.
         /// </summary>
-        public string expiresAt;
-        public string refreshToken;
-    }
+        async Task AdoptSessionAsync(string accessToken, string refreshToken)
+        {
+            try
+            {
+                await _session.AdoptAsync(new SessionTokens(accessToken, refreshToken), CancellationToken.None);
+            }
+            catch
+            {
+                // Revoke the session that could not be persisted locally,
+                // then clear storage so no half-written tokens remain.
+                try
+                {
+                    // The logout request carries the refresh token in its body and is sent
+                    // unauthorized with no retry, so it cannot itself start a refresh.
+                    if (!string.IsNullOrEmpty(refreshToken))
+                        await SendRawAsync("POST", "/api/identity/logout",
+                            JsonUtility.ToJson(new RefreshRequest { refreshToken = refreshToken }),
+                            authorized: false, allowRetry: false);
+                }
+                catch
+                {
+                }
 
-    [Serializable]
-    public class RefreshRequest
-    {
-        public string refreshToken;
-    }
+                try
+                {
+                    await _session.ClearAsync(CancellationToken.None);
+                }
+                catch
+                {
+                }
 
-    [Serializable]
-    public class VerifyEmailRequest
-    {
-        public string code;
-    }
+                // A bare throw keeps the original storage exception and its stack trace.
+                throw;
+            }
+        }
 
-    [Serializable]
-    public class ForgotPasswordRequest
-    {
-        public string email;
-    }
+        public async Task<RegisteredResponse> RegisterAsync(
+            string email, string username, string password, string gender)
+        {
+            // Registration returns tokens directly, so the new account is signed in at once. A
+            // failure to persist them revokes that session and rethrows.
+            var account = await SendAsync<RegisteredResponse>("POST", "/api/identity/register",
+                JsonUtility.ToJson(new RegisterRequest
+                {
+                    email = email, username = username, password = password, gender = gender
+                }), authorized: false, allowRetry: true);
+            await AdoptSessionAsync(account.accessToken, account.refreshToken);
+            return account;
+        }
 
-    [Serializable]
-    public class ResetPasswordRequest
-    {
-        public string email;
-        public string code;
-        public string newPassword;
-    }
+        public Task ProvisionAsync() => SendVoidAsync("POST", "/api/identity/provision");
 
-    [Serializable]
-    public class RegisterRequest
-    {
-        public string email;
-        public string username;
-        public string password;
-        public string gender;
-    }
+        public async Task<TokenResponse> PasswordLoginAsync(string usernameOrEmail, string password)
+        {
+            var token = await SendAsync<TokenResponse>("POST", "/api/identity/login/password",
+                JsonUtility.ToJson(new PasswordLoginRequest
+                {
+                    usernameOrEmail = usernameOrEmail, password = password
+                }), authorized: false, allowRetry: true);
+            await AdoptSessionAsync(token.accessToken, token.refreshToken);
+            return token;
+        }
 
-    [Serializable]
-    public class PasswordLoginRequest
-    {
-        public string usernameOrEmail;
-        public string password;
-    }
-
-    [Serializable]
-    public class RegisteredResponse
-    {
-        public string accountId;
-        public string username;
-        public string accessToken;
-        public string expiresAt;
-        public string refreshToken;
-    }
-
-    [Serializable]
-    public class IdentityMeResponse
-    {
-        public string accountId;
-        public string username;
-        public string email;
-        public string role;
-        public bool isRegistered;
-        public bool emailVerified;
-        public string createdAt;
-        public bool hasCustomAvatar;
-        public string avatarObjectStorageKey;
-        public string avatarCatalogId;
-    }
-
-    [Serializable]
-    public class CreatePlayerRequest
-    {
-        public string displayName;
-        public string gender;
-    }
-
-    [Serializable]
-    public class AnchorDto
-    {
-        public double latitude;
-        public double longitude;
-        public string updatedAt;
         /// <summary>
-        /// Lets the client tell which anchor update is newer.
+        /// The public refresh always forces a rotation, whatever token is current.
         /// </summary>
-        public long anchorRevision;
-        public string terrain;
-        public bool adjustedToLand;
-        public string displayName;
-    }
+        public async Task<TokenResponse> RefreshSessionAsync() =>
+            await RefreshSessionAsync(rejectedAccessToken: null, force: true);
 
-    [Serializable]
-    public class PlayerResponse
-    {
-        public string playerId;
-        public string displayName;
-        public string gender;
-        public AnchorDto anchor;
-        public string worldCell;
-    }
-
-    [Serializable]
-    public class SetAnchorRequest
-    {
-        public double latitude;
-        public double longitude;
         /// <summary>
-        /// The requestId fields go with the `replayed` flags in the responses, which report a
-        /// request the server had already processed.
+        /// The tokens come back through the rotation callback. If RotateAsync fails after the
+        /// server has issued new tokens, response is already set, and the catch block revokes those
+        /// tokens.
         /// </summary>
-        public string requestId;
-        public double horizontalAccuracyMeters;
-        public string source;
-    }
+        private async Task<TokenResponse> RefreshSessionAsync(
+            string rejectedAccessToken, bool force)
+        {
+            // This stays null when RotateAsync skips the callback, for example when no forced
+            // refresh is needed because another caller already rotated. In that case the current
+            // session tokens are returned.
+            TokenResponse response = null;
+            try
+            {
+                await _session.RotateAsync(rejectedAccessToken, force,
+                    async refreshToken =>
+                    {
+                        // allowRetry is false so that a 401 from the refresh endpoint can never
+                        // start another refresh inside this one.
+                        response = await SendAsync<TokenResponse>("POST",
+                            "/api/identity/refresh",
+                            JsonUtility.ToJson(new RefreshRequest { refreshToken = refreshToken }),
+                            authorized: false, allowRetry: false);
+                        return new SessionTokens(response.accessToken, response.refreshToken);
+                    }, CancellationToken.None);
+            }
+            catch
+            {
+                // If new tokens were issued but could not be adopted,
+                // revoke them so they are not left live.
+                try
+                {
+                    if (!string.IsNullOrEmpty(response?.refreshToken))
+                        await SendRawAsync("POST", "/api/identity/logout",
+                            JsonUtility.ToJson(new RefreshRequest { refreshToken = response.refreshToken }),
+                            authorized: false, allowRetry: false);
+                }
+                catch
+                {
+                }
+                throw;
+            }
 
-    [Serializable]
-    public class LoadoutRequest
-    {
-        public string slot;
-        public string itemInstanceId;
-    }
+            // When no request was sent, the returned pair reflects whatever the session now holds.
+            return response ?? new TokenResponse
+            {
+                accessToken = AccessToken,
+                refreshToken = RefreshToken
+            };
+        }
 
-    [Serializable]
-    public class PositionResponse
-    {
-        public double latitude;
-        public double longitude;
-        public double roamCenterLatitude;
-        public double roamCenterLongitude;
-        public string worldCell;
-        public string updatedAt;
-    }
-
-    [Serializable]
-    public class MoveRequest
-    {
-        public string requestId;
-        public double latitude;
-        public double longitude;
-    }
-
-    [Serializable]
-    public class MoveResponse
-    {
-        public double latitude;
-        public double longitude;
-        public double roamCenterLatitude;
-        public double roamCenterLongitude;
-        public string worldCell;
-        public double distanceMeters;
         /// <summary>
-        /// True when the server answered from an earlier move with the same requestId rather than
-        /// moving again.
+        /// The refresh token is captured before local storage is cleared, because clearing empties
+        /// RefreshToken. Local state is cleared first, so a failed network logout still leaves the
+        /// client signed out. If the POST fails, its exception propagates, unless clearing storage
+        /// also failed, in which case the storage exception thrown from finally replaces it.
         /// </summary>
-        public bool replayed;
-        public string movedAt;
-    }
+        public async Task LogoutAsync()
+        {
+            var token = RefreshToken;
+            Exception storageFailure = null;
+            try
+            {
+                await _session.ClearAsync(CancellationToken.None);
+            }
+            catch (Exception ex)
+            {
+                // The logout POST authenticates with its own body, so it
+                // still revokes the server session; the storage failure is
+                // rethrown afterwards.
+                storageFailure = ex;
+            }
+            // With no refresh token there is nothing to revoke on the server, so only a storage
+            // failure can surface.
+            if (string.IsNullOrEmpty(token))
+            {
+                if (storageFailure != null) throw storageFailure;
+                return;
+            }
+            try
+            {
+                await SendRawAsync("POST", "/api/identity/logout",
+                    JsonUtility.ToJson(new RefreshRequest { refreshToken = token }),
+                    authorized: false, allowRetry: false);
+            }
+            finally
+            {
+                if (storageFailure != null) throw storageFailure;
+            }
+        }
 
-    [Serializable]
-    public class NearbyPlayer
-    {
-        public string playerId;
-        public string displayName;
-        public double latitude;
-        public double longitude;
-        public double distanceMeters;
-    }
+        public void Dispose() => _session.Dispose();
 
-    [Serializable]
-    public class NearbyResponse
-    {
-        public double radiusMeters;
-        public NearbyPlayer[] players;
-    }
+        public Task VerifyEmailAsync(string code) =>
+            SendVoidAsync("POST", "/api/identity/verify-email", JsonUtility.ToJson(new VerifyEmailRequest { code = code }));
 
-    [Serializable]
-    public class PlaceFlagRequest
-    {
-        public string requestId;
-        public double latitude;
-        public double longitude;
-    }
+        public Task ForgotPasswordAsync(string email) =>
+            SendVoidAsync("POST", "/api/identity/forgot-password", JsonUtility.ToJson(new ForgotPasswordRequest { email = email }));
 
-    [Serializable]
-    public class ChatMessageDto
-    {
-        public string messageId;
-        public string channel;
-        public string accountId;
-        public string username;
-        public string body;
+        public Task ResetPasswordAsync(string email, string code, string newPassword) =>
+            SendVoidAsync("POST", "/api/identity/reset-password", JsonUtility.ToJson(new ResetPasswordRequest
+            {
+                email = email, code = code, newPassword = newPassword
+            }));
+
+        public Task<IdentityMeResponse> GetIdentityMeAsync() =>
+            SendAsync<IdentityMeResponse>("GET", "/api/identity/me");
+
+        public Task<AnchorDto> GetAnchorAsync() =>
+            SendAsync<AnchorDto>("GET", "/v1/players/me/anchor");
+
         /// <summary>
-        /// Per-message sequence number, kept alongside sentAtUnixMs.
+        /// Each call gets a fresh requestId, in 32-hex-digit "N" format, so two separate calls are
+        /// never treated as the same request.
         /// </summary>
-        public long seq;
-        public long sentAtUnixMs;
-    }
+        public Task<AnchorDto> SetAnchorAsync(double latitude, double longitude, string source, double horizontalAccuracyMeters) =>
+            SendAsync<AnchorDto>("PUT", "/v1/players/me/anchor", JsonUtility.ToJson(new SetAnchorRequest
+            {
+                latitude = latitude, longitude = longitude,
+                requestId = System.Guid.NewGuid().ToString("N"),
+                horizontalAccuracyMeters = horizontalAccuracyMeters, source = source
+            }));
 
-    [Serializable]
-    public class ChatMessagesWrapper
-    {
-        public ChatMessageDto[] items;
-    }
+        public Task EquipAsync(string slot, string itemInstanceId) =>
+            SendVoidAsync("POST", "/v1/players/me/loadout",
+                JsonUtility.ToJson(new LoadoutRequest { slot = slot, itemInstanceId = itemInstanceId }));
 
-    [Serializable]
-    public class SendChatRequest
-    {
-        public string channel;
-        public string body;
-        public string clientMessageId;
-    }
-
-    [Serializable]
-    public class MailMessageDto
-    {
-        public long id;
-        public string messageId;
-        public string kind;
-        public string senderUsername;
-        public string body;
-        public string flagId;
-        public bool read;
-        public long sentAtUnixMs;
-    }
-
-    [Serializable]
-    public class MailInboxResponse
-    {
-        public int unreadCount;
-        public MailMessageDto[] messages;
-    }
-
-    [Serializable]
-    public class SendMailRequest
-    {
-        public string toUsername;
-        public string body;
-        public string clientMessageId;
-    }
-
-    [Serializable]
-    public class MarkMailReadRequest
-    {
         /// <summary>
-        /// Marks several messages read in one request, using the numeric id rather than messageId.
+        /// Unequipping posts the same loadout request with an empty item id.
         /// </summary>
-        public long[] ids;
-    }
+        public Task UnequipAsync(string slot) =>
+            SendVoidAsync("POST", "/v1/players/me/loadout",
+                JsonUtility.ToJson(new LoadoutRequest { slot = slot, itemInstanceId = "" }));
 
-    [Serializable]
-    public class PassageRequestRequest
-    {
-        public string username;
-    }
+        public Task<TicketResponse> BuyGameSessionTicketAsync(string nonce, string clientVersion, string platform) =>
+            SendAsync<TicketResponse>("POST", "/v1/game-sessions/tickets", JsonUtility.ToJson(new TicketRequest
+            {
+                clientVersion = clientVersion, platform = platform, nonce = nonce
+            }));
 
-    [Serializable]
-    public class PassageRespondRequest
-    {
-        public string username;
-        public bool grant;
-    }
+        public Task<PlatformMeResponse> GetPlatformMeAsync() =>
+            SendAsync<PlatformMeResponse>("GET", "/v1/players/me");
 
-    [Serializable]
-    public class PassageStateResponse
-    {
-        public string state;
-    }
-
-    [Serializable]
-    public class FlagResponse
-    {
-        public string flagId;
-        public string ownerPlayerId;
-        public string ownerName;
-        public bool isMine;
-        public double latitude;
-        public double longitude;
-        public double claimRadiusMeters;
-        public string placedAt;
-        public bool replayed;
-        public int health;
-        public int maxHealth;
-        public string definitionId;
-        public string tier;
-        public string accessPolicy;
         /// <summary>
-        /// The travel toll, set through TollDialog's 0..1,000,000 crown range.
+        /// The username is appended without escaping, as are the path segments in the trophy,
+        /// friend and moderation calls.
         /// </summary>
-        public long feeCrowns;
+        public Task<PublicProfileDto> GetPublicProfileAsync(string username) =>
+            SendAsync<PublicProfileDto>("GET", "/v1/profiles/" + username);
+
+        public Task<MyProfileDto> GetMyProfileAsync() =>
+            SendAsync<MyProfileDto>("GET", "/v1/players/me/profile");
+
+        public Task UpdateBioAsync(string bio) =>
+            SendVoidAsync("PUT", "/v1/players/me/profile/bio", JsonUtility.ToJson(new BioRequest { bio = bio }));
+
+        public Task AddTrophyAsync(string itemInstanceId) =>
+            SendVoidAsync("POST", "/v1/players/me/trophies", JsonUtility.ToJson(new TrophyAddRequest { itemInstanceId = itemInstanceId }));
+
+        public Task RemoveTrophyAsync(string itemInstanceId) =>
+            SendVoidAsync("DELETE", "/v1/players/me/trophies/" + itemInstanceId);
+
+        public Task<FriendStateResponse> SendFriendRequestAsync(string username) =>
+            SendAsync<FriendStateResponse>("POST", "/v1/players/me/friends/requests",
+                JsonUtility.ToJson(new FriendRequestRequest { username = username }));
+
+        public Task<FriendStateResponse> RespondFriendRequestAsync(string username, bool accept) =>
+            SendAsync<FriendStateResponse>("POST", "/v1/players/me/friends/respond",
+                JsonUtility.ToJson(new FriendRespondRequest { username = username, accept = accept }));
+
+        public Task RemoveFriendAsync(string username) =>
+            SendVoidAsync("DELETE", "/v1/players/me/friends/" + username);
+
+        public Task<PlatformItemsResponse> GetPlatformItemsAsync() =>
+            SendAsync<PlatformItemsResponse>("GET", "/v1/players/me/items");
+
+        public Task<ContentManifestDto> GetContentManifestAsync() =>
+            SendAsync<ContentManifestDto>("GET", "/v1/content/manifest", authorized: false);
+
         /// <summary>
-        /// Burn fields are Unix milliseconds; hpAtBurnStart records health at burnStartedAtUnixMs.
+        /// The endpoint returns a bare JSON array. JsonUtility cannot parse a top-level array, so
+        /// the body is wrapped as {"items": ...}. The channel goes into the path without escaping.
         /// </summary>
-        public long burnStartedAtUnixMs;
-        public long burnEndsAtUnixMs;
-        public int hpAtBurnStart;
-        public string name;
-    }
+        public async Task<ChatMessageDto[]> GetChatMessagesAsync(string channel, int limit = 50)
+        {
+            var body = await SendRawAsync("GET", $"/v1/chat/channels/{channel}/messages?limit={limit}");
+            return JsonUtility.FromJson<ChatMessagesWrapper>("{\"items\":" + body + "}").items;
+        }
 
-    [Serializable]
-    public class TravelLocationDto
-    {
-        public string locationId;
-        public string kind;
-        public string name;
-        public double longitude;
-        public double latitude;
-    }
+        public Task<ChatMessageDto> SendChatMessageAsync(string channel, string body, string clientMessageId) =>
+            SendAsync<ChatMessageDto>("POST", "/v1/chat/messages", JsonUtility.ToJson(new SendChatRequest
+            {
+                channel = channel, body = body, clientMessageId = clientMessageId
+            }));
 
-    [Serializable]
-    public class TravelLocationsResponse
-    {
-        public TravelLocationDto[] locations;
-    }
+        public Task<TravelLocationsResponse> GetTravelLocationsAsync() =>
+            SendAsync<TravelLocationsResponse>("GET", "/v1/players/me/travel/locations");
 
-    [Serializable]
-    public class RecipeCostDto
-    {
-        public string code;
-        public string displayName;
-        public int quantity;
-    }
+        public Task<RecipesResponse> GetRecipesAsync() =>
+            SendAsync<RecipesResponse>("GET", "/v1/players/me/recipes");
 
-    [Serializable]
-    public class RecipeDto
-    {
-        public string code;
-        public string displayName;
-        public string outputDefinitionId;
-        public int outputQuantity;
-        public RecipeCostDto[] costs;
-    }
-
-    [Serializable]
-    public class RecipesResponse
-    {
-        public RecipeDto[] recipes;
-    }
-
-    [Serializable]
-    public class CraftRequest
-    {
-        public string craftId;
-        public string recipeCode;
-    }
-
-    [Serializable]
-    public class CraftResponse
-    {
-        public string recipeCode;
-        public string outputDefinitionId;
-        public string displayName;
-        public int quantityGranted;
-        public bool replayed;
-    }
-
-    [Serializable]
-    public class NearbyFlagsResponse
-    {
-        public double radiusMeters;
-        public FlagResponse[] flags;
-    }
-
-    [Serializable]
-    public class TravelResponse
-    {
-        public string flagId;
-        public double latitude;
-        public double longitude;
-        public string worldCell;
-    }
-
-    [Serializable]
-    public class ResourceNodeDto
-    {
-        public string nodeId;
-        public string itemCode;
-        public double latitude;
-        public double longitude;
-        public int remainingYield;
-    }
-
-    [Serializable]
-    public class NearbyResourcesResponse
-    {
-        public double radiusMeters;
-        public ResourceNodeDto[] nodes;
-    }
-
-    [Serializable]
-    public class GatherRequest
-    {
-        public string requestId;
-    }
-
-    [Serializable]
-    public class GatherResponse
-    {
-        public string nodeId;
-        public string itemCode;
-        public int quantityGained;
-        public int remainingYield;
-        public long totalQuantity;
-        public bool replayed;
-    }
-
-    [Serializable]
-    public class ItemDto
-    {
-        public string instanceId;
-        public string code;
-        public string name;
-        public string kind;
-        public int baseDamage;
-        public int enhancementStep;
-        public string displayTier;
-        public string equippedSlot;
         /// <summary>
-        /// Cost and chance of the next enhancement step, as whole wood units and a percent.
+        /// A new craftId is generated on every call, so transient retries inside SendRawAsync reuse
+        /// one id, but a second CraftAsync call gets a new one.
         /// </summary>
-        public int nextEnhanceCostWood;
-        public int nextEnhanceChancePercent;
-    }
+        public Task<CraftResponse> CraftAsync(string recipeCode) =>
+            SendAsync<CraftResponse>("POST", "/v1/players/me/craft", JsonUtility.ToJson(new CraftRequest
+            {
+                craftId = System.Guid.NewGuid().ToString(), recipeCode = recipeCode
+            }));
 
-    [Serializable]
-    public class ItemsResponse
-    {
-        public ItemDto[] items;
-    }
+        public Task<MailInboxResponse> GetMailInboxAsync(int limit = 50) =>
+            SendAsync<MailInboxResponse>("GET", $"/v1/mail/?limit={limit}");
 
-    [Serializable]
-    public class EnhanceRequest
-    {
-        public string requestId;
-    }
+        public Task<MailMessageDto> SendMailAsync(string toUsername, string body, string clientMessageId) =>
+            SendAsync<MailMessageDto>("POST", "/v1/mail/messages", JsonUtility.ToJson(new SendMailRequest
+            {
+                toUsername = toUsername, body = body, clientMessageId = clientMessageId
+            }));
 
-    [Serializable]
-    public class EnhanceResponse
-    {
-        public string instanceId;
-        public bool succeeded;
-        public int enhancementStep;
-        public string displayTier;
-        public int woodCost;
-        public long woodRemaining;
-        public int nextCostWood;
-        public int nextChancePercent;
-        public bool replayed;
-    }
+        public Task MarkMailReadAsync(long[] ids) =>
+            SendVoidAsync("POST", "/v1/mail/read", JsonUtility.ToJson(new MarkMailReadRequest { ids = ids }));
 
-    [Serializable]
-    public class EnemyDto
-    {
-        public string enemyId;
-        public string code;
-        public int level;
-        public double latitude;
-        public double longitude;
-        public int hp;
-        public int maxHp;
-        public string state;
-    }
+        public Task DeleteMailAsync(long id) =>
+            SendVoidAsync("DELETE", $"/v1/mail/{id}");
 
-    [Serializable]
-    public class NearbyEnemiesResponse
-    {
-        public double radiusMeters;
-        public EnemyDto[] enemies;
-    }
+        public Task<PassageStateResponse> RequestPassageAsync(string username) =>
+            SendAsync<PassageStateResponse>("POST", "/v1/players/me/passage/requests",
+                JsonUtility.ToJson(new PassageRequestRequest { username = username }));
 
-    [Serializable]
-    public class EngageRequest
-    {
-        public string requestId;
-    }
+        public Task<PassageStateResponse> RespondPassageAsync(string username, bool grant) =>
+            SendAsync<PassageStateResponse>("POST", "/v1/players/me/passage/respond",
+                JsonUtility.ToJson(new PassageRespondRequest { username = username, grant = grant }));
 
-    [Serializable]
-    public class EngageResponse
-    {
-        public string engagementId;
-        public string enemyId;
-        public bool alreadyEngaged;
-        public string attackCode;
-        public int windupMs;
-        public int enemyLevel;
-        public int enemyHp;
-        public int enemyMaxHp;
-        public int playerHp;
-        public int playerMaxHp;
-        public string inCombatUntil;
-    }
+        public async Task<ContentItemDefinitionDto[]> GetContentItemsAsync()
+        {
+            var body = await SendRawAsync("GET", "/v1/content/items", authorized: false);
+            return JsonUtility.FromJson<ContentItemsWrapper>("{\"items\":" + body + "}").items;
+        }
 
-    [Serializable]
-    public class CombatMeResponse
-    {
-        public int hp;
-        public int maxHp;
-        public bool inCombat;
-        public string inCombatUntil;
-        public string engagedEnemyId;
-    }
+        public async Task<ContentCharacterDto[]> GetContentCharactersAsync()
+        {
+            var body = await SendRawAsync("GET", "/v1/content/characters", authorized: false);
+            return JsonUtility.FromJson<ContentCharactersWrapper>("{\"items\":" + body + "}").items;
+        }
 
-    [Serializable]
-    public class SkillDto
-    {
-        public string code;
-        public string name;
-        public string description;
-        public int level;
-        public int maxLevel;
-        public long xp;
+        public async Task<ContentResourceNodeDto[]> GetContentResourceNodesAsync()
+        {
+            var body = await SendRawAsync("GET", "/v1/content/resource-nodes", authorized: false);
+            return JsonUtility.FromJson<ContentResourceNodesWrapper>("{\"items\":" + body + "}").items;
+        }
+
+        public async Task<ContentBuildingDto[]> GetContentBuildingsAsync()
+        {
+            var body = await SendRawAsync("GET", "/v1/content/buildings", authorized: false);
+            return JsonUtility.FromJson<ContentBuildingsWrapper>("{\"items\":" + body + "}").items;
+        }
+
+        public async Task<ShopListingDto[]> GetShopListingsAsync(string shopRef)
+        {
+            // shopRef is escaped because it is sent as a query value.
+            var body = await SendRawAsync("GET", "/v1/marketplace/listings?shopRef=" + Uri.EscapeDataString(shopRef));
+            return JsonUtility.FromJson<ShopListingsWrapper>("{\"items\":" + body + "}").items;
+        }
+
+        public Task<PlatformForgeResponse> PlatformForgeAsync(string itemInstanceId) =>
+            SendAsync<PlatformForgeResponse>("POST", "/v1/players/me/forge", JsonUtility.ToJson(new PlatformForgeRequest
+            {
+                requestId = System.Guid.NewGuid().ToString(),
+                itemInstanceId = itemInstanceId
+            }));
+
+        public Task<MyPermissionsResponse> GetMyPermissionsAsync() =>
+            SendAsync<MyPermissionsResponse>("GET", "/api/moderation/me/permissions");
+
+        public async Task<StaffPlayerDto[]> SearchStaffPlayersAsync(string name)
+        {
+            var body = await SendRawAsync("GET", "/api/moderation/players/search?name=" + Uri.EscapeDataString(name));
+            return JsonUtility.FromJson<StaffSearchResponse>("{\"items\":" + body + "}").items;
+        }
+
+        public Task<InspectResponse> InspectPlayerAsync(string playerId) =>
+            SendAsync<InspectResponse>("GET", $"/api/moderation/players/{playerId}");
+
+        public Task RenamePlayerAsync(string playerId, string displayName) =>
+            SendVoidAsync("POST", $"/api/moderation/players/{playerId}/rename",
+                JsonUtility.ToJson(new RenameRequest { displayName = displayName }));
+
+        public Task GrantWoodAsync(string playerId, long quantity) =>
+            SendVoidAsync("POST", $"/api/moderation/players/{playerId}/grant-wood",
+                JsonUtility.ToJson(new GrantWoodRequest { quantity = quantity }));
+
+        public Task BanAsync(string accountId, string reason, int hours) =>
+            SendVoidAsync("POST", $"/api/moderation/accounts/{accountId}/ban",
+                JsonUtility.ToJson(new BanRequest { reason = reason, hours = hours }));
+
+        public Task UnbanAsync(string accountId) =>
+            SendVoidAsync("DELETE", $"/api/moderation/accounts/{accountId}/ban");
+
+        public Task SetRoleAsync(string accountId, string role) =>
+            SendVoidAsync("POST", $"/api/moderation/accounts/{accountId}/role",
+                JsonUtility.ToJson(new SetRoleRequest { role = role }));
+
+        public Task GoToPlayerAsync(string playerId) =>
+            SendVoidAsync("POST", $"/api/moderation/players/{playerId}/goto");
+
+        public Task DeleteFlagAsync(string flagId) =>
+            SendVoidAsync("DELETE", $"/api/moderation/flags/{flagId}");
+
+        private async Task<T> SendAsync<T>(string method, string path, string jsonBody = null,
+            bool authorized = true, bool allowRetry = true)
+        {
+            var responseBody = await SendRawAsync(method, path, jsonBody, authorized, allowRetry);
+            return JsonUtility.FromJson<T>(responseBody);
+        }
+
         /// <summary>
-        /// XP needed for the next level; atCap marks a skill with no next level.
+        /// Void calls always send authorized with retry allowed, and any response body is
+        /// discarded.
         /// </summary>
-        public long xpForNextLevel;
-        public bool atCap;
+        private Task SendVoidAsync(string method, string path, string jsonBody = null) =>
+            SendRawAsync(method, path, jsonBody);
+
+        private async Task<string> SendRawAsync(string method, string path, string jsonBody = null,
+            bool authorized = true, bool allowRetry = true)
+        {
+            // authorized=true is the normal path; authorized=false drops the
+            // Authorization header.
+            var refreshed = false;
+            // Retry loop: each pass snapshots the token, sends once, then either refreshes once
+            // after a 401, waits and retries a transient status, throws on any other non-2xx, or
+            // returns the body. With attempt starting at 1 and the attempt < 3 check, a transient
+            // status is retried at most twice, so there are three sends, plus one extra pass after
+            // a refresh.
+            for (var attempt = 1;; attempt++)
+            {
+                // Snapshot upfront so we can sequence-guard the refresh below
+                // against a concurrent caller's rotation.
+                var attemptedAccessToken = authorized ? AccessToken : null;
+                // First pass runs with the session's access token; a 401 (expired)
+                // triggers a rotate and one more pass.
+                var (statusCode, body, error, retryAfterRaw) = await AttemptAsync(
+                    method, path, jsonBody, authorized, attemptedAccessToken);
+                // A refresh happens at most once per call, only for authorized calls that allow
+                // retry and only while a refresh token is held. A second 401 after the refresh
+                // falls through and surfaces as a "session expired" error instead of looping.
+                if (statusCode == 401 && authorized && allowRetry && !refreshed && !string.IsNullOrEmpty(RefreshToken))
+                {
+                    refreshed = true;
+                    // The refreshed pass does not count as an attempt.
+                    attempt--;
+                    // Passing the rejected token with force: false lets the session skip the
+                    // rotation if a concurrent caller has already replaced that token, so two
+                    // parallel 401s do not each spend the refresh token.
+                    await RefreshSessionAsync(attemptedAccessToken, force: false);
+                    continue;
+                }
+                // Transient server states (deploy restart, 502, overload
+                // shed): retry a couple of times with backoff before
+                // surfacing failure, so a reboot mid-request does not turn
+                // the next action into an error.
+                if (TransientHttp.IsTransient(statusCode))
+                {
+                    // Retry-After is read against the current UTC time, so a header in HTTP-date
+                    // form becomes a number of seconds.
+                    var retryAfter = TransientHttp.ParseRetryAfterSeconds(retryAfterRaw, DateTimeOffset.UtcNow);
+                    // Give up after the third attempt or when no retry
+                    // delay applies.
+                    var delay = attempt < 3 ? TransientHttp.RetryDelaySeconds(attempt, retryAfter) : null;
+                    // A null delay means RetryDelaySeconds chose not to retry, or the attempt
+                    // limit was reached. Both cases fall through to the throw, and the parsed
+                    // Retry-After goes to the caller.
+                    if (delay is { } seconds)
+                    {
+                        // The cast to float is needed because WaitForSecondsAsync takes a float.
+                        await Awaitable.WaitForSecondsAsync((float)seconds);
+                        continue;
+                    }
+                    throw new GameApiException($"{method} {path}: HTTP {statusCode} (transient) {body}", statusCode)
+                    {
+                        PlayerMessage = TransientHttp.FriendlyMessage(statusCode, retryAfter),
+                        RetryAfterSeconds = retryAfter
+                    };
+                }
+                // Status 0 (no response) also lands here because it falls below 200, and it gets
+                // the "can't reach" message.
+                if (statusCode < 200 || statusCode >= 300)
+                    throw new GameApiException($"{method} {path}: HTTP {statusCode} {error} {body}", statusCode)
+                    {
+                        // Server refusals arrive as application/problem+json bodies.
+                        // Surface them above raw HTTP diagnostics.
+                        PlayerMessage = WalkingSkeleton.NetProblem.ProblemDetailsText.Extract(body)
+                            ?? FallbackPlayerMessage(statusCode)
+                    };
+                // The raw body is returned unparsed. Callers that expect a bare JSON array wrap it
+                // themselves, and SendAsync deserializes it as T.
+                return body;
+            }
+        }
+
+        // statusCode 0 is UnityWebRequest's "no response received" (DNS,
+        // refused, timed out) - the one failure where "can't reach"
+        // is the honest framing.
+        private static string FallbackPlayerMessage(int status) => status switch
+        {
+            0 => "Can't reach the server. Check your connection and try again.",
+            401 => "Your session has expired. Please sign in again.",
+            403 => "You don't have permission to do that.",
+            404 => "That couldn't be found.",
+            _ => "Something went wrong. Please try again.",
+        };
+
+        /// <summary>
+        /// Performs exactly one HTTP exchange and never throws on HTTP status. Failures come back
+        /// as a status code, with 0 meaning no response was received.
+        /// </summary>
+        private async Task<(int statusCode, string body, string error, string retryAfter)> AttemptAsync(
+            string method, string path, string jsonBody, bool authorized, string accessToken)
+        {
+            // The request is disposed once the tuple has been built, so the body and headers are
+            // read before the method returns.
+            using var request = new UnityWebRequest(_baseUrl + path, method);
+            request.downloadHandler = new DownloadHandlerBuffer();
+            // Only requests that have a body get an upload handler and a Content-Type header.
+            if (jsonBody != null)
+            {
+                request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(jsonBody));
+                request.SetRequestHeader("Content-Type", "application/json");
+            }
+            // An authorized call with no access token is sent without an Authorization header, and
+            // the server then decides the outcome.
+            if (authorized && !string.IsNullOrEmpty(accessToken))
+                request.SetRequestHeader("Authorization", "Bearer " + accessToken);
+            // Version skew, made loud instead of silent: the server
+            // compares this header to its MinimumClientVersion floor
+            // and refuses with 426 Upgrade Required.
+            request.SetRequestHeader("X-Client-Version", _clientVersion ?? (_clientVersion = Application.version));
+            // Clock synchronization piggybacks on every response: the server
+            // returns its current time in the RFC1123 Date header.
+            await request.SendWebRequest();
+            // This runs for every response, including errors. ServerClock receives whatever Date
+            // header is present, and null when there was no response.
+            ServerClock.SyncFromHttpDate(request.GetResponseHeader("Date"));
+            return (
+                (int)request.responseCode,
+                request.downloadHandler.text,
+                request.error,
+                request.GetResponseHeader("Retry-After"));
+        }
     }
 
-    [Serializable]
-    public class SkillsResponse
+    // Raised by GameApiClient on non-2xx responses so callers can branch on
+    // failures (e.g. 403 not_entitled) without parsing message strings.
+    public sealed class GameApiException : Exception
     {
-        public SkillDto[] skills;
-    }
+        public GameApiException(string message) : base(message) { }
 
-    [Serializable]
-    public class MyPermissionsResponse
-    {
-        public string role;
-        public string[] permissions;
+        /// <summary>
+        /// StatusCode is 0 when this constructor is not used, which is also the value for "no
+        /// response received". IsTransient and IsUpdateRequired both read it.
+        /// </summary>
+        public GameApiException(string message, int statusCode) : base(message)
+        {
+            StatusCode = statusCode;
+        }
+
+        public int StatusCode { get; }
+
+        /// <summary>
+        /// Whether the failure was a retryable server state (deploy
+        /// restart, 502, or overload shed).
+        /// </summary>
+        public bool IsTransient => TransientHttp.IsTransient(StatusCode);
+
+        public bool IsUpdateRequired => StatusCode == 426;
+
+        /// <summary>
+        /// Server-provided ProblemDetails.title/detail when the response
+        /// was an application/problem+json body; otherwise a generic
+        /// fallback. The message itself stays the diagnostic one (log line,
+        /// feedback, bug reports) - this is what the player sees instead of it.
+        /// </summary>
+        public string PlayerMessage { get; internal set; }
+
+        /// <summary>
+        /// Parsed Retry-After for transient responses, attached once the
+        /// retries have run out.
+        /// </summary>
+        public double? RetryAfterSeconds { get; internal set; }
     }
 }
