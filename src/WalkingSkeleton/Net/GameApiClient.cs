@@ -448,7 +448,7 @@ namespace WalkingSkeleton.Net
             var refreshed = false;
             // Retry loop: each pass snapshots the token, sends once, then either refreshes once
             // after a 401, waits and retries a transient status, throws on any other non-2xx, or
-            // returns the body. With attempt starting at 1 and the attempt < 3 check, a transient
+            // returns the body. With attempt starting at 1 and the attempt < MaxAttempts check, a transient
             // status is retried at most twice, so there are three sends, plus one extra pass after
             // a refresh.
             for (var attempt = 1;; attempt++)
@@ -485,7 +485,7 @@ namespace WalkingSkeleton.Net
                     var retryAfter = TransientHttp.ParseRetryAfterSeconds(retryAfterRaw, DateTimeOffset.UtcNow);
                     // Give up after the third attempt or when no retry
                     // delay applies.
-                    var delay = attempt < 3 ? TransientHttp.RetryDelaySeconds(attempt, retryAfter) : null;
+                    var delay = attempt < TransientHttp.MaxAttempts ? TransientHttp.RetryDelaySeconds(attempt, retryAfter) : null;
                     // A null delay means RetryDelaySeconds chose not to retry, or the attempt
                     // limit was reached. Both cases fall through to the throw, and the parsed
                     // Retry-After goes to the caller.
