@@ -616,7 +616,7 @@ namespace WalkingSkeleton
             double spawnLon = anchor.longitude;
 
             var nonce = Guid.NewGuid().ToString("N");
-            TicketResponse ticket = await _api.BuyGameSessionTicketAsync(nonce, Application.version, Application.platform.ToString());
+            TicketResponse ticket = await _api.RequestGameSessionTicketAsync(nonce, Application.version, Application.platform.ToString());
             EnsureCurrent(lease);
 
             candidate = new PlatformWorldClient();

@@ -251,7 +251,7 @@ namespace WalkingSkeleton.Net
             SendVoidAsync("POST", "/v1/players/me/loadout",
                 JsonUtility.ToJson(new LoadoutRequest { slot = slot, itemInstanceId = "" }));
 
-        public Task<TicketResponse> BuyGameSessionTicketAsync(string nonce, string clientVersion, string platform) =>
+        public Task<TicketResponse> RequestGameSessionTicketAsync(string nonce, string clientVersion, string platform) =>
             SendAsync<TicketResponse>("POST", "/v1/game-sessions/tickets", JsonUtility.ToJson(new TicketRequest
             {
                 clientVersion = clientVersion, platform = platform, nonce = nonce
