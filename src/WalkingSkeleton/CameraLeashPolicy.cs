@@ -18,9 +18,9 @@ namespace WalkingSkeleton
         /// <summary>The camera's x/y pulled back onto the circle of maxDistance around the focus.</summary>
         public static Vector2 ClampToRadius(Vector3 cameraPos, Vector3 focusWorld, float maxDistance)
         {
-            Vector2 focus = (Vector2)focusWorld;
+            Vector2 focus = focusWorld;
             Vector2 offset = (Vector2)cameraPos - focus;
-            if (offset.sqrMagnitude <= maxDistance * maxDistance) return (Vector2)cameraPos;
+            if (offset.sqrMagnitude <= maxDistance * maxDistance) return cameraPos;
             return focus + offset * (maxDistance / offset.magnitude);
         }
     }
