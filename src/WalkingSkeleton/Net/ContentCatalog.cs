@@ -85,8 +85,8 @@ namespace WalkingSkeleton.Net
             if (parts.Count == 0) return null;
             // The time suffix is left out when buildSeconds is 0 or below, e.g. giving "Requires
             // 100 Wood".
-            var seconds = building.buildSeconds > 0 ? $" · {building.buildSeconds:N0}s build" : "";
-            return "Requires " + string.Join(", ", parts) + seconds;
+            var timeSuffix = building.buildSeconds > 0 ? $" · {building.buildSeconds:N0}s build" : "";
+            return "Requires " + string.Join(", ", parts) + timeSuffix;
         }
 
         public async Task<bool> RefreshIfChangedAsync()
