@@ -438,7 +438,7 @@ namespace WalkingSkeleton
             {
                 if (!_groundItems.TryGetValue(worldObject.ObjectId, out GroundItemVisual visual))
                 {
-                    var look = WorldVisuals.Ground;
+                    var look = WorldVisuals.GroundItem;
                     visual = new GroundItemVisual { ObjectId = worldObject.ObjectId, Marker = CreateWorldSprite(look.SpriteName, look.Fallback, look.SortingOrder, look.DotScale) };
                     visual.Renderer = visual.Marker.GetComponent<SpriteRenderer>();
                     visual.Marker.position = map.GeoToWorldPosition(worldObject.Position.Latitude, worldObject.Position.Longitude);

@@ -105,7 +105,7 @@ namespace WalkingSkeleton
             pile.Renderer.sprite = art;
             // Scale changes only together with the sprite swap, because the placeholder is sized
             // for its own sprite.
-            pile.Marker.localScale = Vector3.one * WorldVisuals.Ground.Scale;
+            pile.Marker.localScale = Vector3.one * WorldVisuals.GroundItem.Scale;
             pile.ArtApplied = true;
         }
 

@@ -26,7 +26,7 @@ namespace WalkingSkeleton
 
     public static class WorldVisuals
     {
-        public static readonly WorldLook Ground = new WorldLook("sprite_ground_item", new Color(0.82f, 0.62f, 0.28f), 8, 0.3f, 0.35f);
+        public static readonly WorldLook GroundItem = new WorldLook("sprite_ground_item", new Color(0.82f, 0.62f, 0.28f), 8, 0.3f, 0.35f);
         public static readonly WorldLook ResourceNode = new WorldLook(null, new Color(0.3f, 0.65f, 0.3f), 8, 0.5f, 0.5f);
 
         /// <summary>Sprite name for a resource node's definition code.</summary>
