@@ -720,10 +720,9 @@ namespace Spikes.TileRendering
             }
 
             MapTileRequest tileRequest = tileSource.CreateRequest(tileId);
-            bool safeQueryWasStripped;
             Uri normalizedWebRequestUrl = MapTileNetworkPolicy.NormalizeForWebRequest(
                 new Uri(tileRequest.Url),
-                out safeQueryWasStripped);
+                out _);
             using (UnityWebRequest request = UnityWebRequestTexture.GetTexture(normalizedWebRequestUrl.AbsoluteUri))
             {
                 try
