@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
-using UnityEngine;
 using UnityEngine.UIElements;
 using WalkingSkeleton.Mail;
 using WalkingSkeleton.Net;

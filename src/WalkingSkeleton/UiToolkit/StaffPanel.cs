@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using UnityEngine.UIElements;
 using WalkingSkeleton.Net;
-using WalkingSkeleton.Travel;
 
 namespace WalkingSkeleton.UiToolkit
 {
