@@ -105,7 +105,7 @@ namespace WalkingSkeleton.UiToolkit
             _auth.ShowUpdateRequired();
         }
 
-        /// <summary>Features: Home Base — self header. Shows the player's own stat strip over the world.</summary>
+        /// <summary>Shows the player's own stat strip over the world.</summary>
         public void ShowHud(WalkingSkeletonController controller, System.Action onMenu)
         {
             _hud ??= new HudScreen(_layerHud, controller, onMenu);
@@ -139,7 +139,7 @@ namespace WalkingSkeleton.UiToolkit
             _chat.Show();
         }
 
-        /// <summary>Features: Menu — hamburger "more" surface wired to the profile service.</summary>
+        /// <summary>Builds the hamburger "more" menu.</summary>
         public void AttachMenu(WalkingSkeletonController controller, GameApiClient api)
         {
             // The first controller and API win; repeat calls do nothing, and they also supply the
@@ -199,7 +199,7 @@ namespace WalkingSkeleton.UiToolkit
             _messages.Show();
         }
 
-        /// <summary>Features: Profile — own profile with Access/Settings.</summary>
+        /// <summary>Opens the player's own profile.</summary>
         public void OpenOwnProfile() => EnsureProfileScreen()?.ShowSelf();
 
         /// <summary>Opens the lighter public profile of another account (name tap in chat).</summary>
