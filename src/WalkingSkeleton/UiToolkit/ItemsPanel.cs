@@ -371,7 +371,7 @@ namespace WalkingSkeleton.UiToolkit
                 ? $"dropped {quantity} {entry.Name}" : "dropped " + entry.Name;
             // Example: dropping 9 arrows commits at once, dropping 10 asks first. NeedsDropConfirm
             // asks at any quantity.
-            if (quantity >= 10 || entry.NeedsDropConfirm)
+            if (quantity >= InventoryComposer.LargeDropQuantity || entry.NeedsDropConfirm)
                 ConfirmDialog.Show(_menu.Dialogs, $"Drop {quantity} {entry.Name}?",
                     "Other players may be able to pick it up.", "Drop", danger: true,
                     onConfirm: () => CommitDropAsync(status,
@@ -393,7 +393,7 @@ namespace WalkingSkeleton.UiToolkit
                     // "12,345".
                     var amount = quantity.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
                     // Amounts from 1000 up ask for confirmation. 999 commits directly.
-                    if (quantity >= 1000)
+                    if (quantity >= InventoryComposer.LargeCrownDrop)
                         ConfirmDialog.Show(_menu.Dialogs, "Drop " + amount + " " + wallet.DisplayName + "?",
                             "Other players may be able to collect them.", "Drop", danger: true,
                             onConfirm: () => CommitDropAsync("dropped " + amount + " " + wallet.DisplayName,
