@@ -184,7 +184,7 @@ namespace WalkingSkeleton.UiToolkit
                 var resolved = _controller.ItemSpriteFor(definitionId, artHash);
                 if (resolved != null)
                     icon.style.backgroundImage = new StyleBackground(resolved);
-            }).Every(250).Until(() => _controller.ItemSpriteFor(definitionId, artHash) != null);
+            }).Every(InventoryRow.ArtPollMs).Until(() => _controller.ItemSpriteFor(definitionId, artHash) != null);
         }
 
         private long Owned(string definitionId)

@@ -16,7 +16,7 @@ namespace WalkingSkeleton.UiToolkit
         /// <summary>
         /// Poll interval in milliseconds for art that has not loaded yet.
         /// </summary>
-        private const long ArtPollMs = 250;
+        internal const long ArtPollMs = 250;
 
         /// <param name="artFor">Sprite for a definition + art hash; null → built-in placeholder.</param>
         internal static VisualElement Build(

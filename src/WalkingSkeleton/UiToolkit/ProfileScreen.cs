@@ -564,7 +564,7 @@ namespace WalkingSkeleton.UiToolkit
                 {
                     icon.style.backgroundImage = new StyleBackground(resolved);
                 }
-            }).Every(250).Until(() => _controller.ItemSpriteFor(definitionId, artHash) != null);
+            }).Every(InventoryRow.ArtPollMs).Until(() => _controller.ItemSpriteFor(definitionId, artHash) != null);
         }
 
         // ---------------------------------------------------------------- actions
