@@ -107,17 +107,15 @@ namespace WalkingSkeleton.UiToolkit
 
             var inputRow = new VisualElement { name = "chat-input-row" };
             inputRow.AddToClassList("chat-input-row");
-            var input = new TextField { name = "chat-input" };
+            _input = new TextField { name = "chat-input" };
             // Input is capped at 256 characters before trimming.
-            input.maxLength = 256;
-            _input = input;
+            _input.maxLength = 256;
             _input.AddToClassList("cf-input");
             _input.AddToClassList("chat-input");
             PanelUi.SubmitOnEnter(_input, () => SubmitAsync());
             inputRow.Add(_input);
 
-            var send = new Button(() => SubmitAsync()) { text = "Send" };
-            _send = send;
+            _send = new Button(() => SubmitAsync()) { text = "Send" };
             _send.AddToClassList("cf-button");
             _send.AddToClassList("cf-button--gold");
             inputRow.Add(_send);

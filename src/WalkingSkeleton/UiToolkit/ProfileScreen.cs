@@ -411,8 +411,7 @@ namespace WalkingSkeleton.UiToolkit
 
                 foreach (var username in _mine?.outgoingRequests ?? Array.Empty<string>())
                 {
-                    var row = NameRow(username, " — request sent");
-                    _caseList.Add(row);
+                    _caseList.Add(NameRow(username, " — request sent"));
                 }
             }
 
@@ -622,8 +621,7 @@ namespace WalkingSkeleton.UiToolkit
                 }
             }
 
-            var cancel = PanelUi.RowButton("Cancel", false, _dialogs.Close);
-            card.Add(cancel);
+            card.Add(PanelUi.RowButton("Cancel", false, _dialogs.Close));
             _dialogs.Show(card);
         }
 
