@@ -61,8 +61,7 @@ namespace WalkingSkeleton.UiToolkit
                 main.Add(PanelUi.Sub($"Requires {CostsText(recipe)}"));
                 row.Add(main);
 
-                var captured = recipe;
-                row.Add(PanelUi.RowButton("Craft", true, () => PromptCraft(captured)));
+                row.Add(PanelUi.RowButton("Craft", true, () => PromptCraft(recipe)));
                 content.Add(row);
             }
         }

@@ -19,8 +19,6 @@ namespace WalkingSkeleton.UiToolkit
 
             foreach (CurrencyView currency in currencies)
             {
-                // Each row's Drop callback holds its own entry through this local.
-                CurrencyView captured = currency;
                 VisualElement row = new VisualElement { pickingMode = PickingMode.Ignore };
                 row.AddToClassList("cf-inv-currency");
 
@@ -28,7 +26,7 @@ namespace WalkingSkeleton.UiToolkit
                 icon.AddToClassList("cf-inv-currency-icon");
                 // The icon path comes from the currency id. If no texture exists, the icon is
                 // hidden rather than left as an empty box.
-                Texture2D iconTexture = Resources.Load<Texture2D>("RallavikUi/Icons/icon_" + captured.Currency);
+                Texture2D iconTexture = Resources.Load<Texture2D>("RallavikUi/Icons/icon_" + currency.Currency);
                 if (iconTexture != null)
                 {
                     icon.style.backgroundImage = iconTexture;
@@ -45,7 +43,7 @@ namespace WalkingSkeleton.UiToolkit
 
                 // N0 with the invariant culture always groups with commas and shows no decimals,
                 // e.g. 12345 → "12,345 Gold".
-                Label amount = new Label(captured.Balance.ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + " " + captured.DisplayName)
+                Label amount = new Label(currency.Balance.ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + " " + currency.DisplayName)
                 {
                     pickingMode = PickingMode.Ignore
                 };
@@ -53,9 +51,9 @@ namespace WalkingSkeleton.UiToolkit
                 amount.AddToClassList("cf-font-body-bold");
                 main.Add(amount);
 
-                if (!string.IsNullOrEmpty(captured.Note))
+                if (!string.IsNullOrEmpty(currency.Note))
                 {
-                    Label note = new Label(captured.Note) { pickingMode = PickingMode.Ignore };
+                    Label note = new Label(currency.Note) { pickingMode = PickingMode.Ignore };
                     note.AddToClassList("cf-inv-currency-note");
                     note.AddToClassList("cf-font-body");
                     main.Add(note);
@@ -64,9 +62,9 @@ namespace WalkingSkeleton.UiToolkit
                 row.Add(main);
 
                 // Drop appears only when a handler is given and the currency allows it.
-                if (onDrop != null && captured.Droppable)
+                if (onDrop != null && currency.Droppable)
                 {
-                    row.Add(PanelUi.RowButton("Drop", false, () => onDrop(captured)));
+                    row.Add(PanelUi.RowButton("Drop", false, () => onDrop(currency)));
                 }
 
                 list.Add(row);

@@ -258,12 +258,10 @@ namespace WalkingSkeleton.UiToolkit
                 _content.Add(heading);
                 foreach (var entry in section.Entries)
                 {
-                    // Each row's callbacks get their own copy of the entry.
-                    var captured = entry;
                     _content.Add(InventoryRow.Build(
-                        captured,
-                        _expanded.Contains(captured.Id),
-                        () => ToggleExpanded(captured.Id),
+                        entry,
+                        _expanded.Contains(entry.Id),
+                        () => ToggleExpanded(entry.Id),
                         HandleActionAsync,
                         _controller.ItemSpriteFor));
                 }

@@ -397,13 +397,12 @@ namespace WalkingSkeleton.UiToolkit
                 // Pending requests pin to the top, each with its own decline/accept.
                 foreach (var username in _mine?.incomingRequests ?? Array.Empty<string>())
                 {
-                    var name = username;
-                    var row = NameRow(name, " wants to be friends");
-                    var accept = PanelUi.RowButton("Accept", true, () => RespondAsync(name, true));
+                    var row = NameRow(username, " wants to be friends");
+                    var accept = PanelUi.RowButton("Accept", true, () => RespondAsync(username, true));
                     // Zero min width lets two buttons fit beside the name in one row.
                     accept.style.minWidth = 0;
                     row.Add(accept);
-                    var decline = PanelUi.RowButton("Decline", false, () => RespondAsync(name, false));
+                    var decline = PanelUi.RowButton("Decline", false, () => RespondAsync(username, false));
                     decline.style.minWidth = 0;
                     row.Add(decline);
                     _caseList.Add(row);

@@ -68,8 +68,7 @@ namespace WalkingSkeleton.UiToolkit
                 row.Add(PanelUi.Title(player.displayName, true));
                 row.Add(PanelUi.Sub($"{player.worldCell} · joined {player.createdAt}"));
                 var actions = PanelUi.Actions();
-                var captured = player;
-                actions.Add(PanelUi.RowButton($"Select {player.displayName}", false, () => Select(captured)));
+                actions.Add(PanelUi.RowButton($"Select {player.displayName}", false, () => Select(player)));
                 row.Add(actions);
                 _results.Add(row);
             }

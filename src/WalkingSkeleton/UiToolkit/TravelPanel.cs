@@ -43,8 +43,7 @@ namespace WalkingSkeleton.UiToolkit
                 row.Add(PanelUi.Title(location.name, true));
                 row.Add(PanelUi.Sub($"{DistanceText(meters)} · {(fare == 0 ? "free" : $"{fare} wayfeather{(fare == 1 ? "" : "s")}")}"));
                 var actions = PanelUi.Actions();
-                var captured = location;
-                actions.Add(PanelUi.AsyncRowButton($"Travel to {location.name}", true, () => TravelAsync(captured)));
+                actions.Add(PanelUi.AsyncRowButton($"Travel to {location.name}", true, () => TravelAsync(location)));
                 row.Add(actions);
                 content.Add(row);
             }

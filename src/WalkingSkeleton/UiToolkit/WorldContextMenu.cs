@@ -108,14 +108,12 @@ namespace WalkingSkeleton.UiToolkit
             _list.scrollOffset = Vector2.zero;
             foreach (Entry entry in entries)
             {
-                // Each button's closure uses its own copy of the entry.
-                Entry captured = entry;
                 Button button = new Button(() =>
                 {
                     // Hides before running the action, so the action may call Show again and leave
                     // the menu open.
                     Hide();
-                    captured.Action?.Invoke();
+                    entry.Action?.Invoke();
                 })
                 {
                     text = entry.Label
