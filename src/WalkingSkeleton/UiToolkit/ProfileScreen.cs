@@ -397,13 +397,12 @@ namespace WalkingSkeleton.UiToolkit
                 // Pending requests pin to the top, each with its own decline/accept.
                 foreach (var username in _mine?.incomingRequests ?? Array.Empty<string>())
                 {
-                    var name = username;
-                    var row = NameRow(name, " wants to be friends");
-                    var accept = PanelUi.RowButton("Accept", true, () => RespondAsync(name, true));
+                    var row = NameRow(username, " wants to be friends");
+                    var accept = PanelUi.RowButton("Accept", true, () => RespondAsync(username, true));
                     // Zero min width lets two buttons fit beside the name in one row.
                     accept.style.minWidth = 0;
                     row.Add(accept);
-                    var decline = PanelUi.RowButton("Decline", false, () => RespondAsync(name, false));
+                    var decline = PanelUi.RowButton("Decline", false, () => RespondAsync(username, false));
                     decline.style.minWidth = 0;
                     row.Add(decline);
                     _caseList.Add(row);
@@ -411,8 +410,7 @@ namespace WalkingSkeleton.UiToolkit
 
                 foreach (var username in _mine?.outgoingRequests ?? Array.Empty<string>())
                 {
-                    var row = NameRow(username, " — request sent");
-                    _caseList.Add(row);
+                    _caseList.Add(NameRow(username, " — request sent"));
                 }
             }
 
@@ -564,7 +562,7 @@ namespace WalkingSkeleton.UiToolkit
                 {
                     icon.style.backgroundImage = new StyleBackground(resolved);
                 }
-            }).Every(250).Until(() => _controller.ItemSpriteFor(definitionId, artHash) != null);
+            }).Every(InventoryRow.ArtPollMs).Until(() => _controller.ItemSpriteFor(definitionId, artHash) != null);
         }
 
         // ---------------------------------------------------------------- actions
@@ -622,8 +620,7 @@ namespace WalkingSkeleton.UiToolkit
                 }
             }
 
-            var cancel = PanelUi.RowButton("Cancel", false, _dialogs.Close);
-            card.Add(cancel);
+            card.Add(PanelUi.RowButton("Cancel", false, _dialogs.Close));
             _dialogs.Show(card);
         }
 

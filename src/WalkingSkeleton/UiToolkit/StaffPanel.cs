@@ -3,150 +3,9 @@ using System.Globalization;
 using System.Threading.Tasks;
 using UnityEngine.UIElements;
 using WalkingSkeleton.Net;
-using WalkingSkeleton.Travel;
 
 namespace WalkingSkeleton.UiToolkit
 {
-    /// <summary>UI Toolkit Settings panel: toast toggles and Relocate.</summary>
-    internal sealed class SettingsPanel
-    {
-        private readonly WalkingSkeletonController _controller;
-        private readonly MenuScreen _menu;
-
-        public SettingsPanel(WalkingSkeletonController controller, GameApiClient api, MenuScreen menu)
-        {
-            _controller = controller;
-            _menu = menu;
-        }
-
-        public Task BuildAsync(VisualElement content)
-        {
-            content.Add(PanelUi.ToggleRow("Mail Toasts", "Show new messages as they arrive.",
-                () => NotificationPrefs.MailToasts, on => NotificationPrefs.MailToasts = on));
-            content.Add(PanelUi.ToggleRow("Flag Alerts", "Show when your flags are attacked, burning or destroyed.",
-                () => NotificationPrefs.FlagAlerts, on => NotificationPrefs.FlagAlerts = on));
-            content.Add(PanelUi.ToggleRow("Friend Presence", "Show when friends come online or go offline.",
-                () => NotificationPrefs.FriendPresence, on => NotificationPrefs.FriendPresence = on));
-
-            var row = PanelUi.Row();
-            row.Add(PanelUi.Title("Relocate"));
-            row.Add(PanelUi.Sub("Move your spawn to where your device is now."));
-            var actions = PanelUi.Actions();
-            actions.Add(PanelUi.AsyncRowButton("Relocate", true, RelocateAsync));
-            row.Add(actions);
-            content.Add(row);
-            return Task.CompletedTask;
-        }
-
-        private async Task RelocateAsync()
-        {
-            _menu.SetStatus("Relocating…");
-            try
-            {
-                // False means a relocation is already running, or a phone has no location fix.
-                _menu.SetStatus(await _controller.RelocateToDeviceLocationAsync()
-                    ? "Relocated to your location."
-                    : "Couldn't relocate — no location fix, or a relocation is already under way.");
-            }
-            catch (GameApiException ex)
-            {
-                _menu.SetStatus(PanelUi.Short(ex.PlayerMessage ?? ex.Message));
-            }
-        }
-    }
-
-    /// <summary>UI Toolkit Skills panel: the player's skills from the platform profile.</summary>
-    internal sealed class SkillsPanel
-    {
-        private readonly GameApiClient _api;
-
-        public SkillsPanel(GameApiClient api, MenuScreen menu)
-        {
-            _api = api;
-        }
-
-        public async Task BuildAsync(VisualElement content)
-        {
-            var skills = (await _api.GetPlatformMeAsync()).skills ?? Array.Empty<PlatformSkillDto>();
-            if (skills.Length == 0)
-            {
-                var emptyRow = PanelUi.Row();
-                emptyRow.Add(PanelUi.Sub("No skills yet."));
-                content.Add(emptyRow);
-                return;
-            }
-
-            foreach (var skill in skills)
-            {
-                var row = PanelUi.Row();
-                row.Add(PanelUi.Title(string.IsNullOrEmpty(skill.name) ? skill.code : skill.name, true));
-                // At the top level there is no next level, so only the XP total is shown.
-                row.Add(PanelUi.Sub(skill.maxLevel > 0 && skill.level >= skill.maxLevel
-                    ? $"Level {skill.level} (max) · {Num(skill.xp)} XP"
-                    : $"Level {skill.level} of {skill.maxLevel} · {Num(skill.xp)} / {Num(skill.nextLevelXp)} XP"));
-                content.Add(row);
-            }
-        }
-
-        private static string Num(long value) => value.ToString("N0", CultureInfo.InvariantCulture);
-    }
-
-    /// <summary>UI Toolkit Travel panel: named locations with distance and fare.</summary>
-    internal sealed class TravelPanel
-    {
-        private readonly WalkingSkeletonController _controller;
-        private readonly GameApiClient _api;
-        private readonly MenuScreen _menu;
-
-        public TravelPanel(WalkingSkeletonController controller, GameApiClient api, MenuScreen menu)
-        {
-            _controller = controller;
-            _api = api;
-            _menu = menu;
-        }
-
-        public async Task BuildAsync(VisualElement content)
-        {
-            var locations = (await _api.GetTravelLocationsAsync()).locations ?? Array.Empty<TravelLocationDto>();
-            if (locations.Length == 0)
-            {
-                var emptyRow = PanelUi.Row();
-                emptyRow.Add(PanelUi.Sub("No destinations are known yet."));
-                content.Add(emptyRow);
-                return;
-            }
-
-            // Fares are priced client-side from the snapshot's travel tunables; the realm decides.
-            var (lat, lon) = _controller.SelfPosition;
-            var knobs = _controller.TravelCostKnobs;
-            foreach (var location in locations)
-            {
-                var meters = TravelMath.DistanceMeters(lat, lon, location.latitude, location.longitude);
-                var fare = TravelMath.Cost(meters, knobs.FreeRadius, knobs.Min, knobs.Max, knobs.MaxAt);
-                var row = PanelUi.Row();
-                row.Add(PanelUi.Title(location.name, true));
-                row.Add(PanelUi.Sub($"{DistanceText(meters)} · {(fare == 0 ? "free" : $"{fare} wayfeather{(fare == 1 ? "" : "s")}")}"));
-                var actions = PanelUi.Actions();
-                var captured = location;
-                actions.Add(PanelUi.AsyncRowButton($"Travel to {location.name}", true, () => TravelAsync(captured)));
-                row.Add(actions);
-                content.Add(row);
-            }
-        }
-
-        private async Task TravelAsync(TravelLocationDto location)
-        {
-            _menu.SetStatus($"Travelling to {location.name}…");
-            var (accepted, message) = await _controller.PlatformTravelToLocationAsync(location.locationId);
-            _menu.SetStatus(PanelUi.Short(accepted ? $"Travelled to {location.name}." : message));
-        }
-
-        // 850 m below a kilometre, 12.3 km above.
-        private static string DistanceText(double meters) => meters < 1000
-            ? $"{Math.Round(meters).ToString(CultureInfo.InvariantCulture)} m"
-            : $"{(meters / 1000).ToString("0.0", CultureInfo.InvariantCulture)} km";
-    }
-
     /// <summary>
     /// UI Toolkit Staff panel: moderation tools, each offered only when the probed permission list
     /// holds the permission named after its call.
@@ -209,8 +68,7 @@ namespace WalkingSkeleton.UiToolkit
                 row.Add(PanelUi.Title(player.displayName, true));
                 row.Add(PanelUi.Sub($"{player.worldCell} · joined {player.createdAt}"));
                 var actions = PanelUi.Actions();
-                var captured = player;
-                actions.Add(PanelUi.RowButton($"Select {player.displayName}", false, () => Select(captured)));
+                actions.Add(PanelUi.RowButton($"Select {player.displayName}", false, () => Select(player)));
                 row.Add(actions);
                 _results.Add(row);
             }
