@@ -340,8 +340,7 @@ namespace WalkingSkeleton
                 // candidate.
                 if (meters < maxMeters)
                 {
-                    FlagVisual captured = flag;
-                    candidates.Add(new TapCandidate(FlagMenuTitle(captured), meters, () => ShowFlagMenu(captured)));
+                    candidates.Add(new TapCandidate(FlagMenuTitle(flag), meters, () => ShowFlagMenu(flag)));
                 }
             }
             foreach (var other in _others.Values)
@@ -349,8 +348,7 @@ namespace WalkingSkeleton
                 double meters = MetersToMarker(other.Latitude, other.Longitude);
                 if (meters < maxMeters)
                 {
-                    OtherPlayer captured = other;
-                    candidates.Add(new TapCandidate(string.IsNullOrEmpty(captured.Name) ? "Player" : captured.Name, meters, () => ShowPlayerMenu(captured)));
+                    candidates.Add(new TapCandidate(string.IsNullOrEmpty(other.Name) ? "Player" : other.Name, meters, () => ShowPlayerMenu(other)));
                 }
             }
             foreach (var enemy in _enemies.Values)
@@ -361,8 +359,7 @@ namespace WalkingSkeleton
                 double meters = MetersToMarker(enemy.Latitude, enemy.Longitude);
                 if (meters < maxMeters)
                 {
-                    EnemyVisual captured = enemy;
-                    candidates.Add(new TapCandidate(EnemyMenuTitle(captured), meters, () => ShowEnemyMenu(captured)));
+                    candidates.Add(new TapCandidate(EnemyMenuTitle(enemy), meters, () => ShowEnemyMenu(enemy)));
                 }
             }
             foreach (var worker in _workers.Values)
@@ -371,9 +368,8 @@ namespace WalkingSkeleton
                 double meters = MetersToMarker(worker.Latitude, worker.Longitude);
                 if (meters < maxMeters)
                 {
-                    WorkerVisual captured = worker;
-                    string label = IsMineOwner(captured.OwnerAccountId) ? "Your Worker" : "Enemy Worker";
-                    candidates.Add(new TapCandidate(label, meters, () => ShowWorkerMenu(captured)));
+                    string label = IsMineOwner(worker.OwnerAccountId) ? "Your Worker" : "Enemy Worker";
+                    candidates.Add(new TapCandidate(label, meters, () => ShowWorkerMenu(worker)));
                 }
             }
             foreach (var node in _nodes.Values)
@@ -382,8 +378,7 @@ namespace WalkingSkeleton
                 double meters = MetersToMarker(node.Latitude, node.Longitude);
                 if (meters < maxMeters)
                 {
-                    NodeVisual captured = node;
-                    candidates.Add(new TapCandidate(NodeMenuTitle(captured), meters, () => ShowNodeMenu(captured)));
+                    candidates.Add(new TapCandidate(NodeMenuTitle(node), meters, () => ShowNodeMenu(node)));
                 }
             }
             foreach (var pile in _groundItems.Values)
@@ -392,8 +387,7 @@ namespace WalkingSkeleton
                 double meters = MetersToMarker(pile.Latitude, pile.Longitude);
                 if (meters < maxMeters)
                 {
-                    GroundItemVisual captured = pile;
-                    candidates.Add(new TapCandidate(GroundPileLabel(captured), meters, () => ShowGroundItemMenu(captured)));
+                    candidates.Add(new TapCandidate(GroundPileLabel(pile), meters, () => ShowGroundItemMenu(pile)));
                 }
             }
             // Unclaimed ground within placing range offers to build a flag

@@ -40,9 +40,7 @@ namespace WalkingSkeleton
                     Debug.Log("[companion] No owned weapon to equip.");
                     return;
                 }
-                // Copied to a local so the lambda captures this chosen item.
-                var chosen = best;
-                await SendInteractionAsync("equip", id => _platform.EquipCompanionAsync(id, beingId, chosen.itemInstanceId));
+                await SendInteractionAsync("equip", id => _platform.EquipCompanionAsync(id, beingId, best.itemInstanceId));
             }
             catch (Exception ex)
             {
@@ -202,9 +200,7 @@ namespace WalkingSkeleton
                     Debug.Log("[shop] No owned weapon to stock.");
                     return;
                 }
-                // Copied to a local so the lambda captures this chosen item.
-                var chosen = best;
-                await SendInteractionAsync("stock", id => _platform.StockShopAsync(id, beingId, chosen.itemInstanceId, StockPriceCrowns));
+                await SendInteractionAsync("stock", id => _platform.StockShopAsync(id, beingId, best.itemInstanceId, StockPriceCrowns));
             }
             catch (Exception ex)
             {
