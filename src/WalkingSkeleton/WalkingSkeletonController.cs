@@ -218,7 +218,7 @@ namespace WalkingSkeleton
                 return;
             }
             _chatChannelLoaded = true;
-            _chatState.ActiveChannel = PlayerPrefs.GetString(PrefChatChannel, "general");
+            _chatState.ActiveChannel = PlayerPrefs.GetString(PrefChatChannel, ChatState.DefaultChannel);
         }
 
         void DrainChatMessages()
